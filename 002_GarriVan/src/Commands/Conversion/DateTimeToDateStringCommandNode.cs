@@ -1,0 +1,174 @@
+using System;
+using System.Text;
+using System.ComponentModel;
+using GarriVan.DataStructures;
+using EVTADOR;
+using Lassalle.Flow;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinTree;
+using System.Security.Permissions;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters;
+using System.Globalization;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+
+namespace GarriVan.Commands.Conversion {
+	/// <summary>
+	/// Emits s1 := DateTimeToDateString(...) from a local date, a stored date or a fixed date.
+	/// Value holds either a date text or an index from 1 to 1000, depending on DataSource.
+	/// </summary>
+	[Serializable]
+	public class DateTimeToDateStringCommandNode : DataOutputCommandNode, ISerializable {
+		private DataSource m_dataSource;
+		private string m_value;
+
+		public DateTimeToDateStringCommandNode(CommandNode parent) : base(null, parent) {
+			this.LoadDefaults();
+		}
+		protected DateTimeToDateStringCommandNode (SerializationInfo info, StreamingContext context) : base (info, context) {			
+			try {				
+				this.m_dataSource = (DataSource)info.GetValue( "m_dataSource", typeof(DataSource) );
+				this.m_value = info.GetString( "m_value");
+			} catch( Exception ) {
+				this.LoadDefaults();
+			}
+		}
+		private void LoadDefaults() {
+			this.m_dataSource = DataSource.Static;
+			// The default date is written in the installed UI culture, the same culture Value and
+			// Emit parse with.
+			this.m_value = DateTime.Now.ToString (CultureInfo.InstalledUICulture);
+		}
+		[SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags=SecurityPermissionFlag.SerializationFormatter)]		
+		public void GetObjectData (SerializationInfo info, StreamingContext context) {			
+			info.AddValue( "m_dataSource", this.m_dataSource );
+			info.AddValue( "m_value", this.m_value );
+			base.GetObjectData( info, context );
+		}
+		public override object Clone() {
+			DateTimeToDateStringCommandNode newcommand = new DateTimeToDateStringCommandNode(null);
+			newcommand.DataSource = this.DataSource;
+			newcommand.Value = this.Value;
+			newcommand.Comments = this.Comments;
+			return newcommand;
+		}
+		public override string Emit() {
+			StringBuilder text = new StringBuilder();
+			text.Append ("s1 := DateTimeToDateString(");
+			switch (m_dataSource) {
+				case DataSource.Local:
+					text.Append ("d1");
+					break;
+				case DataSource.StoredWithStaticIndex:
+					text.Append ("storeddates[");
+					text.Append (this.m_value);
+					text.Append ("]");
+					break;
+				case DataSource.StoredWithLocalIndex:
+					text.Append ("storeddates[i1]");
+					break;
+				case DataSource.Static:
+				default:
+					// Parse throws if the saved text is not a date in the installed UI culture,
+					// for example a chart saved under another culture.
+					DateTime dt = DateTime.Parse (this.m_value, CultureInfo.InstalledUICulture, DateTimeStyles.AssumeLocal | DateTimeStyles.AllowInnerWhite | DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite);
+					text.Append ("StringToDateTime(\"");
+					// Lowercase "yy" gives a two-digit year. For 14:05 on 7 March 2011 this emits
+					// "1405030711".
+					text.Append (dt.ToString ("HHmmMMddyy"));
+					text.Append ("\")");
+					break;
+			}
+			text.Append (");\r\n");
+			if (this.TrueNode != null) {
+				text.Append (this.TrueNode.Emit());
+			}
+			text.Append ("\r\n");
+			return text.ToString();
+		}
+		#region Properties
+		[Browsable(false)]
+		public override string CommandName {
+			get {
+				return Properties.Resources.DateTimeToDateString;
+			}
+		}
+		// Autopopulate with default value
+		[DefaultValue(DataSource.Static)]
+		// Provide a localized description
+		[LocalizedDescription("DateTimeToTimeString_DataSource")]
+		public DataSource DataSource {
+			get {
+				return this.m_dataSource;
+			}
+			// Entering static index mode forces Value to "1" when it is not an integer in 1 to
+			// 999. The date text of a Static node becomes "1".
+			set {
+				// Change from non-static index to static index
+				if( this.m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex ) {
+					int index;
+					if( int.TryParse( this.m_value, out index ) ) {
+						if( index <= 0 || index >= 1000 ) {
+							this.m_value = "1";
+						}
+					} else {
+						this.m_value = "1";
+					}
+				}
+				// Switching back to Static leaves a numeric Value such as "1", which then fails
+				// date parsing in Emit.
+				this.m_dataSource = value;
+				this.SetDirty();
+			}
+		}
+		// Provide a localized description
+		[LocalizedDescription("DateTimeToTimeString_Value")]
+		public string Value {
+			get {
+				return this.m_value;
+			}
+			// Validation depends on the current DataSource, so in Clone the DataSource must be set
+			// before Value.
+			set {
+				// See if we have a static index
+				if( this.m_dataSource == DataSource.StoredWithStaticIndex ) {
+					// Verify that the string is an integer
+					int index;
+					if( int.TryParse( value, out index ) ) {
+						if( index <= 0 ) {
+							throw new ArgumentOutOfRangeException( Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic );
+						} else if( index > 1000 ) {
+							throw new ArgumentOutOfRangeException( string.Format( Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000 ) );
+						} else {
+							// Verified
+							this.m_value = index.ToString(CultureInfo.InvariantCulture);
+							this.SetDirty();
+						}
+					} else {
+						throw new ArgumentException( Properties.Resources.PropertyError_InvalidValueDataSourceStatic );
+					}
+				} else {
+					// A static value must be in valid datetime format
+					DateTime dt;
+					// Only Static values are checked as dates. Local and StoredWithLocalIndex
+					// accept any text because Emit does not use it.
+					if( this.m_dataSource == DataSource.Static && !DateTime.TryParse( value, CultureInfo.InstalledUICulture, DateTimeStyles.AssumeLocal | DateTimeStyles.AllowInnerWhite | DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite, out dt ) ) {
+						throw new ArgumentException( Properties.Resources.PropertyError_InvalidDateTime );
+					} else {
+						// Verified
+						this.m_value = value;
+						this.SetDirty();
+					}
+				}
+			}
+		}		
+		[Browsable(false)]
+		public override string ExtendedDescription {
+			get {
+				return Properties.Resources.DateTimeToDateStringExtendedDescription;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,358 @@
+using System;
+using System.ComponentModel;
+using GarriVan.Commands;
+using GarriVan.DataStructures;
+using System.Runtime.Serialization;
+using GarriVan.Properties;
+using System.Diagnostics.CodeAnalysis;
+using System.Security.Permissions;
+using System.Text;
+
+namespace GarriVan.Commands.Storage
+{
+	/// <summary>
+	/// Command node representing a Write Integer command.
+	/// </summary>
+	[Serializable]
+	public class WriteIntegerCommandNode : ProcessCommandNode, ISerializable
+	{
+		#region Private Constants
+
+		/// <summary>
+		/// The default index.
+		/// </summary>
+		private const int DEFAULT_INDEX = 1;
+
+		#endregion
+
+		#region Private Fields
+
+		/// <summary>
+		/// Interpreted by m_dataSource: a literal to write when Static, or a source slot in
+		/// storedintegers when StoredWithStaticIndex.
+		/// </summary>
+		private int m_data;
+		private DataSource m_dataSource;
+
+		/// <summary>
+		/// The destination slot is chosen separately from where the written value comes from.
+		/// </summary>
+		private StorageIndexSource m_indexSource;
+		private int m_index;
+
+		#endregion
+
+		#region Constructors
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="WriteIntegerCommandNode"/> class.
+		/// </summary>
+		public WriteIntegerCommandNode(CommandNode parent) : base(null, parent)
+		{
+			// Starts writing the literal 0 into static slot 1.
+			LoadDefaults();
+		}
+
+		#endregion
+
+		#region ISerializable Members
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="WriteIntegerCommandNode"/> class.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo"/> to populate with data.</param>
+		/// <param name="context">The destination (see <see cref="StreamingContext"/>) for this serialization.</param>
+		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods",
+			Justification = "Only called from deserializing constructor.")]
+		protected WriteIntegerCommandNode(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			// All four fields are read together; any missing or invalid key resets every one of
+			// them to defaults.
+			try
+			{
+				m_data = info.GetInt32("m_data");
+				m_dataSource = (GarriVan.Commands.DataSource)info.GetValue("m_dataSource", typeof(GarriVan.Commands.DataSource));
+
+				m_indexSource = (StorageIndexSource)info.GetValue("m_indexSource", typeof(StorageIndexSource));
+				m_index = info.GetInt32("m_index");
+			}
+			catch (Exception)
+			{
+				LoadDefaults();
+			}
+		}
+
+		/// <summary>
+		/// Shared by the normal constructor and the deserialization fallback.
+		/// </summary>
+		private void LoadDefaults()
+		{
+			m_data = 0;
+			m_dataSource = GarriVan.Commands.DataSource.Static;
+
+			m_indexSource = StorageIndexSource.Static;
+			m_index = DEFAULT_INDEX;
+		}
+
+		/// <summary>
+		/// Populates a <see cref="SerializationInfo"/> with the data needed to serialize the target object.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo"/> to populate with data.</param>
+		/// <param name="context">The destination (see <see cref="StreamingContext"/>) for this serialization.</param>
+		[SuppressMessage("Microsoft.Usage", "CA2102:CatchNonClsCompliantExceptionsInGeneralHandlers")]
+		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods",
+			Justification = "Interface method so can't throw ArgumentNullException.")]
+		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
+		public void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			// These key names must match the ones read in the deserializing constructor.
+			info.AddValue("m_data", m_data);
+			info.AddValue("m_dataSource", m_dataSource);
+
+			info.AddValue("m_indexSource", m_indexSource);
+			info.AddValue("m_index", m_index);
+
+			base.GetObjectData(info, context);
+		}
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// Gets the name of the Command.
+		/// </summary>
+		[Browsable(false)]
+		public override string CommandName
+		{
+			get { return Resources.StorageWriteInteger; }
+		}
+
+		/// <summary>
+		/// Gets or sets the data data source.
+		/// </summary>
+		/// <value>The data data source.</value>
+		[DefaultValue(GarriVan.Commands.DataSource.Static)]
+		[LocalizedDescription("WriteIntegerCommandNode_DataSource")]
+		public DataSource DataSource
+		{
+			get
+			{
+				return m_dataSource;
+			}
+			set
+			{
+				// On entering StoredWithStaticIndex, a value outside 1..999 becomes slot 1. For
+				// example, the default literal 0 becomes storedintegers[1].
+				if (m_dataSource != GarriVan.Commands.DataSource.StoredWithStaticIndex
+					&& value == GarriVan.Commands.DataSource.StoredWithStaticIndex)
+				{
+					// limit to between (greater than) 0 and 1000
+					if (m_data <= 0
+						|| m_data >= 1000)
+					{
+						m_data = 1;
+					}
+				}
+
+				m_dataSource = value;
+				SetDirty();
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the data to write.
+		/// </summary>
+		/// <value>The data to write.</value>
+		[DefaultValue(0)]
+		[LocalizedDescription("WriteIntegerCommandNode_Data")]
+		public int Data
+		{
+			get
+			{
+				return m_data;
+			}
+			set
+			{
+				// Only a stored-slot value is range checked; literal and local sources accept any
+				// integer.
+				if (m_dataSource == GarriVan.Commands.DataSource.StoredWithStaticIndex)
+				{
+					// limit to between (greater than) 0 and 1000
+					if (value <= 0)
+					{
+						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
+					}
+
+					if (value > 1000)
+					{
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+					}
+				}
+
+				m_data = value;
+				SetDirty();
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the index source.
+		/// </summary>
+		/// <value>The index source.</value>
+		[DefaultValue(StorageIndexSource.Static)]
+		[LocalizedDescription("WriteIntegerCommandNode_IndexSource")]
+		public StorageIndexSource IndexSource
+		{
+			get
+			{
+				return m_indexSource;
+			}
+			set
+			{
+				// Runs only when switching to Static from another source. An index outside 1..999
+				// becomes DEFAULT_INDEX.
+				if (value == StorageIndexSource.Static
+					&& m_indexSource != StorageIndexSource.Static)
+				{
+					// limit to between (greater than) 0 and 1000
+					if (m_index <= 0
+						|| m_index >= 1000)
+					{
+						m_index = DEFAULT_INDEX;
+					}
+				}
+				m_indexSource = value;
+				SetDirty();
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the index.
+		/// </summary>
+		/// <value>The index.</value>
+		[DefaultValue(DEFAULT_INDEX)]
+		[LocalizedDescription("WriteIntegerCommandNode_Index")]
+		public int Index
+		{
+			get
+			{
+				return m_index;
+			}
+			set
+			{
+				// While the source is Local, any integer is stored unchecked.
+				if (m_indexSource == StorageIndexSource.Static)
+				{
+					// limit to between (greater than) 0 and 1000
+					if (value <= 0)
+					{
+						throw new ArgumentOutOfRangeException(Resources.PropertyError_IndexSourceStatic);
+					}
+
+					if (value > 1000)
+					{
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_IndexSourceStaticHigh, 1000));
+					}
+				}
+
+				m_index = value;
+				SetDirty();
+			}
+		}
+
+		/// <summary>
+		/// Gets the extended description of the Command.
+		/// </summary>
+		[Browsable(false)]
+		public override string ExtendedDescription
+		{
+			get { return Resources.StorageWriteIntegerExtendedDescription; }
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Creates a new object that is a copy of the current instance.
+		/// </summary>
+		/// <returns>
+		/// A new object that is a copy of this instance.
+		/// </returns>
+		public override object Clone()
+		{
+			// The copy assigns Index while the new node's source is still the default Static, and
+			// Data while its data source is still the default Static. Index is therefore checked
+			// against 1..1000, and Data is stored unchecked before the switch clamps it.
+			CommandNode newNode = new WriteIntegerCommandNode(null);
+
+			((WriteIntegerCommandNode)newNode).Index = Index;
+			((WriteIntegerCommandNode)newNode).IndexSource = IndexSource;
+
+			((WriteIntegerCommandNode)newNode).Data = Data;
+			((WriteIntegerCommandNode)newNode).DataSource = DataSource;
+
+			((WriteIntegerCommandNode)newNode).Comments = Comments;
+
+			return newNode;
+		}
+
+		/// <summary>
+		/// Emits actionscript code for current node and its descendents.
+		/// </summary>
+		/// <returns>Actionscript text.</returns>
+		public override string Emit()
+		{
+			StringBuilder sb = new StringBuilder();
+
+			// Generated form: WriteInteger(<slot>,<value>); for example
+			// WriteInteger(3,storedintegers[7]);
+			sb.Append("WriteInteger(");
+			// Any unrecognised index source is emitted as a static slot.
+			switch (m_indexSource)
+			{
+				case StorageIndexSource.Local:
+					sb.Append("i1");
+					break;
+				case StorageIndexSource.Static:
+				default:
+					sb.Append(m_index);
+					break;
+			}
+			sb.Append(",");
+			switch (m_dataSource)
+			{
+				case GarriVan.Commands.DataSource.Local:
+					// With a Local index as well, i1 supplies both the slot and the value.
+					sb.Append("i1");
+					break;
+				case GarriVan.Commands.DataSource.StoredWithStaticIndex:
+					sb.Append("storedintegers[");
+					sb.Append(Data);
+					sb.Append("]");
+					break;
+				case GarriVan.Commands.DataSource.StoredWithLocalIndex:
+					sb.Append("storedintegers[i1]");
+					break;
+				case GarriVan.Commands.DataSource.Static:
+				// Any unrecognised data source is emitted as the literal value.
+				default:
+					sb.Append(m_data);
+					break;
+			}
+			sb.Append(");\r\n");
+
+			// A missing next node emits nothing, so no return is generated.
+			if (TrueNode != null)
+			{
+				sb.Append(TrueNode.Emit());
+			}
+
+			sb.Append("\r\n");
+
+			return sb.ToString();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,16 @@
+using System.IO.Ports;
+using System.Net.Sockets;
+
+namespace Communications
+{
+    /// <summary>
+    /// Supported serial port communication methods
+    /// </summary>
+    public enum CommunicationMethods
+    {
+        /// <summary>
+        /// TCPIP is a network link rather than a serial port, unlike RS232 and RS485.
+        /// </summary>
+        RS232, RS485, TCPIP
+    }
+}

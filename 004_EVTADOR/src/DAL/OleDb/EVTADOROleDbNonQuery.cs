@@ -1,0 +1,22 @@
+namespace EVTADOR.DAL.OleDb
+{
+    public class EVTADOROleDbNonQuery : EVTADOR.DAL.Abstracts.EVTADORNonQuery
+    {
+        /// <summary>
+        /// Plain storage of the affected row count; it is 0 until set.
+        /// </summary>
+        public override int AffectedRecords
+        {
+            get
+            {
+                return m_affectedRecords;
+            }
+            set
+            {
+                m_affectedRecords = value;
+            }
+        }
+        private int m_affectedRecords;
+        public EVTADOROleDbNonQuery() { }
+    }
+}

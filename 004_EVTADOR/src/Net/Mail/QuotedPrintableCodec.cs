@@ -1,0 +1,74 @@
+using System;
+using System.Text;
+
+namespace EVTADOR.Net.Mail
+{
+	/// <summary>
+	/// Quoted Printable encoding and decoding class.
+	/// </summary>
+	public sealed class QuotedPrintableCodec
+	{
+		private QuotedPrintableCodec() {}
+
+		/// <summary>
+		/// Bytes below 32, above 126, and '=' itself become "=XX" in uppercase hex. For example,
+		/// '=' becomes "=3D" and byte 233 becomes "=E9".
+		/// </summary>
+		static private string QPEncode(byte[] chars)
+		{
+			StringBuilder buf = new StringBuilder();					
+			for( int i=0; i < chars.Length; i++)
+			{
+				if (chars[i] < 32 || chars[i] == 61 || chars[i] > 126)
+				{
+					buf.Append("=");
+					buf.Append(chars[i].ToString("X2"));
+				}
+				else
+				{
+					buf.Append(Convert.ToChar(chars[i]));
+				}
+			}
+			return(buf.ToString() );
+		}
+
+
+		/// <summary>
+		/// Each "=XX" becomes the char whose code is that byte value (0–255), and the index skips
+		/// the two hex digits.
+		/// </summary>
+		static private string QPDecode( byte[] chars)
+		{
+			StringBuilder buf = new StringBuilder();					
+			for( int i=0; i < chars.Length; i++)
+			{
+				if (chars[i] == 61) 
+				{
+					string hex = Convert.ToChar(chars[i+1]).ToString() + Convert.ToChar(chars[i+2]).ToString();
+					int iHex = Convert.ToInt32 (hex, 16);
+					buf.Append(Convert.ToChar(iHex));
+					i += 2;
+				}
+				else
+				{
+					buf.Append(Convert.ToChar(chars[i]));
+				}
+			}
+			return(buf.ToString());
+		}
+
+
+		static public string Encode(string buffer)
+		{
+			// Uses the system's default ANSI code page, so results differ between machines with
+			// different code pages.
+			return( QPEncode(Encoding.Default.GetBytes( buffer) ));
+		}
+
+		static public string Decode(string buffer)
+		{
+			return( QPDecode(Encoding.Default.GetBytes(buffer)));
+		}
+	
+	}
+}
