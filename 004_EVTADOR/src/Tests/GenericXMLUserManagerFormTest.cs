@@ -6,7 +6,12 @@ using EVTADOR.Windows.Forms.Security;
 
 namespace EVTADOR.Tests
 {
+	/// <summary>
+	/// Opens the user manager as a modal dialog for a person to close, so it runs only on
+	/// request (category Manual); it needs an existing users file c:\user.xml.
+	/// </summary>
 	[TestFixture]
+	[Category("Manual")]
 	public class GenericXMLUserManagerFormTest
 	{
 

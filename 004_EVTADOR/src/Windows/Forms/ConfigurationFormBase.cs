@@ -1,4 +1,3 @@
-using EVTADOR.Configuration;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -306,6 +305,11 @@ namespace EVTADOR.Windows.Forms
 	}
 
 	#region Event Handler Clas
+	/// <summary>
+	/// Raised when a node of the configuration tree is selected.
+	/// </summary>
+	public delegate void ConfigurationNodeClickedEventHandler(object sender, ConfigurationNodeClickedEventArgs e);
+
 	/// <summary>
 	/// Event arguments list for ConfigurationNodeClickedEventHandler event.
 	/// </summary>

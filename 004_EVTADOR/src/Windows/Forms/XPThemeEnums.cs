@@ -1,0 +1,67 @@
+namespace EVTADOR.Windows.Forms
+{
+	// Part and state numbers of the uxtheme BUTTON class, as the theme defines them.
+
+	public enum BUTTON_PARTS
+	{
+		BP_PUSHBUTTON = 1
+	}
+
+	public enum RADIOBUTTON_PARTS
+	{
+		RBP_RADIOBUTTON = 2
+	}
+
+	public enum PUSHBUTTON_STATES
+	{
+		PBS_NORMAL = 1,
+		PBS_HOT = 2,
+		PBS_PRESSED = 3,
+		PBS_DISABLED = 4,
+		PBS_DEFAULTED = 5
+	}
+
+	public enum RADIOBUTTON_STATES
+	{
+		RBS_UNCHECKEDNORMAL = 1,
+		RBS_UNCHECKEDHOT = 2,
+		RBS_UNCHECKEDPRESSED = 3,
+		RBS_UNCHECKEDDISABLED = 4,
+		RBS_CHECKEDNORMAL = 5,
+		RBS_CHECKEDHOT = 6,
+		RBS_CHECKEDPRESSED = 7,
+		RBS_CHECKEDDISABLED = 8
+	}
+
+	public enum CHECKBOX_STATES
+	{
+		CBS_UNCHECKEDNORMAL = 1,
+		CBS_UNCHECKEDHOT = 2,
+		CBS_UNCHECKEDPRESSED = 3,
+		CBS_UNCHECKEDDISABLED = 4,
+		CBS_CHECKEDNORMAL = 5,
+		CBS_CHECKEDHOT = 6,
+		CBS_CHECKEDPRESSED = 7,
+		CBS_CHECKEDDISABLED = 8,
+		CBS_MIXEDNORMAL = 9,
+		CBS_MIXEDHOT = 10,
+		CBS_MIXEDPRESSED = 11,
+		CBS_MIXEDDISABLED = 12
+	}
+
+	public enum GROUPBOX_STATES
+	{
+		GBS_NORMAL = 1,
+		GBS_DISABLED = 2
+	}
+
+	/// <summary>
+	/// Which size GetThemePartSize gives.
+	/// </summary>
+	public enum THEMESIZE
+	{
+		TS_MIN = 0,
+		TS_TRUE = 1,
+		TS_DRAW = 2
+	}
+}
