@@ -31,7 +31,7 @@ namespace GarriVan.Updater.Elevated
         private static Mutex m_mutex = new Mutex();
 
         // Timer used to detect if updates are available
-        private System.Timers.Timer m_updateTimer;
+        private System.Windows.Forms.Timer m_updateTimer;
 
         // Updater object used to detect, download and install updates
         private AppUpdater m_updater;
@@ -208,10 +208,9 @@ namespace GarriVan.Updater.Elevated
             Cleanup();
         }
 
-        private void updateTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void updateTimer_Elapsed(object sender, EventArgs e)
         {
-            // With AutoReset false this handler runs once; the timer is disposed so nothing fires
-            // again.
+            // The timer is stopped and disposed here, so this handler runs once.
             m_updateTimer.Stop();
             m_updateTimer.Dispose();
             m_updateTimer = null;
@@ -245,11 +244,10 @@ namespace GarriVan.Updater.Elevated
         public void Run()
         {
             // A single one-second delay gives Application.Run time to start the message loop
-            // before the check.
-            m_updateTimer = new System.Timers.Timer();
-            m_updateTimer.Elapsed += new ElapsedEventHandler(updateTimer_Elapsed);
+            // before the check; a Windows Forms timer runs the check on the UI thread.
+            m_updateTimer = new System.Windows.Forms.Timer();
+            m_updateTimer.Tick += new EventHandler(updateTimer_Elapsed);
             m_updateTimer.Interval = 1000;
-            m_updateTimer.AutoReset = false;
             m_updateTimer.Start();
 
             // Blocks until Application.Exit; the handlers set the exit code before calling it.

@@ -1,0 +1,23 @@
+#region License
+
+using System;
+using System.Windows.Forms;
+
+#endregion
+
+namespace GarriVan.Updater.Elevated
+{
+    /// <summary>
+    /// Busy dialog shown while App checks for updates; the check blocks the UI thread, so the
+    /// dialog shows a marquee that needs no updates from it.
+    /// </summary>
+    public partial class CheckingForUpdatesDialog : Form
+    {
+        #region Constructor
+        public CheckingForUpdatesDialog()
+        {
+            InitializeComponent();
+        }
+        #endregion
+    }
+}
