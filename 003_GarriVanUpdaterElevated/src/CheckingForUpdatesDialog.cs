@@ -19,5 +19,17 @@ namespace GarriVan.Updater.Elevated
             InitializeComponent();
         }
         #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Paints the dialog at once. Under Mono a shown window is mapped and painted through the
+        /// message loop, which the check that follows blocks, so the waiting messages run here.
+        /// </summary>
+        public override void Refresh()
+        {
+            base.Refresh();
+            Application.DoEvents();
+        }
+        #endregion
     }
 }
