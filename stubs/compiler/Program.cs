@@ -8,7 +8,8 @@ namespace GarriVan.Stubs
 	/// <summary>
 	/// Stand-in for the indicator's compiler (compilers/820compiler/compile.exe and
 	/// compilers/920compiler/compile.exe beside GarriVan.exe). Started as
-	/// "compile.exe -V2.00 -I [-x -E] source.src", it reads the source, checks its structure
+	/// "compile.exe -V2.00 -I [-x -E] source.src" (the options are taken and not used; the rest
+	/// of the command line is the source path), it reads the source, checks its structure
 	/// (each program, handler, procedure, function, begin, if, loop and record closed, in order)
 	/// and writes errors.txt beside the source: one line per error with its line number, or
 	/// nothing. Without errors it writes source.cod beside it: the program as setup-mode
