@@ -541,6 +541,8 @@ namespace EVTADOR.DAL.MsSql
 				{
 					int newId = 0;
 					SqlCommand cmd = new SqlCommand(GET_IDENTITY,_connection);
+					// SqlClient needs the save's transaction on every command of the connection.
+					cmd.Transaction = e.Command.Transaction;
 					if (e.StatementType == StatementType.Insert)
 					{
 						newId = Convert.ToInt32(cmd.ExecuteScalar());

@@ -529,9 +529,10 @@ namespace EVTADOR.DAL.Odbc
 						identityCommand.Transaction = trans;
 					}
 
-					// The unboxing cast needs an Int32 from the driver. Any other numeric type or
-					// DBNull throws, and the catch rolls back the insert when transactional.
-					request.Identity =(int)identityCommand.ExecuteScalar();
+					// @@IDENTITY comes back as a BIGINT from MariaDB/MySQL, so it is converted
+					// rather than unboxed. DBNull throws, and the catch rolls back the insert when
+					// transactional.
+					request.Identity = Convert.ToInt32(identityCommand.ExecuteScalar());
 				}
 				
 				// Check the transactin flag and see if we need to commit
@@ -624,7 +625,7 @@ namespace EVTADOR.DAL.Odbc
 				{
 					// Create a delegate to capture the identity value (if configured)
 					// on a row update.
-					if(m_identityColumn != null && identityColumn != String.Empty)
+					if(m_identityColumn == null && identityColumn != String.Empty)
 					{
 						m_identityColumn = identityColumn;
 						adapter.RowUpdated += new OdbcRowUpdatedEventHandler(adapter_RowUpdated);
@@ -710,12 +711,14 @@ namespace EVTADOR.DAL.Odbc
 
 				// Instantiate the select command
 				OdbcCommand selectCommand = new OdbcCommand(GET_IDENTITY, _connection);
+				// It runs inside the save's transaction, if any, like the insert it follows.
+				selectCommand.Transaction = e.Command.Transaction;
 
 				// Validate the state
 				if(e.StatementType == StatementType.Insert)
 				{
 					// Execute the command and read back the identity value
-					identity = (int)selectCommand.ExecuteScalar();
+					identity = Convert.ToInt32(selectCommand.ExecuteScalar());
 
 					// Update the current row
 					e.Row[m_identityColumn] = identity;
