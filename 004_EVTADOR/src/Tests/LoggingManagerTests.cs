@@ -33,10 +33,7 @@ namespace EVTADOR.Tests
 			agentFactory.VerifyMocks();
 		}
 
-		/// <summary>
-		/// Without a Test attribute NUnit never runs this method, so the asynchronous path goes
-		/// unchecked.
-		/// </summary>
+		[Test]
 		public void TestAysncNotify()
 		{
 			StubAgentFactory agentFactory = new StubAgentFactory();

@@ -58,17 +58,21 @@ namespace EVTADOR.Net.Mail
 		}
 
 
+		/// <summary>
+		/// Text is taken as ISO-8859-1, the charset MailMessage declares and the one Decode reads
+		/// back (each byte is one char).
+		/// </summary>
 		static public string Encode(string buffer)
 		{
-			// Uses the system's default ANSI code page, so results differ between machines with
-			// different code pages.
-			return( QPEncode(Encoding.Default.GetBytes( buffer) ));
+			return( QPEncode(Latin1.GetBytes( buffer) ));
 		}
 
 		static public string Decode(string buffer)
 		{
-			return( QPDecode(Encoding.Default.GetBytes(buffer)));
+			return( QPDecode(Latin1.GetBytes(buffer)));
 		}
+
+		private static readonly Encoding Latin1 = Encoding.GetEncoding("iso-8859-1");
 	
 	}
 }
