@@ -166,14 +166,13 @@ namespace EVTADOR.Windows.Forms
 
 		private void onSaveButtonClicked()
 		{
-			// DialogResult is set to OK even when validation fails, so the dialog closes either
-			// way.
+			// The dialog closes with OK only once the settings are valid and saved; otherwise it
+			// stays open for the user to correct them.
 			if (ValidateSettings())
 			{
 				SaveSettings();
+				DialogResult = DialogResult.OK;
 			}
-
-			DialogResult = DialogResult.OK;
 		}
 
 		private void onCancelButtonClicked()

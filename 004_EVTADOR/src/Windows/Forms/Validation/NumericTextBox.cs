@@ -48,8 +48,10 @@ namespace EVTADOR.Windows.Forms.Validation{
         minusSign = NumberFormatInfo.CurrentInfo.NegativeSign;
       }
       // Example: AllowNegative true, IntegerOnly false and an en-US culture give
-      // ^[-]{0,1}[\d]*[\.]{0,1}[\d]*$, which accepts "-12.5".
-      m_validator.ValidationExpression = string.Concat(@"^[", minusSign, @"]{0,1}[\d]*[\", decSep, @"]{0,1}[\d]*$");
+      // ^[-]{0,1}[\d]*[\.]{0,1}[\d]*$, which accepts "-12.5". A part that is off is left out
+      // whole, since an empty [] would make the class swallow the characters after it.
+      m_validator.ValidationExpression = string.Concat("^", minusSign.Length > 0 ? "[" + minusSign + "]{0,1}" : "",
+        @"[\d]*", decSep.Length > 0 ? @"[\" + decSep + "]{0,1}" : "", @"[\d]*$");
     }
     #endregion
 
