@@ -55,5 +55,19 @@ namespace EVTADOR.Tests
 				}
 			}
 		}
+
+		[Test]
+		public void VolumeInformationReadsTheFileSystemHoldingAPath()
+		{
+			// kernel32 is mapped to the native stand-in libwin32stub.so (EVTADOR.dll.config).
+			string path = AppDomain.CurrentDomain.BaseDirectory;
+			string volumeName, fileSystemName;
+			long serial, maxComponentLength, flags;
+			Assert.AreEqual( 0, VolumeInformation.GetVolumeInfo( path, out volumeName, out serial, out maxComponentLength, out flags, out fileSystemName ) );
+			Assert.AreEqual( serial, VolumeInformation.GetVolumeSerialNumber( path ) );
+			Assert.Greater( maxComponentLength, 0 );
+			Assert.IsNotEmpty( fileSystemName );
+			Assert.AreEqual( -1, VolumeInformation.GetVolumeSerialNumber( "/no/such/folder" ) );
+		}
 	}
 }
