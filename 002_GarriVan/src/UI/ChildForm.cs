@@ -31,7 +31,7 @@ namespace GarriVan.UI
 		private bool m_multiSelectedNodes = false;
 		private Dictionary<string, UINode> m_quickUINodeLookup;
 
-		internal Lassalle.Flow.FlowChart flowChart;
+		internal Lassalle.Flow.AddFlow flowChart;
 		private Lassalle.Flow.Layout.Tree.TFlow tFlow1;
 		private System.Windows.Forms.ToolTip toolTip;
 		private ChildForm.DragDropOperationType m_currentDragDropOperation = DragDropOperationType.None;
@@ -115,7 +115,7 @@ namespace GarriVan.UI
             Infragistics.Win.ValueListItem valueListItem4 = new Infragistics.Win.ValueListItem();
             Infragistics.Win.ValueListItem valueListItem5 = new Infragistics.Win.ValueListItem();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ChildForm));
-            this.flowChart = new Lassalle.Flow.FlowChart();
+            this.flowChart = new Lassalle.Flow.AddFlow();
             this.tFlow1 = new Lassalle.Flow.Layout.Tree.TFlow();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.ultraToolbarsManager1 = new Infragistics.Win.UltraWinToolbars.UltraToolbarsManager(this.components);
