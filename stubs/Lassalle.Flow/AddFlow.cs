@@ -53,6 +53,7 @@ namespace Lassalle.Flow
 		private Zoom m_zoom = new Zoom(1, 1);
 		private bool m_antiAliasing = true;
 		private bool m_isScrolling;
+		private Point m_scrollPosition;
 		private int m_updateCount;
 
 		#endregion Private Data
@@ -147,6 +148,14 @@ namespace Lassalle.Flow
 			ItemChanged();
 		}
 
+		/// <summary>An item's look changed.</summary>
+		internal void Repaint()
+		{
+			if (m_updateCount == 0)
+				Invalidate();
+		}
+
+		/// <summary>Items came, went, moved or changed size: the scroll area follows.</summary>
 		internal void ItemChanged()
 		{
 			if (m_updateCount > 0)
@@ -232,11 +241,33 @@ namespace Lassalle.Flow
 		protected override void OnScroll(ScrollEventArgs se)
 		{
 			m_isScrolling = se.Type != ScrollEventType.EndScroll;
-			EventHandler handler = !m_isScrolling ? DoneScrolling
-				: se.ScrollOrientation == ScrollOrientation.VerticalScroll ? ScrollingVertically : ScrollingHorizontally;
+			RaiseScrolling(se.ScrollOrientation == ScrollOrientation.VerticalScroll);
+			base.OnScroll(se);
+		}
+
+		/// <summary>The wheel scrolls without scroll bar events: it counts as one whole vertical scroll.</summary>
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			Point before = AutoScrollPosition;
+			base.OnMouseWheel(e);
+			if (AutoScrollPosition == before)
+				return;
+			m_isScrolling = true;
+			RaiseScrolling(true);
+			m_isScrolling = false;
+			RaiseScrolling(true);
+		}
+
+		private void RaiseScrolling(bool vertical)
+		{
+			// Mono reports every scroll bar as horizontal, so a moved position decides.
+			Point position = AutoScrollPosition;
+			if (position != m_scrollPosition)
+				vertical = position.Y != m_scrollPosition.Y;
+			m_scrollPosition = position;
+			EventHandler handler = !m_isScrolling ? DoneScrolling : vertical ? ScrollingVertically : ScrollingHorizontally;
 			if (handler != null)
 				handler(this, EventArgs.Empty);
-			base.OnScroll(se);
 		}
 
 		#endregion Mouse and scrolling
@@ -255,7 +286,7 @@ namespace Lassalle.Flow
 				PointToAddFlow(new Point(ClientSize)).X + 1, PointToAddFlow(new Point(ClientSize)).Y + 1));
 			if (m_grid.Draw)
 				DrawGrid(g, clip);
-			DrawItems(g, true);
+			DrawItems(g, m_antiAliasing, false, true);
 			base.OnPaint(e);
 		}
 
@@ -273,15 +304,17 @@ namespace Lassalle.Flow
 			}
 		}
 
-		/// <summary>Links first, nodes over them, then the selection marks when asked.</summary>
-		private void DrawItems(Graphics g, bool marks)
+		/// <summary>Links first, nodes over them (only the selected ones when selectedOnly), then the selection marks when asked.</summary>
+		private void DrawItems(Graphics g, bool antiAliasing, bool selectedOnly, bool marks)
 		{
-			g.SmoothingMode = m_antiAliasing ? SmoothingMode.AntiAlias : SmoothingMode.None;
-			g.TextRenderingHint = m_antiAliasing ? TextRenderingHint.AntiAlias : TextRenderingHint.SystemDefault;
+			g.SmoothingMode = antiAliasing ? SmoothingMode.AntiAlias : SmoothingMode.None;
+			g.TextRenderingHint = antiAliasing ? TextRenderingHint.AntiAlias : TextRenderingHint.SingleBitPerPixelGridFit;
 			foreach (Link link in Links())
-				link.Draw(g, Font);
+				if (!selectedOnly || m_selection.Contains(link))
+					link.Draw(g, Font);
 			foreach (Node node in m_nodes)
-				node.Draw(g, Font);
+				if (!selectedOnly || m_selection.Contains(node))
+					node.Draw(g, Font);
 			if (!marks)
 				return;
 			const float HALF = 3;
@@ -302,9 +335,28 @@ namespace Lassalle.Flow
 			return ExportMetafile(selectedOnly, grid, wholeChart, false);
 		}
 
+		/// <summary>
+		/// The chart as a metafile at 1:1 chart scale: all of it or, unless wholeChart, the part in
+		/// view; only the selection when selectedOnly; with the grid and the background colour when asked.
+		/// </summary>
 		public Metafile ExportMetafile(bool selectedOnly, bool grid, bool wholeChart, bool background)
 		{
-			throw new NotImplementedException();
+			const int SCALE = 2;
+			RectangleF area = wholeChart ? Extent()
+				: new RectangleF(PointToAddFlow(Point.Empty), new SizeF(ClientSize.Width / m_zoom.X, ClientSize.Height / m_zoom.Y));
+			using (Bitmap bitmap = new Bitmap(Math.Max(1, (int)Math.Ceiling(area.Width * SCALE)), Math.Max(1, (int)Math.Ceiling(area.Height * SCALE))))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(BackColor);
+					g.ScaleTransform(SCALE, SCALE);
+					g.TranslateTransform(-area.X, -area.Y);
+					if (grid)
+						DrawGrid(g, Rectangle.Round(area));
+					DrawItems(g, false, selectedOnly, false);
+				}
+				return Emf.FromBitmap(bitmap, 96 * SCALE, background ? (Color?)null : BackColor);
+			}
 		}
 
 		#endregion Export
