@@ -28,11 +28,11 @@ namespace Lassalle.Flow
 
 		internal Grid(AddFlow flow) { m_flow = flow; }
 
-		public bool Draw { get { return m_draw; } set { m_draw = value; m_flow.ItemChanged(); } }
+		public bool Draw { get { return m_draw; } set { m_draw = value; m_flow.Repaint(); } }
 		/// <summary>Whether nodes the user moves snap to the grid.</summary>
 		public bool Snap { get; set; }
-		public GridStyle Style { get { return m_style; } set { m_style = value; m_flow.ItemChanged(); } }
-		public Color Color { get { return m_color; } set { m_color = value; m_flow.ItemChanged(); } }
+		public GridStyle Style { get { return m_style; } set { m_style = value; m_flow.Repaint(); } }
+		public Color Color { get { return m_color; } set { m_color = value; m_flow.Repaint(); } }
 	}
 
 	/// <summary>

@@ -62,12 +62,14 @@ namespace Lassalle.Flow.Layout.Tree
 			return false;
 		}
 
-		/// <summary>The children not yet laid out; a node reached twice is laid out once.</summary>
-		private IEnumerable<Node> Children(Node node)
+		/// <summary>The ends of node's out-links not in done, each once: a node reached twice is laid out once.</summary>
+		private static List<Node> Children(Node node, ICollection<Node> done)
 		{
+			List<Node> children = new List<Node>();
 			foreach (Link link in node.OutLinks)
-				if (link.Dst != node && !m_widths.ContainsKey(link.Dst))
-					yield return link.Dst;
+				if (link.Dst != node && !done.Contains(link.Dst) && !children.Contains(link.Dst))
+					children.Add(link.Dst);
+			return children;
 		}
 
 		/// <summary>Records the width of node's subtree and the height of each layer.</summary>
@@ -77,18 +79,14 @@ namespace Lassalle.Flow.Layout.Tree
 			if (m_layerHeights.Count <= depth)
 				m_layerHeights.Add(0);
 			m_layerHeights[depth] = Math.Max(m_layerHeights[depth], node.Size.Height);
-			float children = 0;
-			int count = 0;
-			foreach (Node child in new List<Node>(Children(node)))
-			{
-				children += Measure(child, depth + 1);
-				count++;
-			}
-			if (count > 1)
-				children += VertexDistance * (count - 1);
-			return m_widths[node] = Math.Max(node.Size.Width, children);
+			List<Node> children = Children(node, m_widths.Keys);
+			float width = -VertexDistance;
+			foreach (Node child in children)
+				width += Measure(child, depth + 1) + VertexDistance;
+			return m_widths[node] = Math.Max(node.Size.Width, width);
 		}
 
+		/// <summary>Puts node in its layer, centred over its subtree that starts at left, and its children below.</summary>
 		private void Place(Node node, int depth, float left, HashSet<Node> placed)
 		{
 			placed.Add(node);
@@ -98,10 +96,7 @@ namespace Lassalle.Flow.Layout.Tree
 			float width = m_widths[node];
 			node.Location = new PointF(left + (width - node.Size.Width) / 2, top + (m_layerHeights[depth] - node.Size.Height) / 2);
 
-			List<Node> children = new List<Node>();
-			foreach (Link link in node.OutLinks)
-				if (link.Dst != node && !placed.Contains(link.Dst) && !children.Contains(link.Dst))
-					children.Add(link.Dst);
+			List<Node> children = Children(node, placed);
 			float total = -VertexDistance;
 			foreach (Node child in children)
 				total += m_widths[child] + VertexDistance;
