@@ -50,4 +50,9 @@ namespace GarriVan
             }
         }
     }
+
+    /// <summary>
+    /// Handles the CompileProgressChanged event of a CompilerHelper.
+    /// </summary>
+    public delegate void CompileProgressChangedEventHandler(object sender, CompileProgressChangedEventArgs e);
 }

@@ -27,4 +27,9 @@ namespace GarriVan
             get { return m_generatedCode; }
         }
     }
+
+    /// <summary>
+    /// Handles the GenerateCompleted event of a Generator.
+    /// </summary>
+    public delegate void GenerateCompletedEventHandler(object sender, GenerateCompletedEventArgs e);
 }

@@ -26,7 +26,12 @@ namespace GarriVan
             /// <summary>
             /// Performs an operation when called by another section of code. (subclass)
             /// </summary>
-            IRiteProcedure
+            IRiteProcedure,
+
+            /// <summary>
+            /// Not known to be either; GetMethod treats it as an event.
+            /// </summary>
+            UnknownMethod
         }
 
         /// <summary>

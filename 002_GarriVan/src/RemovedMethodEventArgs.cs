@@ -31,4 +31,9 @@ namespace GarriVan
         }
 
     }
+
+    /// <summary>
+    /// Handles the RemovedMethod event of a Project.
+    /// </summary>
+    public delegate void RemovedMethodEventHandler(object sender, RemovedMethodEventArgs e);
 }

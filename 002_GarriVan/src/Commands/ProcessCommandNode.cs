@@ -4,7 +4,6 @@ using System;
 using System.Runtime.Serialization;
 
 using GarriVan.UI.UINodes;
-using GarriVan.UI;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using System.IO.Ports;
 using System.Net.Sockets;
 
-namespace Communications
+namespace GarriVan.Communications
 {
     /// <summary>
     /// Supported serial port communication methods

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace Communications
+namespace GarriVan.Communications
 {
     /// <summary>
     /// Provides a common interface for all serial port communications.

@@ -1,4 +1,4 @@
-namespace Communications
+namespace GarriVan.Communications
 {
     /// <summary>
     /// Provides status about the receipt of serial data.

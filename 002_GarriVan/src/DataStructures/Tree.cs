@@ -29,7 +29,19 @@ namespace GarriVan.DataStructures
     {
         KeepBothPaths,
         KeepFalseFlowPath,
-        DeleteBothPaths
+        DeleteBothPaths,
+        KeepTrueFlowPath
+    }
+
+    /// <summary>
+    /// Which slot of its parent a node hangs in: none for the root, else the parent's true or
+    /// false output.
+    /// </summary>
+    public enum FlowPath
+    {
+        RootNode,
+        TruePath,
+        FalsePath
     }
     #endregion
 
@@ -354,7 +366,7 @@ namespace GarriVan.DataStructures
             if (parent == null)
                 throw new CodeGenException("Parent Node Not Found");
 
-            if (this.Root != null && flowPath == FlowPath.RootPath)
+            if (this.Root != null && flowPath == FlowPath.RootNode)
                 throw new CodeGenException("Can not specify a root node path while a root node is present.");
 
             StoreUndoState();
@@ -372,7 +384,7 @@ namespace GarriVan.DataStructures
             if (parent == null)
                 throw new CodeGenException("Parent Node can not be null");
 
-            if (this.Root != null && flowPath == FlowPath.RootPath)
+            if (this.Root != null && flowPath == FlowPath.RootNode)
                 throw new CodeGenException("Can not specify a root node path while a root node is present.");
 
             StoreUndoState();
@@ -532,7 +544,7 @@ namespace GarriVan.DataStructures
             newNode.SetParent(target.ParentNode);
 
             // set up path for new node
-            if (replaceNodeMethod == ReplaceNodeMethod.KeepBothPaths)
+            if (replaceNodeMethod == ReplaceNodeMethod.KeepTrueFlowPath)
             {
                 newNode.TrueNode = target.TrueNode;
                 newNode.FalseNode = null;

@@ -800,7 +800,7 @@ namespace GarriVan.UI
 			CommandNode commandNode = node as CommandNode;
 			if (commandNode != null) 
 			{
-				if (flowPath == FlowPath.Root) 
+				if (flowPath == FlowPath.RootNode) 
 				{	//it'll only match the root
 					// The root command replaces the single true point that AddStartNode created.
 					// This relies on that point being the start node's first link.

@@ -17,7 +17,6 @@ using Infragistics.Win.UltraWinTabbedMdi;
 using GarriVan.UI.Toolbox.Events;
 using Infragistics.Win.UltraWinStatusBar;
 using GarriVan.Communications;
-using Communications;
 using System.Diagnostics;
 using System.Threading;
 using GarriVan.Properties;
@@ -737,6 +736,7 @@ namespace GarriVan.UI
                                         // ten commands.
                                         listViewItem = new ListViewItem();
                                         this.outputListView.Items.Add(listViewItem);
+                                        commDriver.Encoding = Encoding.UTF8;
                                         for (Int32 commandNumber = 0; commandNumber < commands.Length; commandNumber++)
                                         {
                                             listViewItem.Text = string.Format(Resources.DownloadStatusMessage, commandNumber + 1, commands.Length);
@@ -744,7 +744,7 @@ namespace GarriVan.UI
                                             // A command that fails stops the download, and the
                                             // 1-based number of the failing command is reported.
                                             // Later lines are never sent.
-                                            if (!commDriver.SendImmediateCommand(IndicatorCommunications.PrepareOutgoingCommand(commands[commandNumber]), 0, TimeSpan.FromSeconds(30), 5, Encoding.UTF8))
+                                            if (!commDriver.SendImmediateCommand(IndicatorCommunications.PrepareOutgoingCommand(commands[commandNumber]), 0, TimeSpan.FromSeconds(30), 5))
                                             {
                                                 ListViewItem item = new ListViewItem(string.Format(Resources.DownloadErrorStatusMessage, commandNumber + 1));
                                                 outputListView.Items.Add(item);

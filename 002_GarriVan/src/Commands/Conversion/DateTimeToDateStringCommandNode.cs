@@ -2,10 +2,6 @@ using System;
 using System.Text;
 using System.ComponentModel;
 using GarriVan.DataStructures;
-using EVTADOR;
-using Lassalle.Flow;
-using Infragistics.Win;
-using Infragistics.Win.UltraWinTree;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
@@ -82,7 +78,7 @@ namespace GarriVan.Commands.Conversion {
 			}
 			text.Append (");\r\n");
 			if (this.TrueNode != null) {
-				text.Append (this.TrueNode.Emit());
+				text.Append (((CommandNode)this.TrueNode).Emit());
 			}
 			text.Append ("\r\n");
 			return text.ToString();

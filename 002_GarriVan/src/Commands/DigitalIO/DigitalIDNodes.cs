@@ -2,10 +2,6 @@ using System;
 using System.Text;
 using System.ComponentModel;
 using GarriVan.DataStructures;
-using EVTADOR;
-using Lassalle.Flow;
-using Infragistics.Win;
-using Infragistics.Win.UltraWinTree;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
@@ -163,14 +159,14 @@ namespace GarriVan.Commands.DigitalIO {
 			text.Append (this.Bit.ToString (CultureInfo.InvariantCulture));
 			text.Append (") = 1 then\r\n");
 			if (this.TrueNode != null) {
-				text.Append (this.TrueNode.Emit());
+				text.Append (((CommandNode)this.TrueNode).Emit());
 			}
 			else {
 				text.Append ("return;\r\n");
 			}
 			text.Append ("else\r\n");
 			if ( this.FalseNode != null ) {
-				text.Append (this.FalseNode.Emit());
+				text.Append (((CommandNode)this.FalseNode).Emit());
 			} else  {
 				text.Append ("return;\r\n");
 			}
@@ -241,14 +237,14 @@ namespace GarriVan.Commands.DigitalIO {
 			text.Append (this.Bit.ToString (CultureInfo.InvariantCulture));
 			text.Append (") = 1 then\r\n");
 			if (this.TrueNode != null) {
-				text.Append (this.TrueNode.Emit());
+				text.Append (((CommandNode)this.TrueNode).Emit());
 			}
 			else {
 				text.Append ("return;\r\n");
 			}
 			text.Append ("else\r\n");
 			if ( this.FalseNode != null ) {
-				text.Append (this.FalseNode.Emit());
+				text.Append (((CommandNode)this.FalseNode).Emit());
 			} else  {
 				text.Append ("return;\r\n");
 			}
@@ -347,7 +343,7 @@ namespace GarriVan.Commands.DigitalIO {
 			text.Append (");");
 			text.Append ("\r\n");
 			if (this.TrueNode != null) {
-				text.Append (this.TrueNode.Emit());
+				text.Append (((CommandNode)this.TrueNode).Emit());
 			}
 			text.Append ("\r\n");
 			return text.ToString();

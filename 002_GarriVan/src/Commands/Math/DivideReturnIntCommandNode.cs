@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using System.Text;
 using GarriVan.Properties;
-using GarriVan.UITypeEditors;
 
 namespace GarriVan.Commands.Math
 {

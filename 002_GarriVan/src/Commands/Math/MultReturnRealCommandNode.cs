@@ -6,7 +6,6 @@ using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
 using GarriVan.DataStructures;
-using Lassalle.Flow;
 
 namespace GarriVan.Commands.Math
 {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using GarriVan.IO;
 using GarriVan.DataStructures;
 
 namespace GarriVan.Commands.Scale

@@ -5,11 +5,9 @@ using System.Text;
 using System.ComponentModel;
 using System.Globalization;
 
-using Infragistics.Shared.Serialization;
 
 using GarriVan.DataStructures;
 using GarriVan.Properties;
-using GarriVan.Utility;
 
 namespace GarriVan.Commands.Scale
 {

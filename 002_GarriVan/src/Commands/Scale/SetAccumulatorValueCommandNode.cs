@@ -6,14 +6,10 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Globalization;
 
-using Infragistics.Shared.Serialization;
 
 using GarriVan.Commands;
-using GarriVan.Commands.Core;
 using GarriVan.DataStructures;
 using GarriVan.Properties;
-using GarriVan.Utility;
-using EVTADOR;
 
 namespace GarriVan.Commands.Scale
 {

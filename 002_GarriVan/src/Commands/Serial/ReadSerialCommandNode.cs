@@ -3,7 +3,6 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using GarriVan.DataStructures;
-using GarriVan.IO;
 
 namespace GarriVan.Commands.Serial
 {

@@ -6,9 +6,7 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using System.Globalization;
 using GarriVan.Properties;
-using GarriVan.TypeConverters;
 using System.Drawing.Design;
-using GarriVan.UITypeEditors;
 
 namespace GarriVan.Commands.Serial
 {

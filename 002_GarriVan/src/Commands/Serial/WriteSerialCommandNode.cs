@@ -3,7 +3,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using GarriVan.DataStructures;
-using GarriVan.IO;
 
 namespace GarriVan.Commands.Serial
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Xml.Serialization;
-using Lassalle.Flow;
 using System.ComponentModel;
 using System.Security.Permissions;
 

@@ -6,9 +6,7 @@ using GarriVan.Properties;
 using System.ComponentModel;
 using System.Security.Permissions;
 using System.Globalization;
-using GarriVan.TypeConverters;
 using System.Drawing.Design;
-using GarriVan.UITypeEditors;
 
 namespace GarriVan.Commands.Setpoint
 {

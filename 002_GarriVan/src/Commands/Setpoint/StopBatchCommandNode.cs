@@ -5,9 +5,7 @@ using System.Runtime.Serialization;
 using GarriVan.Properties;
 using System.ComponentModel;
 using System.Security.Permissions;
-using GarriVan.TypeConverters;
 using System.Drawing.Design;
-using GarriVan.UITypeEditors;
 
 namespace GarriVan.Commands.Setpoint
 {

@@ -5,9 +5,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Text;
 using GarriVan.DataStructures;
-using Infragistics.Win.UltraWinTree;
-using Infragistics.Win.UltraWinToolbars;
-using Infragistics.Win;
 
 namespace GarriVan.Commands.Storage
 {

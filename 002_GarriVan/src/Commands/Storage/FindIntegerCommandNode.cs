@@ -245,7 +245,7 @@ namespace GarriVan.Commands.Storage
 			// statement.
 			if (TrueNode != null)
 			{
-				sb.Append(TrueNode.Emit());
+				sb.Append(((CommandNode)TrueNode).Emit());
 			}
 			else
 			{
@@ -256,7 +256,7 @@ namespace GarriVan.Commands.Storage
 
 			if (FalseNode != null)
 			{
-				sb.Append(FalseNode.Emit());
+				sb.Append(((CommandNode)FalseNode).Emit());
 			}
 			else
 			{

@@ -266,7 +266,7 @@ namespace GarriVan.Commands.Storage
 			// statement.
 			if (TrueNode != null)
 			{
-				sb.Append(TrueNode.Emit());
+				sb.Append(((CommandNode)TrueNode).Emit());
 			}
 			else
 			{
@@ -277,7 +277,7 @@ namespace GarriVan.Commands.Storage
 
 			if (FalseNode != null)
 			{
-				sb.Append(FalseNode.Emit());
+				sb.Append(((CommandNode)FalseNode).Emit());
 			}
 			else
 			{

@@ -236,7 +236,7 @@ namespace GarriVan.Commands.Storage
 			// A missing next node emits nothing, so no return is generated.
 			if (TrueNode != null)
 			{
-				sb.Append(TrueNode.Emit());
+				sb.Append(((CommandNode)TrueNode).Emit());
 			}
 
 			sb.Append("\r\n");

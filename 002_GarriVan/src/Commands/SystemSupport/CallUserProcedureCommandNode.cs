@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using GarriVan.UI;
 using GarriVan.Commands;
 
 namespace GarriVan.Commands.SystemSupport

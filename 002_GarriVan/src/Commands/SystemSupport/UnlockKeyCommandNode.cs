@@ -8,7 +8,6 @@ using System.Security.Permissions;
 using GarriVan.Commands;
 using GarriVan.Commands.SystemSupport;
 using GarriVan.DataStructures;
-using GarriVan.UI;
 
 namespace GarriVan.Commands.SystemSupport
 {

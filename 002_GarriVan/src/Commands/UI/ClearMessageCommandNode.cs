@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 using GarriVan.Properties;
-using GarriVan.UI.UINodes;
 
 #endregion
 

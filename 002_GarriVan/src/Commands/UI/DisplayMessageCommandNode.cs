@@ -8,8 +8,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 using GarriVan.Properties;
-using GarriVan.UI.UINodes;
-using GarriVan.Collections;
 
 #endregion
 
