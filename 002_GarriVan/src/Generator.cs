@@ -244,8 +244,6 @@ namespace GarriVan
             string output = Properties.Resources.ProgramTemplate;
 
             System.Text.RegularExpressions.Regex regExProgramName = new System.Text.RegularExpressions.Regex(@"\$PROGRAM_NAME\$");
-            // The replacement text is a regex replacement pattern, so "$" sequences inside it are
-            // treated as substitution tokens.
             output = regExProgramName.Replace(output, Registry.Project.CleanedProjectName);
 
             ReportProgress(5);
@@ -303,13 +301,16 @@ namespace GarriVan
 
             System.Text.RegularExpressions.Regex regExUserProcedures = new System.Text.RegularExpressions.Regex(@"\$USER_PROCEDURES\$");
             // Emitted procedure and handler text is searched by the later steps too, so any
-            // placeholder text it contains, such as $PORT_ONE_TERM$, is also replaced.
-            output = regExUserProcedures.Replace(output, Registry.Project.EmitProcedures());
+            // placeholder text it contains, such as $PORT_ONE_TERM$, is also replaced. It goes in
+            // through an evaluator, so "$" sequences in user text stay as written.
+            string procedures = Registry.Project.EmitProcedures();
+            output = regExUserProcedures.Replace(output, match => procedures);
 
             ReportProgress(80);
 
             System.Text.RegularExpressions.Regex regExEventHandlers = new System.Text.RegularExpressions.Regex(@"\$EVENT_HANDLERS\$");
-            output = regExEventHandlers.Replace(output, Registry.Project.EmitEventHandlers());
+            string handlers = Registry.Project.EmitEventHandlers();
+            output = regExEventHandlers.Replace(output, match => handlers);
 
             ReportProgress(90);
 

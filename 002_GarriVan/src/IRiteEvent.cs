@@ -72,7 +72,7 @@ namespace GarriVan
                 Regex regExp = new Regex(@"^Cmd.*Handler$", RegexOptions.Singleline);
                 if (regExp.IsMatch(this.MethodName))
                 {
-                    sbCode.Append("s1 := EventString;");
+                    sbCode.Append("s1 := EventString;\r\n");
                 }
 
                 sbCode.Append(((Commands.CommandNode)m_commandTree.Root).Emit());

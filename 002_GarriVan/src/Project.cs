@@ -332,7 +332,7 @@ namespace GarriVan {
          foreach (IRiteMethod method in m_methods.Values)
          {
             if (method is IRiteProcedure && 
-                String.Compare(method.MethodName, "Startup", true) != 0)
+                String.Compare(method.MethodName, "Startup", false) != 0)
             {
                result.Append(method.Emit());
                result.Append(Environment.NewLine);

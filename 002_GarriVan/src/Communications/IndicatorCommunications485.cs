@@ -134,14 +134,15 @@ namespace GarriVan.Communications
 				if (startIndex > -1)
 				{
 					// detect CR after the ETX
-					if (incomingData.IndexOf("\u0003\r", startIndex) > -1)
+					int endIndex = incomingData.IndexOf("\u0003\r", startIndex);
+					if (endIndex > -1)
 					{
 						// A reply from another address yields an empty string.
 						if (char.Parse(incomingData.Substring(startIndex + 1, 1)) == m_address)
 						{
 							// Example: STX, address, "OK", ETX, CR is 6 characters. Substring(2,
 							// 2) gives "OK", which is returned as "OK\r".
-							response = incomingData.Substring(startIndex + 2, incomingData.Length - 4) + "\r";
+							response = incomingData.Substring(startIndex + 2, endIndex - startIndex - 2) + "\r";
 						}
 					}
 				}

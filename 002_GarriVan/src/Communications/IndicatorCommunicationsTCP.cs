@@ -396,7 +396,8 @@ namespace GarriVan.Communications
 				// When this property is called some time after 
 				// the last service operation is performed, the return 
 				// value is wrong unless we do the little test below.
-				if (m_socket == null)
+				// A socket that never connected is closed: Mono's zero-byte send would not fail.
+				if (m_socket == null || m_socket.Connected == false)
 				{
 					return false;
 				}
