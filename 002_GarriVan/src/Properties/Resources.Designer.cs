@@ -756,6 +756,9 @@ namespace GarriVan.Properties {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Copyright (C) GarriVan.
+        /// </summary>
         internal static string CopyrightStatement {
             get {
                 return ResourceManager.GetString("CopyrightStatement", resourceCulture);
@@ -2774,25 +2777,24 @@ namespace GarriVan.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to using Lighting.Events;
-        ///using Lighting.Storage;
-        ///using Lighting.Actions;
-        ///using Lighting.Actions.Boolean;
-        ///using Lighting.Actions.DateTime;
-        ///using Lighting.Actions.Integer;
-        ///using Lighting.Actions.Real;
-        ///using Lighting.Actions.String;
-        ///using Lighting.Actions.Setpoints;
-        ///using Lighting.Actions.Scales;
-        ///using Lighting.Actions.DigitalIO;
-        ///using Lighting.Actions.AnalogIO;
+        ///   Looks up a localized string similar to program $PROGRAM_NAME$;
         ///
-        ///namespace ProgramClass
-        ///{
-        ///    class @program
-        ///    {
-        ///    }
-        ///}.
+        ///-- $PROJECT_NAME$ $MAJOR$.$MINOR$.$BUILD$
+        ///
+        ///storedstrings : array [$NUMBER_OF_STRINGS$] of string;
+        ///storedintegers : array [$NUMBER_OF_INTEGERS$] of integer;
+        ///storedreals : array [$NUMBER_OF_REALS$] of real;
+        ///storeddates : array [$NUMBER_OF_DATES$] of datetime;
+        ///g_incDecInteger : integer;
+        ///g_incDecReal : real;
+        ///$USER_GLOBALS$
+        ///$USER_PROCEDURES$
+        ///$EVENT_HANDLERS$
+        ///begin
+        ///SetPortTerminator(1,$PORT_ONE_TERM$);
+        ///SetPortTerminator(2,$PORT_TWO_TERM$);
+        ///SetPortTerminator(3,$PORT_THREE_TERM$);
+        ///SetPortTe [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string ProgramTemplate {
             get {
