@@ -1,0 +1,46 @@
+using System;
+using GarriVan.Commands;
+using NUnit.Framework;
+
+namespace GarriVan.Tests
+{
+    /// <summary>
+    /// A command of each family, as the toolbox creates it, emits its statement.
+    /// </summary>
+    [TestFixture]
+    public class CommandEmitTests
+    {
+        [TestCase(typeof(Commands.Scale.GetScaleValueCommandNode), "if GetScaleValue(1,Primary,1,r1) = 1 then\r\nreturn;\r\nelse\r\nreturn;\r\nend if;")]
+        [TestCase(typeof(Commands.Serial.WriteSerialCommandNode), "writeln(1,\"Write Serial Output\");")]
+        [TestCase(typeof(Commands.Analog.SetAnalogOutCommandNode), "if SetAnalogOut(0) = SysOK then\r\n")]
+        [TestCase(typeof(Commands.Pulse.GetPulseCountCommandNode), "PulseCount(2,i1);")]
+        [TestCase(typeof(Commands.DigitalIO.SetDigitalOutputStateCommandNode), "SetDigitalOutputState(0,1,0);")]
+        [TestCase(typeof(Commands.Math.AddReturnIntCommandNode), "I1:=0+0;")]
+        [TestCase(typeof(Commands.Setpoint.SetValueCommandNode), "if SetSPValue(1,1) = SysOk then\r\n")]
+        [TestCase(typeof(Commands.Storage.WriteIntegerCommandNode), "WriteInteger(1,0);")]
+        [TestCase(typeof(Commands.Timers.SetDurationCommandNode), "SetTimer(1,100);")]
+        [TestCase(typeof(Commands.UI.DisplayMessageCommandNode), "DisplayStatus(\"Display Message\");")]
+        [TestCase(typeof(Commands.Comparison.NotEqualToCommandNode), "if(0<>0)then\r\n")]
+        [TestCase(typeof(Commands.Comparison.LessThanEqualToCommandNode), "if(0<=0)then\r\n")]
+        [TestCase(typeof(Commands.Conversion.IntegerToStringCommandNode), "s1 := IntegerToString(1,1);")]
+        [TestCase(typeof(Commands.SystemSupport.GetSystemTimeCommandNode), "d1 := SystemTime;")]
+        [TestCase(typeof(Commands.Print.PrintCommandNode), "Print(GrossFmt);")]
+        [TestCase(typeof(Commands.Strings.StrCatCommandNode), "s1:=\"\"+\"\";")]
+        public void CommandEmitsItsStatement(Type type, string statement)
+        {
+            CommandNode node = CommandNode.CreateCommandNode(type, null);
+
+            StringAssert.StartsWith(statement, node.Emit());
+        }
+
+        [Test]
+        public void DecisionEmitsBothBranches()
+        {
+            CommandNode node = new Commands.Comparison.LessThanEqualToCommandNode(null);
+            node.TrueNode = new Commands.Timers.StartCommandNode(node);
+            node.FalseNode = new Commands.Timers.ResetCommandNode(node);
+
+            Assert.AreEqual("if(0<=0)then\r\nStartTimer(1);\r\n\r\nelse\r\nResetTimer(1);\r\n\r\nend if;\r\n\r\n", node.Emit());
+        }
+    }
+}
