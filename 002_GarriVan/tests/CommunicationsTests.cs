@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using GarriVan.Communications;
+using NUnit.Framework;
+
+namespace GarriVan.Tests
+{
+    /// <summary>
+    /// The indicator protocol over TCP against a peer on 127.0.0.1 that answers OK, refuses BAD
+    /// with ?? and lets the first SLOW go unanswered.
+    /// </summary>
+    [TestFixture]
+    public class CommunicationsTests
+    {
+        private readonly List<string> m_received = new List<string>();
+
+        private void Answer(TcpListener listener)
+        {
+            using (TcpClient client = listener.AcceptTcpClient())
+            {
+                NetworkStream stream = client.GetStream();
+                StringBuilder line = new StringBuilder();
+                int b;
+                while ((b = stream.ReadByte()) != -1)
+                {
+                    if (b != '\r')
+                    {
+                        line.Append((char)b);
+                        continue;
+                    }
+                    string command = line.ToString();
+                    line.Length = 0;
+                    m_received.Add(command);
+                    if (command == "SLOW" && m_received.IndexOf("SLOW") == m_received.Count - 1)
+                        continue;
+                    byte[] reply = Encoding.ASCII.GetBytes(command == "BAD" ? "??\r\n" : "OK\r\n");
+                    stream.Write(reply, 0, reply.Length);
+                }
+            }
+        }
+
+        [Test]
+        public void CommandsAreAcceptedRefusedAndRetried()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Thread peer = new Thread(() => Answer(listener));
+            peer.Start();
+
+            using (IndicatorCommunicationsTCP indicator = new IndicatorCommunicationsTCP("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, null))
+            {
+                indicator.Open();
+                Assert.IsTrue(indicator.IsInSetupMode);
+                Assert.IsTrue(indicator.SendImmediateCommand("GOOD\r"));
+                Assert.IsFalse(indicator.SendImmediateCommand("BAD\r"));
+                Assert.IsTrue(indicator.SendImmediateCommand("SLOW\r", 0, TimeSpan.FromMilliseconds(300), 2));
+                indicator.Close();
+            }
+            peer.Join(5000);
+            listener.Stop();
+
+            Assert.AreEqual(new[] { "KNIX", "GOOD", "BAD", "SLOW", "SLOW" }, m_received);
+        }
+    }
+}
