@@ -11,7 +11,7 @@ namespace GarriVan.Tests
 {
     /// <summary>
     /// The indicator protocol over TCP against a peer on 127.0.0.1 that answers OK, refuses BAD
-    /// with ?? and lets the first SLOW go unanswered.
+    /// with ??, lets the first SLOW go unanswered and only echoes MUTE.
     /// </summary>
     [TestFixture]
     public class CommunicationsTests
@@ -37,7 +37,7 @@ namespace GarriVan.Tests
                     m_received.Add(command);
                     if (command == "SLOW" && m_received.IndexOf("SLOW") == m_received.Count - 1)
                         continue;
-                    byte[] reply = Encoding.ASCII.GetBytes(command == "BAD" ? "??\r\n" : "OK\r\n");
+                    byte[] reply = Encoding.ASCII.GetBytes(command == "BAD" ? "??\r\n" : command == "MUTE" ? "MUTE\r" : "OK\r\n");
                     stream.Write(reply, 0, reply.Length);
                 }
             }
@@ -58,12 +58,13 @@ namespace GarriVan.Tests
                 Assert.IsTrue(indicator.SendImmediateCommand("GOOD\r"));
                 Assert.IsFalse(indicator.SendImmediateCommand("BAD\r"));
                 Assert.IsTrue(indicator.SendImmediateCommand("SLOW\r", 0, TimeSpan.FromMilliseconds(300), 2));
+                Assert.IsFalse(indicator.SendImmediateCommand("MUTE\r", 0, TimeSpan.FromMilliseconds(300), 1));
                 indicator.Close();
             }
             peer.Join(5000);
             listener.Stop();
 
-            Assert.AreEqual(new[] { "KNIX", "GOOD", "BAD", "SLOW", "SLOW" }, m_received);
+            Assert.AreEqual(new[] { "KNIX", "GOOD", "BAD", "SLOW", "SLOW", "MUTE", "MUTE" }, m_received);
         }
     }
 }

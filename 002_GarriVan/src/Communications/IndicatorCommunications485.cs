@@ -71,7 +71,7 @@ namespace GarriVan.Communications
 			do
 			{
 				// Every pass is logged whatever its status. The loop repeats only while nothing
-				// but echo has been received.
+				// but echo has been received, until a pass times out.
 				receiveProcessor.Receive(inputBuffer, outputCommand);
 				string incomingData = inputBuffer.ToString();
                 WriteCommLog(incomingData, false);
@@ -94,7 +94,7 @@ namespace GarriVan.Communications
 					break;
 				}
 			}
-			while (receivedData.Length == 0 && someEcho == true);
+			while (receivedData.Length == 0 && someEcho == true && receiveProcessor.ReceiveProcessStatus != ReceiveProcessStatus.TimeoutElapsed);
 
 			// Strip framing and control characters from incoming response.
 			return Unwrap(receivedData);

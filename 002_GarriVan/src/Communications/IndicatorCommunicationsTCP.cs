@@ -119,7 +119,7 @@ namespace GarriVan.Communications
 			do
 			{
 				// Each pass adds to the same buffer and is logged whatever its status. Only a
-				// reply that is all echo causes another pass.
+				// reply that is all echo causes another pass, until a pass times out.
 				receiveProcessor.Receive(inputBuffer, outputCommand);
 				string incomingData = inputBuffer.ToString();
                 WriteCommLog(incomingData, false);
@@ -141,7 +141,7 @@ namespace GarriVan.Communications
 					break;
 				}
 			}
-			while (receivedData.Length == 0 && someEcho == true);
+			while (receivedData.Length == 0 && someEcho == true && receiveProcessor.ReceiveProcessStatus != ReceiveProcessStatus.TimeoutElapsed);
 
 			return receivedData;
 		}
