@@ -5,7 +5,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Globalization;
 
-
 using GarriVan.DataStructures;
 using GarriVan.Properties;
 

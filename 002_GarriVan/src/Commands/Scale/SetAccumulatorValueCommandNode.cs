@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Globalization;
 
-
 using GarriVan.Commands;
 using GarriVan.DataStructures;
 using GarriVan.Properties;
