@@ -119,7 +119,7 @@ namespace GarriVan.Communications
 			do
 			{
 				// Each pass adds to the same buffer and is logged whatever its status. Only a
-				// reply that is all echo causes another pass.
+				// reply that is all echo causes another pass, until a pass times out.
 				receiveProcessor.Receive(inputBuffer, outputCommand);
 				string incomingData = inputBuffer.ToString();
                 WriteCommLog(incomingData, false);
@@ -141,7 +141,7 @@ namespace GarriVan.Communications
 					break;
 				}
 			}
-			while (receivedData.Length == 0 && someEcho == true);
+			while (receivedData.Length == 0 && someEcho == true && receiveProcessor.ReceiveProcessStatus != ReceiveProcessStatus.TimeoutElapsed);
 
 			return receivedData;
 		}
@@ -396,7 +396,8 @@ namespace GarriVan.Communications
 				// When this property is called some time after 
 				// the last service operation is performed, the return 
 				// value is wrong unless we do the little test below.
-				if (m_socket == null)
+				// A socket that never connected is closed: Mono's zero-byte send would not fail.
+				if (m_socket == null || m_socket.Connected == false)
 				{
 					return false;
 				}
