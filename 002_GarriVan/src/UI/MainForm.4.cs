@@ -269,9 +269,11 @@ namespace GarriVan.UI
 
         private void Save()
         {
+            // A new project has no file yet, so Save As asks for one and writes it.
             if (Registry.Project.IsNew)
             {
                 this.SaveAs();
+                return;
             }
 
             try
@@ -538,7 +540,7 @@ namespace GarriVan.UI
         {
             using (AboutForm frm = new AboutForm())
             {
-                frm.Title = string.Format(Resources.AboutDialogTitle, Application.ProductName);
+                frm.Title = string.Format(Resources.AboutDialogTitle, Application.ProductName, Application.ProductVersion);
                 frm.ApplicationName = Application.ProductName;
                 frm.ApplicationVersion = Application.ProductVersion;
                 frm.SecondaryInfo = "";

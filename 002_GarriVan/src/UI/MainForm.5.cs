@@ -378,10 +378,9 @@ namespace GarriVan.UI
         case "recent2":
         case "recent3":
           // The caption holds a prefix, then a space, then the path. Only the first space splits
-          // it, so a path that contains spaces stays whole. A caption without a space makes
-          // IndexOf return -1, and Substring then throws.
+          // it, so a path that contains spaces stays whole.
           string text = e.Tool.SharedProps.Caption.Trim();
-          string filename = text.Substring(text.IndexOf(" ", 0));
+          string filename = text.Substring(text.IndexOf(" ", 0) + 1);
           OpenProject(filename);
           break;
 
@@ -401,6 +400,16 @@ namespace GarriVan.UI
           break;
 
         case "Search for Updates":
+          // The updater program, built beside this one, checks for an update and installs it.
+          try
+          {
+            Process.Start(Path.Combine(Application.StartupPath, "GarriVanUpdaterElevated.exe"));
+          }
+          catch (Exception ex)
+          {
+            App.TraceSource.TraceEvent(TraceEventType.Critical, 1, ex.ToString());
+            MessageBox.Show(this, Resources.UpdateErrorMessage, Resources.UpdateErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+          }
           break;
 
         case "About":

@@ -31,7 +31,7 @@ namespace GarriVan.UI
 		private ThemedButton neitherPathButton;
 		private ThemedButton falsePathButton;
 		private ThemedButton truePathButton;
-		private System.Windows.Forms.Label label1;
+		protected System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Button bothPathsButton;
 
 		/// <summary>
