@@ -690,7 +690,7 @@ namespace GarriVan.UI
                     }
 
                     this.Compile();
-                    this.SendCodeToIndicator();
+                    return;
                 }
 
                 try
