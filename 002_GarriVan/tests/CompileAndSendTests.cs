@@ -17,8 +17,9 @@ namespace GarriVan.Tests
     /// messages, CompileComplete) with the compiler stand-in, and its .cod sent as Send To
     /// Indicator does it to the indicator stand-in, over TCP and over a socat pty pair.
     /// CompilerHelper looks for compilers/ in Application.StartupPath, which under the test runner
-    /// is the runner's folder: a link there points at bin/compilers. Mono's SerialPort opens a pty
-    /// only with LD_PRELOAD=bin/libptymodem.so in the test process.
+    /// is the runner's agent folder: test.sh runs a copy of the runner in bin/ with compilers/
+    /// linked beside its agent. Mono's SerialPort opens a pty only with
+    /// LD_PRELOAD=bin/libptymodem.so in the test process, which test.sh sets.
     /// </summary>
     [TestFixture]
     public class CompileAndSendTests
@@ -27,14 +28,6 @@ namespace GarriVan.Tests
         private readonly List<Process> m_processes = new List<Process>();
         private string m_folder;
         private Project m_project;
-
-        [OneTimeSetUp]
-        public void LinkCompilers()
-        {
-            string compilers = Path.Combine(Application.StartupPath, "compilers");
-            if (!Directory.Exists(compilers))
-                Start("ln", string.Format("-sfn \"{0}\" \"{1}\"", Path.Combine(m_bin, "compilers"), compilers)).WaitForExit();
-        }
 
         [SetUp]
         public void SetUp()
