@@ -80,7 +80,6 @@ namespace Infragistics.Win.UltraWinDock
 		public DockableWindow()
 		{
 			m_pane = new DockableControlPane(this);
-			Padding = new Padding(0, CAPTION_HEIGHT, 0, 0);
 			SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
 		}
 
@@ -102,6 +101,14 @@ namespace Infragistics.Win.UltraWinDock
 			get { return Controls.Count > 0 ? Controls[0] : null; }
 		}
 
+		/// <summary>
+		/// The room under the caption, which the control fills.
+		/// </summary>
+		public override Rectangle DisplayRectangle
+		{
+			get { return new Rectangle(0, CAPTION_HEIGHT, Width, Math.Max(0, Height - CAPTION_HEIGHT)); }
+		}
+
 		private Rectangle CloseBox
 		{
 			get { return new Rectangle(Width - CAPTION_HEIGHT, 1, CAPTION_HEIGHT - 3, CAPTION_HEIGHT - 3); }
@@ -110,7 +117,16 @@ namespace Infragistics.Win.UltraWinDock
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
 			base.OnControlAdded(e);
-			e.Control.Dock = DockStyle.Fill;
+			Control content = e.Control;
+			content.Dock = DockStyle.Fill;
+			// Mono's multiline TextBox shrinks itself when its window is made; it is filled again.
+			content.SizeChanged += delegate
+			{
+				if (content.Size != DisplayRectangle.Size)
+				{
+					PerformLayout();
+				}
+			};
 		}
 
 		protected override void OnTextChanged(EventArgs e)
@@ -195,19 +211,18 @@ namespace Infragistics.Win.UltraWinDock
 			get { return Dock == DockStyle.Left || Dock == DockStyle.Right; }
 		}
 
-		protected override void OnDockChanged(EventArgs e)
-		{
-			base.OnDockChanged(e);
-			Padding = new Padding(Dock == DockStyle.Right ? GRIP : 0, Dock == DockStyle.Bottom ? GRIP : 0,
-				Dock == DockStyle.Left ? GRIP : 0, Dock == DockStyle.Top ? GRIP : 0);
-		}
-
-		private Rectangle Inner
+		/// <summary>
+		/// The room inside the grip on the inner edge.
+		/// </summary>
+		public override Rectangle DisplayRectangle
 		{
 			get
 			{
-				Rectangle r = ClientRectangle;
-				return new Rectangle(r.Left + Padding.Left, r.Top + Padding.Top, r.Width - Padding.Horizontal, r.Height - Padding.Vertical);
+				int left = Dock == DockStyle.Right ? GRIP : 0;
+				int top = Dock == DockStyle.Bottom ? GRIP : 0;
+				int width = Width - (IsSide ? GRIP : 0);
+				int height = Height - (IsSide ? 0 : GRIP);
+				return new Rectangle(left, top, Math.Max(0, width), Math.Max(0, height));
 			}
 		}
 
@@ -232,7 +247,7 @@ namespace Infragistics.Win.UltraWinDock
 					shown.Add(window);
 				}
 			}
-			Rectangle area = Inner;
+			Rectangle area = DisplayRectangle;
 			for (int i = 0; i < shown.Count; i++)
 			{
 				if (IsSide)
@@ -250,7 +265,7 @@ namespace Infragistics.Win.UltraWinDock
 
 		private bool OnGrip(Point point)
 		{
-			return !Inner.Contains(point) && ClientRectangle.Contains(point);
+			return !DisplayRectangle.Contains(point) && ClientRectangle.Contains(point);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)

@@ -137,10 +137,16 @@ namespace Infragistics.Win.Printing
 	}
 
 	/// <summary>
-	/// The WinForms print preview dialog; Style is kept only.
+	/// The WinForms print preview dialog, opened where SetDesktopBounds puts it; Style is kept
+	/// only.
 	/// </summary>
 	public class UltraPrintPreviewDialog : PrintPreviewDialog
 	{
+		public UltraPrintPreviewDialog()
+		{
+			StartPosition = FormStartPosition.Manual;
+		}
+
 		public ToolbarStyle Style { get; set; }
 	}
 }

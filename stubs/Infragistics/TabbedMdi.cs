@@ -200,7 +200,8 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		}
 
 		/// <summary>
-		/// The MDI container form (IsMdiContainer true) whose children become tabs.
+		/// The MDI container form whose children become tabs. When the form is not yet a container
+		/// (IsMdiContainer set later), the tabs start at its Load.
 		/// </summary>
 		public Form MdiParent
 		{
@@ -208,24 +209,46 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 			set
 			{
 				m_mdiParent = value;
-				foreach (Control control in value.Controls)
+				if (!Attach())
 				{
-					if (control is MdiClient)
-					{
-						m_mdiClient = (MdiClient)control;
-					}
+					value.Load += delegate { Attach(); };
 				}
-				m_tabStrip = new ToolStrip();
-				m_tabStrip.GripStyle = ToolStripGripStyle.Hidden;
-				m_tabStrip.Dock = DockStyle.Top;
-				m_tabStrip.Visible = false;
-				value.Controls.Add(m_tabStrip);
-				// Docked just before the MDI area, so it sits inside any other docked control.
-				value.Controls.SetChildIndex(m_tabStrip, value.Controls.GetChildIndex(m_mdiClient) + 1);
-				m_mdiClient.ControlAdded += delegate(object sender, ControlEventArgs e) { AddTab(e.Control as Form); };
-				m_mdiClient.Resize += delegate { LayoutGroups(); };
-				value.MdiChildActivate += delegate { UpdateTabStrip(); };
 			}
+		}
+
+		private bool Attach()
+		{
+			if (m_mdiClient != null)
+			{
+				return true;
+			}
+			foreach (Control control in m_mdiParent.Controls)
+			{
+				if (control is MdiClient)
+				{
+					m_mdiClient = (MdiClient)control;
+				}
+			}
+			if (m_mdiClient == null)
+			{
+				return false;
+			}
+			m_tabStrip = new ToolStrip();
+			m_tabStrip.GripStyle = ToolStripGripStyle.Hidden;
+			m_tabStrip.Dock = DockStyle.Top;
+			m_tabStrip.Visible = false;
+			m_mdiParent.Controls.Add(m_tabStrip);
+			// Mono docks the MDI area last; the strip at index 0 is docked just before it, inside
+			// every other docked control.
+			m_mdiParent.Controls.SetChildIndex(m_tabStrip, 0);
+			m_mdiClient.ControlAdded += delegate(object sender, ControlEventArgs e) { AddTab(e.Control as Form); };
+			m_mdiClient.Resize += delegate { LayoutGroups(); };
+			m_mdiParent.MdiChildActivate += delegate { UpdateTabStrip(); };
+			foreach (Form child in m_mdiParent.MdiChildren)
+			{
+				AddTab(child);
+			}
+			return true;
 		}
 
 		private MdiTab TabOf(Form form)
@@ -350,6 +373,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 					Form form = tab.Form;
 					ToolStripButton button = new ToolStripButton(form.Text, null, delegate { form.Activate(); });
 					button.Checked = form == active;
+					button.AutoToolTip = false;
 					m_tabStrip.Items.Add(button);
 				}
 			}
