@@ -83,7 +83,7 @@ namespace Infragistics.Win.UltraWinDock
 			SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
 		}
 
-		public DockableControlPane Pane
+		internal DockableControlPane Pane
 		{
 			get { return m_pane; }
 		}
@@ -194,9 +194,9 @@ namespace Infragistics.Win.UltraWinDock
 	}
 
 	/// <summary>
-	/// A strip docked at one side of the form (set Dock) holding DockableWindows: stacked top to
-	/// bottom when docked left or right, side by side when docked top or bottom. Its inner edge can
-	/// be dragged to resize it.
+	/// A strip docked at one side of the form (set Dock) holding DockableWindows only: stacked top
+	/// to bottom when docked left or right, side by side when docked top or bottom. Its inner edge
+	/// can be dragged to resize it.
 	/// </summary>
 	public class WindowDockingArea : Control
 	{

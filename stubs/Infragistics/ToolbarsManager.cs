@@ -136,8 +136,9 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 
 	/// <summary>
-	/// A tool bar (or, with IsMainMenuBar, the menu bar) in the dock area of its DockedPosition,
-	/// placed by DockedRow and DockedColumn. Tool bars are never floated.
+	/// A tool bar (or, with IsMainMenuBar, the menu bar) in the top dock area, placed by DockedRow
+	/// and DockedColumn. Tool bars are never floated; the user can hide them from the tool bars'
+	/// right-click menu.
 	/// </summary>
 	public class UltraToolbar
 	{
@@ -156,11 +157,10 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Text { get; set; }
 		public int DockedColumn { get; set; }
 		public int DockedRow { get; set; }
-		public DockedPosition DockedPosition { get; set; }
 		public Point FloatingLocation { get; set; }
 		public Size FloatingSize { get; set; }
 		public bool IsMainMenuBar { get; set; }
-		public bool Visible { get; set; }
+		internal bool Visible { get; set; }
 
 		public ToolsCollection Tools
 		{
@@ -214,8 +214,8 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 
 	/// <summary>
-	/// Shows the tool bars docked at one side of the manager's container: one ToolStrip per row
-	/// (a MenuStrip for the menu bar), sized to fit them.
+	/// One side of the manager's container. The top area shows the tool bars, one ToolStrip per
+	/// row (a MenuStrip for the menu bar), and is sized to fit them; the other areas stay empty.
 	/// </summary>
 	public class UltraToolbarsDockArea : Control
 	{
@@ -248,11 +248,6 @@ namespace Infragistics.Win.UltraWinToolbars
 			}
 		}
 
-		private bool IsHorizontal
-		{
-			get { return m_position == DockedPosition.Top || m_position == DockedPosition.Bottom; }
-		}
-
 		internal void Rebuild()
 		{
 			SuspendLayout();
@@ -262,11 +257,17 @@ namespace Infragistics.Win.UltraWinToolbars
 				strip.Dispose();
 			}
 			Controls.Clear();
+			if (m_position != DockedPosition.Top)
+			{
+				Size = Size.Empty;
+				ResumeLayout(true);
+				return;
+			}
 
 			SortedDictionary<int, List<UltraToolbar>> rows = new SortedDictionary<int, List<UltraToolbar>>();
 			foreach (UltraToolbar toolbar in m_manager.Toolbars)
 			{
-				if (toolbar.Visible && toolbar.DockedPosition == m_position)
+				if (toolbar.Visible)
 				{
 					if (!rows.ContainsKey(toolbar.DockedRow))
 					{
@@ -275,18 +276,14 @@ namespace Infragistics.Win.UltraWinToolbars
 					rows[toolbar.DockedRow].Add(toolbar);
 				}
 			}
-			int size = 0;
+			int height = 0;
 			List<ToolStrip> strips = new List<ToolStrip>();
 			foreach (List<UltraToolbar> row in rows.Values)
 			{
 				row.Sort(delegate(UltraToolbar a, UltraToolbar b) { return a.DockedColumn.CompareTo(b.DockedColumn); });
 				ToolStrip strip = row[0].IsMainMenuBar ? new MenuStrip() : new ToolStrip();
 				strip.GripStyle = ToolStripGripStyle.Hidden;
-				strip.Dock = Dock;
-				if (!IsHorizontal)
-				{
-					strip.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
-				}
+				strip.Dock = DockStyle.Top;
 				foreach (UltraToolbar toolbar in row)
 				{
 					if (strip.Items.Count > 0)
@@ -297,20 +294,12 @@ namespace Infragistics.Win.UltraWinToolbars
 				}
 				strip.ContextMenuStrip = m_manager.CreateToolbarListMenu();
 				strips.Add(strip);
-				Size preferred = strip.GetPreferredSize(Size.Empty);
-				size += IsHorizontal ? preferred.Height : preferred.Width;
+				height += strip.GetPreferredSize(Size.Empty).Height;
 			}
 			// The control added last is docked first, so the first row goes in last to be outermost.
 			strips.Reverse();
 			Controls.AddRange(strips.ToArray());
-			if (IsHorizontal)
-			{
-				Height = size;
-			}
-			else
-			{
-				Width = size;
-			}
+			Height = height;
 			ResumeLayout(true);
 		}
 	}
@@ -531,7 +520,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		#region Layout
 
 		/// <summary>
-		/// Writes each tool bar's key, visibility and place.
+		/// Writes each tool bar's key, whether it is shown, and its row and column.
 		/// </summary>
 		public void SaveAsBinary(Stream stream, bool saveUserCustomizations)
 		{
@@ -541,7 +530,6 @@ namespace Infragistics.Win.UltraWinToolbars
 			{
 				writer.Write(toolbar.Key);
 				writer.Write(toolbar.Visible);
-				writer.Write((int)toolbar.DockedPosition);
 				writer.Write(toolbar.DockedRow);
 				writer.Write(toolbar.DockedColumn);
 			}
@@ -567,13 +555,11 @@ namespace Infragistics.Win.UltraWinToolbars
 			{
 				UltraToolbar toolbar = m_toolbars.Find(reader.ReadString());
 				bool visible = reader.ReadBoolean();
-				DockedPosition position = (DockedPosition)reader.ReadInt32();
 				int row = reader.ReadInt32();
 				int column = reader.ReadInt32();
 				if (toolbar != null)
 				{
 					toolbar.Visible = visible;
-					toolbar.DockedPosition = position;
 					toolbar.DockedRow = row;
 					toolbar.DockedColumn = column;
 				}

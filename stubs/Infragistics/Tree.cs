@@ -156,7 +156,7 @@ namespace Infragistics.Win.UltraWinTree
 	/// and bold.
 	/// </summary>
 	[Serializable]
-	public class UltraTreeNode : System.Windows.Forms.TreeNode
+	public class UltraTreeNode : System.Windows.Forms.TreeNode, ISerializable
 	{
 		[NonSerialized]
 		private Override m_override;
@@ -182,6 +182,7 @@ namespace Infragistics.Win.UltraWinTree
 			: base(info, context)
 		{
 			Initialize();
+			Name = info.GetString("Key");
 		}
 
 		private void Initialize()
@@ -191,16 +192,18 @@ namespace Infragistics.Win.UltraWinTree
 		}
 
 		/// <summary>
-		/// Writes the node; derived nodes add their own values and call this.
+		/// Writes the node's text (as the TreeNode does) and key; derived nodes add their own
+		/// values and call this.
 		/// </summary>
 		protected virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			base.Serialize(info, context);
+			info.AddValue("Key", Name);
 		}
 
-		protected override void Serialize(SerializationInfo si, StreamingContext context)
+		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			GetObjectData(si, context);
+			GetObjectData(info, context);
 		}
 
 		public Override Override
