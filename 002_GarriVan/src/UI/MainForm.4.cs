@@ -14,7 +14,6 @@ using System.Security.Principal;
 using System.Security.Permissions;
 using GarriVan.UI.Toolbox;
 using Infragistics.Win.UltraWinTabbedMdi;
-using GarriVan.UI.Toolbox.Events;
 using Infragistics.Win.UltraWinStatusBar;
 using GarriVan.Communications;
 using System.Diagnostics;

@@ -259,7 +259,7 @@ namespace GarriVan.UI
           Print();
           break;
 
-        case "RecentProjectsMenu":
+        case "Recent Projects":
           break;
 
         case "Exit":

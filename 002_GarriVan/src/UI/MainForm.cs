@@ -11,14 +11,6 @@ using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinTabbedMdi;
 using Infragistics.Win.UltraWinToolbars;
 using Lassalle.Flow;
-using GarriVan.global;
-using GarriVan.help;
-using GarriVan.layer;
-using GarriVan.symbol;
-using GarriVan.plugin.events;
-using GarriVan.UI.compiler;
-using GarriVan.UI.goto_dialog;
-using GarriVan.UI.ObjectInfo;
 
 namespace GarriVan.UI
 {
