@@ -263,10 +263,8 @@ namespace GarriVan.UI
           break;
 
         case "Exit":
-          if (IsProjectOkToClose)
-          {
-            Close();
-          }
+          // MainForm_Closing asks about unsaved changes.
+          Close();
           break;
 
         case "ViewMenu":

@@ -210,8 +210,8 @@ namespace GarriVan.UI
             this._MainForm_Toolbars_Dock_Area_Bottom.ToolbarsManager = this.ultraToolbarsManager1;
             // 
             // ultraDockManager1: the left area holds the toolbox; the right area the project
-            // explorer, event explorer, properties and comments; the bottom area the task list and
-            // the output. The other areas hold no pane.
+            // explorer, event explorer and properties; the bottom area the task list, the output
+            // and the comments. The other areas hold no pane.
             // 
             this.ultraDockManager1.HostControl = this;
             this.ultraDockManager1.PaneDeactivate += new Infragistics.Win.UltraWinDock.ControlPaneEventHandler(this.ultraDockManager1_PaneDeactivate);
@@ -226,12 +226,12 @@ namespace GarriVan.UI
             this.windowDockingArea2.Controls.Add(this.dockableWindow2);
             this.windowDockingArea2.Controls.Add(this.dockableWindow3);
             this.windowDockingArea2.Controls.Add(this.dockableWindow4);
-            this.windowDockingArea2.Controls.Add(this.dockableWindow5);
             this.windowDockingArea2.Dock = System.Windows.Forms.DockStyle.Right;
             this.windowDockingArea2.Name = "windowDockingArea2";
             this.windowDockingArea2.Size = new System.Drawing.Size(250, 600);
             this.windowDockingArea3.Controls.Add(this.dockableWindow6);
             this.windowDockingArea3.Controls.Add(this.dockableWindow7);
+            this.windowDockingArea3.Controls.Add(this.dockableWindow5);
             this.windowDockingArea3.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.windowDockingArea3.Name = "windowDockingArea3";
             this.windowDockingArea3.Size = new System.Drawing.Size(800, 150);
@@ -277,11 +277,11 @@ namespace GarriVan.UI
             // taskListView: image 0 marks a task, image 1 the selected one
             // 
             this.descriptionHeader.Text = "Description";
-            this.descriptionHeader.Width = 300;
+            this.descriptionHeader.Width = 200;
             this.dueDateHeader.Text = "Due Date";
-            this.dueDateHeader.Width = 100;
+            this.dueDateHeader.Width = 80;
             this.completedHeader.Text = "Completed";
-            this.completedHeader.Width = 80;
+            this.completedHeader.Width = 70;
             this.taskListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
                 this.descriptionHeader,
                 this.dueDateHeader,
