@@ -259,14 +259,12 @@ namespace GarriVan.UI
           Print();
           break;
 
-        case "RecentProjectsMenu":
+        case "Recent Projects":
           break;
 
         case "Exit":
-          if (IsProjectOkToClose)
-          {
-            Close();
-          }
+          // MainForm_Closing asks about unsaved changes.
+          Close();
           break;
 
         case "ViewMenu":
