@@ -15,6 +15,8 @@ namespace GarriVan.UI
 	{
 		private System.Windows.Forms.TreeView builtInItems;
 		private EVTADOR.Windows.Forms.ThemedButton okButton;
+		// Mono's TreeView forgets its selection when the dialog closes, so the choice is kept here.
+		private TreeNode m_chosenNode;
 
 		#region Windows Designer generated code
 
@@ -81,7 +83,7 @@ namespace GarriVan.UI
 		{
 			get
 			{
-				return builtInItems.SelectedNode.Text;
+				return m_chosenNode.Text;
 			}
 		}
 
@@ -92,7 +94,7 @@ namespace GarriVan.UI
 		{
 			get
 			{
-				return (IRiteMethod.MethodType)builtInItems.SelectedNode.Tag;
+				return (IRiteMethod.MethodType)m_chosenNode.Tag;
 			}
 		}
 
@@ -141,6 +143,7 @@ namespace GarriVan.UI
 		{
 			if (okButton.Enabled)
 			{
+				m_chosenNode = builtInItems.SelectedNode;
 				DialogResult = DialogResult.OK;
 			}
 		}

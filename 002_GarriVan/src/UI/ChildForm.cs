@@ -1549,9 +1549,10 @@ namespace GarriVan.UI
 					m_propertyGrid.SelectedObject = selectedCommand;
 					m_nodeComments.DataBindings.Clear();
 					// The comment box is two-way bound to the command's Comments, so edits go
-					// straight into the tree. The binding must be cleared before the command is
-					// dropped or the form closes.
-					m_nodeComments.DataBindings.Add("Text", selectedCommand, "Comments");
+					// straight into the tree, at each keystroke: under Mono the box is not
+					// validated before a click on the chart rebinds it. The binding must be
+					// cleared before the command is dropped or the form closes.
+					m_nodeComments.DataBindings.Add("Text", selectedCommand, "Comments", false, DataSourceUpdateMode.OnPropertyChanged);
 				}
 			}
 			else 
