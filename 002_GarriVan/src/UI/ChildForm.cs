@@ -994,9 +994,9 @@ namespace GarriVan.UI
 					// KeyState 0 means no mouse button or modifier is held at drop time, so a
 					// plain drop replaces the node; 8 is the Ctrl bit, so Ctrl+drop inserts
 					// instead. Any other combination does nothing.
-					if (e.KeyState == 0) 
+					if (DragKeyState(e) == 0) 
 						CreateAndReplaceCommandNode(tbItem.CommandNodeType, targetUINode);
-					else if (e.KeyState == 8) 
+					else if (DragKeyState(e) == 8) 
 						CreateAndInsertCommandNode(tbItem.CommandNodeType, targetUINode);
 				}
 				else if (item is Link) 
@@ -1008,6 +1008,18 @@ namespace GarriVan.UI
 						CreateAndInsertCommandNode(tbItem.CommandNodeType, (UINode)dstNode);
 				}
 			}
+		}
+		#endregion
+		#region DragKeyState
+		/// <summary>
+		/// The drag's KeyState: 1 for the left button, 8 for Ctrl. Mono's X11 drag always reports 0,
+		/// so there the mouse buttons and modifier keys are read instead.
+		/// </summary>
+		private static int DragKeyState(System.Windows.Forms.DragEventArgs e)
+		{
+			if (e.KeyState != 0)
+				return e.KeyState;
+			return ((Control.MouseButtons & MouseButtons.Left) != 0 ? 1 : 0) | ((Control.ModifierKeys & System.Windows.Forms.Keys.Control) != 0 ? 8 : 0);
 		}
 		#endregion
 		#region DragOver
@@ -1033,14 +1045,14 @@ namespace GarriVan.UI
 					// KeyState 1 is the left mouse button alone, which shows a Replace preview. 1
 					// + 8 adds the Ctrl bit and shows an Insert preview. These values must match
 					// the 0 and 8 checked on drop, where the button is already released.
-					if (e.KeyState == 1) 
+					if (DragKeyState(e) == 1) 
 					{
 						e.Effect = DragDropEffects.Move;
 						m_currentDragDropOperation = DragDropOperationType.Replace;
 						SetNodeColorsBasedOnDragOperation((Node)item);
 						return;
 					}
-					else if (e.KeyState == 1 + 8) 
+					else if (DragKeyState(e) == 1 + 8) 
 					{
 						e.Effect = DragDropEffects.Copy;
 						m_currentDragDropOperation = DragDropOperationType.Insert;
