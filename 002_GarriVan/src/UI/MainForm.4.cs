@@ -675,8 +675,9 @@ namespace GarriVan.UI
             {
                 // The compiled download file is expected beside the project file, named after the
                 // cleaned project name with a .cod extension. If the long path is not found, the
-                // short (8.3) form of the same path is tried.
-                string binaryFilename = Path.Combine(Path.GetDirectoryName(Registry.Project.Filename), Registry.Project.CleanedProjectName + ".cod");
+                // short (8.3) form of the same path is tried. A new project has no file and so no
+                // download file yet.
+                string binaryFilename = Registry.Project.IsNew ? "" : Path.Combine(Path.GetDirectoryName(Registry.Project.Filename), Registry.Project.CleanedProjectName + ".cod");
                 if (!File.Exists(binaryFilename))
                 {
                     binaryFilename = FileHelper.ToShortPathName(binaryFilename);
