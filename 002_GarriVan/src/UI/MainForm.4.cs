@@ -658,7 +658,11 @@ namespace GarriVan.UI
 
         private void compiler_CompileProgressChanged(object sender, CompileProgressChangedEventArgs e)
         {
-            this.outputListView.Items.Add(e.Message);
+            // The compiler's errors come as one message, one error a line; each line gets a row.
+            foreach (string line in e.Message.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                this.outputListView.Items.Add(line);
+            }
         }
 
         private void SendCodeToIndicator()
