@@ -60,14 +60,29 @@ namespace GarriVan.Stubs
 				Stream input = new FileStream(device, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				Stream output = new FileStream(device, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
 				string address = Option(options, "--address", null);
-				new Thread(() => ServeSerial(input, output, address == null ? -1 : int.Parse(address, CultureInfo.InvariantCulture))) { IsBackground = true }.Start();
+				new Thread(() => Serve(() => ServeSerial(input, output, address == null ? -1 : int.Parse(address, CultureInfo.InvariantCulture)))) { IsBackground = true }.Start();
 				Console.WriteLine("serial on {0}", device);
 			}
 
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();
-				new Thread(() => ServeLines(client.GetStream(), client.GetStream(), client)) { IsBackground = true }.Start();
+				new Thread(() => Serve(() => ServeLines(client.GetStream(), client.GetStream(), client))) { IsBackground = true }.Start();
+			}
+		}
+
+		/// <summary>
+		/// Serves one line or connection until the other end lets go of it.
+		/// </summary>
+		private static void Serve(Action serve)
+		{
+			try
+			{
+				serve();
+			}
+			catch (IOException)
+			{
+				// The pty's other end closed (socat ended) or the connection was reset.
 			}
 		}
 
