@@ -943,7 +943,7 @@ namespace GarriVan.UI
 		#region Form Closing
 		private void ChildForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			m_nodeComments.DataBindings.Clear();
+			UnbindNodeComments();
 			m_nodeComments.Text = "";
             // The form unsubscribes from the static Idle event so the closed form is not kept
             // alive or updated. The settings subscription from the constructor is not removed
@@ -1220,7 +1220,7 @@ namespace GarriVan.UI
 					RefreshTree();
 
 					m_propertyGrid.SelectedObject = null;
-					m_nodeComments.DataBindings.Clear();
+					UnbindNodeComments();
 					m_nodeComments.Text = "";
 				}
 				else 
@@ -1243,7 +1243,7 @@ namespace GarriVan.UI
 				m_iRiteMethod.DeleteCommandNode(selectedUINode.CommandNodeKey, DeleteNodeMethod.DeleteBothPaths);
 
 				m_propertyGrid.SelectedObject = null;
-				m_nodeComments.DataBindings.Clear();
+				UnbindNodeComments();
 				m_nodeComments.Text = "";
 
 				RefreshTree();
@@ -1549,6 +1549,18 @@ namespace GarriVan.UI
 				this.Text += "*";
 		}
 		#endregion
+		#region UnbindNodeComments
+		/// <summary>
+		/// Unbinds the comment box from its command. Mono keeps a removed binding listening to the
+		/// box, so it is first told never to write back.
+		/// </summary>
+		private void UnbindNodeComments()
+		{
+			foreach (System.Windows.Forms.Binding binding in m_nodeComments.DataBindings)
+				binding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
+			m_nodeComments.DataBindings.Clear();
+		}
+		#endregion
 		#region DisplayNodeProtperties
 		private void DisplayNodeProperties()
 		{
@@ -1559,7 +1571,7 @@ namespace GarriVan.UI
 				{
 					CommandNode selectedCommand = m_iRiteMethod.Search(m_selectedUINode.CommandNodeKey);
 					m_propertyGrid.SelectedObject = selectedCommand;
-					m_nodeComments.DataBindings.Clear();
+					UnbindNodeComments();
 					// The comment box is two-way bound to the command's Comments, so edits go
 					// straight into the tree, at each keystroke: under Mono the box is not
 					// validated before a click on the chart rebinds it. The binding must be
@@ -1571,7 +1583,7 @@ namespace GarriVan.UI
 			{
 				m_selectedUINode = null;
 				m_propertyGrid.SelectedObject = null;
-				m_nodeComments.DataBindings.Clear();
+				UnbindNodeComments();
 				m_nodeComments.Text = "";
 			}
 			flowChart.Invalidate();
