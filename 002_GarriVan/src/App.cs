@@ -269,7 +269,12 @@ namespace GarriVan
 
             // show the main form, which is not yet loaded.  when it is done, the splash form
             // will be closed and disposed of. then, run the app.
-            Application.Run(new MainForm());
+            MainForm mainForm = new MainForm();
+            if (Settings.Default.SplashTime > 0)
+            {
+                mainForm.Load += delegate { SplashScreenController.Hide(); };
+            }
+            Application.Run(mainForm);
 
             // This runs only after the main form's message loop ends.
             Cleanup();

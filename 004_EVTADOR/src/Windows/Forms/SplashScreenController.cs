@@ -20,12 +20,14 @@ namespace EVTADOR.Windows.Forms
 		// Display the form as a modal dialog box.    
 		private static void ShowForm()  
 		{
-			// ShowDialog runs on the splash thread, which owns the form's message loop.
+			// ShowDialog runs on the splash thread, which owns the form's message loop. Hide clears
+			// the field while ShowDialog runs, so the form is kept here.
+			SplashForm splashForm = m_splashForm;
 			if(!m_splashForm.InvokeRequired)
 			{
 				m_splashForm.MaximumDisplayTime = m_maxDisplayTime;
 				m_splashForm.ShowDialog();
-				m_splashForm.Refresh();
+				splashForm.Refresh();
 				for(int i=0; i<12; i++)
 					Application.DoEvents(); // To allow the splash screen to paint itself
 			}
