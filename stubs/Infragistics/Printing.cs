@@ -138,15 +138,34 @@ namespace Infragistics.Win.Printing
 
 	/// <summary>
 	/// The WinForms print preview dialog, opened where SetDesktopBounds puts it; Style is kept
-	/// only.
+	/// only. The document gets its print controller back when the dialog closes: Mono's preview
+	/// leaves its own in it, so a later Print would print nothing and a later preview in another
+	/// dialog would show no pages.
 	/// </summary>
 	public class UltraPrintPreviewDialog : PrintPreviewDialog
 	{
+		private PrintController m_printController;
+
 		public UltraPrintPreviewDialog()
 		{
 			StartPosition = FormStartPosition.Manual;
 		}
 
 		public ToolbarStyle Style { get; set; }
+
+		protected override void OnLoad(EventArgs e)
+		{
+			m_printController = Document == null ? null : Document.PrintController;
+			base.OnLoad(e);
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (Document != null && m_printController != null)
+			{
+				Document.PrintController = m_printController;
+			}
+			base.OnFormClosed(e);
+		}
 	}
 }

@@ -193,8 +193,9 @@ namespace Lassalle.PrnFlow
 			// We save the initial value of the margin in order to use it when the user Cancel
 			// the Print Setup Dialog
 			Margins initialMarginSettings = pageSetupDialog.PageSettings.Margins;
-			// We check if Metric Unit must be used
-			if (IsMetric())
+			// We check if Metric Unit must be used (Mono's dialog converts the margins to millimeters
+			// itself, so they are converted here only on Windows)
+			if (IsMetric() && Type.GetType("Mono.Runtime") == null)
 			{	
 				// We convert the Metric Units in Inches Units because the PageSetupDialog use inches unit
 				pageSetupDialog.PageSettings.Margins  = PrinterUnitConvert.Convert(
@@ -297,9 +298,9 @@ namespace Lassalle.PrnFlow
 			{
 				Graphics grfx = ppea.Graphics;
 				RectangleF rectDest;
-				// A negative clip origin means the graphics already map to the physical page, so
-				// MarginBounds can be used as given.
-				if (grfx.VisibleClipBounds.X < 0)	// Fit to printable Area
+				// A negative clip origin, or no clip at all as Mono gives for a printer, means the
+				// graphics already map to the physical page, so MarginBounds can be used as given.
+				if (grfx.VisibleClipBounds.X < 0 || grfx.VisibleClipBounds.IsEmpty)	// Fit to printable Area
 				{
 					rectDest = ppea.MarginBounds;
 				}
@@ -359,7 +360,7 @@ namespace Lassalle.PrnFlow
 					Graphics grfx = ppea.Graphics;
 					// Gets the size of the print document and ajusts it according to the size of the printing area
 					RectangleF rectDest;
-					if (grfx.VisibleClipBounds.X < 0)	// Fit to printable Area
+					if (grfx.VisibleClipBounds.X < 0 || grfx.VisibleClipBounds.IsEmpty)	// Fit to printable Area
 					{
 						rectDest = ppea.MarginBounds;
 					}
@@ -386,8 +387,13 @@ namespace Lassalle.PrnFlow
 					rectSource.Width = rectSource.Width * metaHorzDpi100 / 100;
 					rectSource.Height = rectSource.Height * metaVertDpi100 / 100;
 
-					// Prints Image
-					grfx.DrawImage(metafile, rectDest, rectSource, GraphicsUnit.Pixel);
+					// Prints Image: the whole metafile, offset and scaled, clipped to the page (Mono
+					// cannot draw a part of a metafile)
+					float scaleX = rectDest.Width / rectSource.Width, scaleY = rectDest.Height / rectSource.Height;
+					GraphicsState state = grfx.Save();
+					grfx.SetClip(rectDest);
+					grfx.DrawImage(metafile, rectDest.X - rectSource.X * scaleX, rectDest.Y - rectSource.Y * scaleY, metafile.Width * scaleX, metafile.Height * scaleY);
+					grfx.Restore(state);
 
 					// Draw the page border
 					Rectangle rectPageBorder = Rectangle.Round(rectDest);
