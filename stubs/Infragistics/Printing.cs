@@ -4,6 +4,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
@@ -76,6 +77,13 @@ namespace Infragistics.Win.Printing
 
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
+			// Mono's printer graphics (they have no clip) place text in points: in points scaled to
+			// hundredths of an inch the body and footer land within the margins.
+			if (e.Graphics.VisibleClipBounds.IsEmpty)
+			{
+				e.Graphics.PageUnit = GraphicsUnit.Point;
+				e.Graphics.Transform = new Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+			}
 			base.OnPrintPage(e);
 			PagePrintingEventArgs printing = new PagePrintingEventArgs();
 			OnPagePrinting(printing);

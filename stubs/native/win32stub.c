@@ -194,6 +194,10 @@ extern int GdipGetPageUnit(void *graphics, int *unit);
 extern int GdipGetPageScale(void *graphics, float *scale);
 extern int GdipGetDpiX(void *graphics, float *dpi);
 extern int GdipGetDpiY(void *graphics, float *dpi);
+extern int GdipCreateMatrix(void **matrix);
+extern int GdipGetWorldTransform(void *graphics, void *matrix);
+extern int GdipGetMatrixElements(void *matrix, float *elements);
+extern int GdipDeleteMatrix(void *matrix);
 extern int GdipGetGenericFontFamilySansSerif(void **family);
 extern int GdipCreateFont(void *family, float emSize, int style, int unit, void **font);
 extern int GdipCreateStringFormat(int flags, int language, void **format);
@@ -235,23 +239,31 @@ static uint16_t *control_text(void *hwnd, int *length)
 	return copy;
 }
 
-/* Twips to the graphics' page units (GDI+ Unit: World, Display, Pixel, Point, Inch, Document,
-   Millimeter; Display is 1/100 inch as on a printer page). */
+/* Twips to the graphics' world units: page units (GDI+ Unit: World, Display, Pixel, Point, Inch,
+   Document, Millimeter; Display is 1/100 inch as on a printer page) less the world transform's
+   scale. */
 static RectF twips_to_page(void *graphics, const RECT *rc)
 {
 	static const float perInch[] = { 0, 100, 0, 72, 1, 300, 25.4f };
 	int unit = 2;
-	float scale = 1, dpiX = 96, dpiY = 96, fx, fy;
+	float scale = 1, dpiX = 96, dpiY = 96, fx, fy, m[6] = { 1, 0, 0, 1, 0, 0 };
+	void *matrix = NULL;
 	RectF r;
 
 	GdipGetPageUnit(graphics, &unit);
 	GdipGetPageScale(graphics, &scale);
 	GdipGetDpiX(graphics, &dpiX);
 	GdipGetDpiY(graphics, &dpiY);
+	if (GdipCreateMatrix(&matrix) == 0)
+	{
+		GdipGetWorldTransform(graphics, matrix);
+		GdipGetMatrixElements(matrix, m);
+		GdipDeleteMatrix(matrix);
+	}
 	fx = (unit > 0 && unit < 7 && perInch[unit] > 0) ? perInch[unit] : dpiX;
 	fy = (unit > 0 && unit < 7 && perInch[unit] > 0) ? perInch[unit] : dpiY;
-	fx /= 1440.0f * scale;
-	fy /= 1440.0f * scale;
+	fx /= 1440.0f * scale * m[0];
+	fy /= 1440.0f * scale * m[3];
 	r.x = rc->left * fx;
 	r.y = rc->top * fy;
 	r.width = (rc->right - rc->left) * fx;
@@ -268,8 +280,8 @@ static void draw_band(const RECT *rc)
 
 	if (band_graphics == NULL)
 		return;
-	r = twips_to_page(band_graphics, rc);
 	GdipReleaseDC(band_graphics, hdc);
+	r = twips_to_page(band_graphics, rc);
 	GdipDrawString(band_graphics, band_text, band_length, font, &r, format, brush);
 	GdipGetDC(band_graphics, &hdc);
 }
@@ -318,8 +330,8 @@ EXPORT intptr_t SendMessage(void *hwnd, int msg, intptr_t wParam, void *lParam)
 	free(text);
 
 	hdc = band_graphics;
-	r = twips_to_page(band_graphics, &fr->rc);
 	GdipReleaseDC(band_graphics, hdc);
+	r = twips_to_page(band_graphics, &fr->rc);
 	GdipMeasureString(band_graphics, band_text, band_length, font, &r, format, &box, &fitted, &lines);
 	GdipGetDC(band_graphics, &hdc);
 	band_length = fitted;

@@ -294,6 +294,13 @@ namespace Lassalle.PrnFlow
 		/// <param name="ppea">Event arguments.</param>
 		private void OnPrintPage(Object obj, PrintPageEventArgs ppea)
 		{
+			// Mono's printer graphics (they have no clip) place text and metafiles in points; in
+			// points scaled to hundredths of an inch everything lands where it does on Windows
+			if (ppea.Graphics.VisibleClipBounds.IsEmpty)
+			{
+				ppea.Graphics.PageUnit = GraphicsUnit.Point;
+				ppea.Graphics.Transform = new Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+			}
 			if (fitToPage)
 			{
 				Graphics grfx = ppea.Graphics;
