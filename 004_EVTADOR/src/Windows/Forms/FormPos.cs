@@ -69,6 +69,15 @@ namespace EVTADOR.Windows.Forms
 				return false;
 			}
 			form.Bounds = bounds;
+			// Again once the form has loaded: loading scales a form to its font, and the stored size
+			// is scaled already, so a dialog grew each time it opened.
+			form.Load += delegate
+			{
+				if (form.WindowState == FormWindowState.Normal)
+				{
+					form.Bounds = bounds;
+				}
+			};
 			if (Boolean.Parse(node.GetAttribute("maximized")))
 			{
 				form.WindowState = FormWindowState.Maximized;
