@@ -401,6 +401,18 @@ namespace GarriVan.UI
 					break;
 				}
 			}
+			WriteFormatChange();
+		}
+
+		/// <summary>
+		/// Writes a change of format to the project: Mono raises no TextChanged for it.
+		/// </summary>
+		private void WriteFormatChange()
+		{
+			if (notes.Rtf != m_project.ProjectNotes)
+			{
+				notes_TextChanged(notes, EventArgs.Empty);
+			}
 		}
 
 		private void ultraToolbarsManager1_ToolValueChanged(object sender, ToolEventArgs e)
@@ -435,6 +447,7 @@ namespace GarriVan.UI
 					break;
 				}
 			}
+			WriteFormatChange();
 		}
 
 
