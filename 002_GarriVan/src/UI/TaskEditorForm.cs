@@ -189,7 +189,12 @@ namespace GarriVan.UI
 		private void LoadData()
 		{
 			taskDescription.Text = Task.Description;
-			taskDueDate.Value = Task.DueDate;
+			// A task with no due date (DateTime.MinValue, before the picker's first date) keeps the
+			// default of today.
+			if (Task.DueDate != DateTime.MinValue)
+			{
+				taskDueDate.Value = Task.DueDate;
+			}
 			// Formatted with the same culture that Validate and Save parse with, so the text
 			// round-trips.
 			percentCompleted.Text = Task.Completed.ToString(CultureInfo.InstalledUICulture);
