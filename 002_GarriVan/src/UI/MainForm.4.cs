@@ -658,7 +658,11 @@ namespace GarriVan.UI
 
         private void compiler_CompileProgressChanged(object sender, CompileProgressChangedEventArgs e)
         {
-            this.outputListView.Items.Add(e.Message);
+            // The compiler's errors come as one message, one error a line; each line gets a row.
+            foreach (string line in e.Message.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                this.outputListView.Items.Add(line);
+            }
         }
 
         private void SendCodeToIndicator()
@@ -675,8 +679,9 @@ namespace GarriVan.UI
             {
                 // The compiled download file is expected beside the project file, named after the
                 // cleaned project name with a .cod extension. If the long path is not found, the
-                // short (8.3) form of the same path is tried.
-                string binaryFilename = Path.Combine(Path.GetDirectoryName(Registry.Project.Filename), Registry.Project.CleanedProjectName + ".cod");
+                // short (8.3) form of the same path is tried. A new project has no file and so no
+                // download file yet.
+                string binaryFilename = Registry.Project.IsNew ? "" : Path.Combine(Path.GetDirectoryName(Registry.Project.Filename), Registry.Project.CleanedProjectName + ".cod");
                 if (!File.Exists(binaryFilename))
                 {
                     binaryFilename = FileHelper.ToShortPathName(binaryFilename);
