@@ -469,6 +469,9 @@ namespace Lassalle.PrnFlow
 					// covers the whole diagram again.
 					pagesCount = GetPageCount(printDoc, metafile);
 				}
+				// A page before the range is not printed blank: the next page goes on this sheet
+				if (pageNumber <= startPageNumber && ppea.HasMorePages)
+					OnPrintPage(obj, ppea);
 			}
 		}
 		
