@@ -4,6 +4,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
@@ -76,6 +77,13 @@ namespace Infragistics.Win.Printing
 
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
+			// Mono's printer graphics (they have no clip) place text in points: in points scaled to
+			// hundredths of an inch the body and footer land within the margins.
+			if (e.Graphics.VisibleClipBounds.IsEmpty)
+			{
+				e.Graphics.PageUnit = GraphicsUnit.Point;
+				e.Graphics.Transform = new Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+			}
 			base.OnPrintPage(e);
 			PagePrintingEventArgs printing = new PagePrintingEventArgs();
 			OnPagePrinting(printing);
@@ -138,15 +146,34 @@ namespace Infragistics.Win.Printing
 
 	/// <summary>
 	/// The WinForms print preview dialog, opened where SetDesktopBounds puts it; Style is kept
-	/// only.
+	/// only. The document gets its print controller back when the dialog closes: Mono's preview
+	/// leaves its own in it, so a later Print would print nothing and a later preview in another
+	/// dialog would show no pages.
 	/// </summary>
 	public class UltraPrintPreviewDialog : PrintPreviewDialog
 	{
+		private PrintController m_printController;
+
 		public UltraPrintPreviewDialog()
 		{
 			StartPosition = FormStartPosition.Manual;
 		}
 
 		public ToolbarStyle Style { get; set; }
+
+		protected override void OnLoad(EventArgs e)
+		{
+			m_printController = Document == null ? null : Document.PrintController;
+			base.OnLoad(e);
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (Document != null && m_printController != null)
+			{
+				Document.PrintController = m_printController;
+			}
+			base.OnFormClosed(e);
+		}
 	}
 }
