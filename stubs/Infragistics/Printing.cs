@@ -157,6 +157,22 @@ namespace Infragistics.Win.Printing
 		public UltraPrintPreviewDialog()
 		{
 			StartPosition = FormStartPosition.Manual;
+			// The tool bar's print button (tag 0) prints the document; Mono's only writes a line.
+			foreach (Control control in Controls)
+			{
+				ToolBar toolBar = control as ToolBar;
+				if (toolBar != null)
+				{
+					toolBar.ButtonClick += delegate(object sender, ToolBarButtonClickEventArgs e)
+					{
+						if (0.Equals(e.Button.Tag))
+						{
+							Document.PrintController = m_printController;
+							Document.Print();
+						}
+					};
+				}
+			}
 		}
 
 		public ToolbarStyle Style { get; set; }
