@@ -40,6 +40,13 @@ namespace GarriVan.Tests
 		[TearDown]
 		public void TearDown()
 		{
+			// Mono closes no MDI child when the IDE closes, so each chart is closed first: a chart
+			// left open would stay on Application.Idle for the tests that follow.
+			foreach (ChildForm chart in m_ide.Form.MdiChildren.OfType<ChildForm>())
+				chart.Close();
+			// Under Mono, reading a clipboard whose owner window is gone waits each time; the
+			// charts of later tests read it at every idle.
+			Clipboard.Clear();
 			m_ide.Dispose();
 		}
 
@@ -432,8 +439,9 @@ namespace GarriVan.Tests
 		{
 			AddFlow chart = Chart();
 			Size size = new Size(Math.Min(chart.ClientSize.Width, chart.AutoScrollMinSize.Width), Math.Min(chart.ClientSize.Height, chart.AutoScrollMinSize.Height));
-			for (int y = 0; y < size.Height; y += 3)
-				for (int x = 0; x < size.Width; x += 3)
+			// A grid of 5 finds every link too: a link takes clicks up to 4 away.
+			for (int y = 0; y < size.Height; y += 5)
+				for (int x = 0; x < size.Width; x += 5)
 				{
 					Item item = chart.GetItemAt(chart.PointToAddFlow(new Point(x, y)));
 					if (item != null && match(item))
