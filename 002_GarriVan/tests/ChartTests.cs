@@ -40,10 +40,6 @@ namespace GarriVan.Tests
 		[TearDown]
 		public void TearDown()
 		{
-			// Mono closes no MDI child when the IDE closes, so each chart is closed first: a chart
-			// left open would stay on Application.Idle for the tests that follow.
-			foreach (ChildForm chart in m_ide.Form.MdiChildren.OfType<ChildForm>())
-				chart.Close();
 			// Under Mono, reading a clipboard whose owner window is gone waits each time; the
 			// charts of later tests read it at every idle.
 			Clipboard.Clear();
