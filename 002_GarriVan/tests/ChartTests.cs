@@ -145,6 +145,18 @@ namespace GarriVan.Tests
 			Assert.AreEqual(5, Chart().Nodes.Count);
 		}
 
+		[Test]
+		public void DragWithTheMouseOntoABlockReplacesItAndWithCtrlInserts()
+		{
+			Open("Startup");
+			Drop(ToolboxItem("Increment"), i => i is ConnectionPoint, 0);
+
+			Drag("Add Integer", Named("Increment"), "");
+			Assert.AreEqual("Add Integer", Shape(Method("Startup").Root));
+			Drag("Decrement", Named("Add Integer"), "keydown ctrl");
+			Assert.AreEqual("Decrement(Add Integer)", Shape(Method("Startup").Root));
+		}
+
 		#endregion
 
 		#region Property grid and comments
@@ -486,12 +498,13 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// Scrolls the toolbox to the item and double-clicks it.
+		/// Scrolls the toolbox to the item; returns a point of its row.
 		/// </summary>
-		private void DoubleClickToolbox(string key)
+		private Point ToolboxRow(string key)
 		{
 			UltraExplorerBar toolbox = Toolbox();
 			UltraExplorerBarItem wanted = toolbox.GetItemByKey(key);
+			// The stand-in's own hit test tells which item a point of the bar shows.
 			MethodInfo hitTest = typeof(UltraExplorerBar).GetMethod("HitTest", BindingFlags.NonPublic | BindingFlags.Instance);
 			for (int top = 0; top < toolbox.AutoScrollMinSize.Height; top += toolbox.ClientSize.Height / 2)
 			{
@@ -501,14 +514,39 @@ namespace GarriVan.Tests
 					object[] args = { new Point(40, y), null, null };
 					hitTest.Invoke(toolbox, args);
 					if (args[2] == wanted)
-					{
-						Raise(toolbox, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 40, y, 0));
-						m_ide.Pump();
-						return;
-					}
+						return new Point(40, y);
 				}
 			}
 			Assert.Fail("No toolbox item " + key);
+			return Point.Empty;
+		}
+
+		private void DoubleClickToolbox(string key)
+		{
+			Point p = ToolboxRow(key);
+			Raise(Toolbox(), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+			m_ide.Pump();
+		}
+
+		/// <summary>
+		/// Drags the toolbox item onto the chart item with the X server's mouse (xdotool), holding
+		/// a key when asked, so that Mono's own drag and drop runs.
+		/// </summary>
+		private void Drag(string key, Func<Item, bool> target, string keyDown)
+		{
+			if (!System.IO.File.Exists("/usr/bin/xdotool"))
+				Assert.Ignore("xdotool is not installed.");
+			Point from = Toolbox().PointToScreen(ToolboxRow(key));
+			Point to = Chart().PointToScreen(At(target));
+			string script = string.Format("mousemove {0} {1} mousedown 1 sleep 0.2 mousemove {2} {3} {4} sleep 0.2 mousemove {5} {6} sleep 0.3 mousemove {7} {6} sleep 0.3 mouseup 1 sleep 0.3 {8}",
+				from.X, from.Y, from.X + 20, from.Y + 10, keyDown, to.X, to.Y, to.X + 1, keyDown.Replace("keydown", "keyup"));
+			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
+			{
+				// The drag runs its own loop, which a pump's quit would end too early.
+				while (!xdotool.HasExited)
+					Application.DoEvents();
+			}
+			m_ide.Pump(300);
 		}
 
 		/// <summary>
