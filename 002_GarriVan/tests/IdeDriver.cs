@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using GarriVan.UI;
 using Infragistics.Win.UltraWinToolbars;
@@ -42,20 +44,25 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// Runs the message loop for a while, so that paints, layouts and Idle handlers run. The loop
-		/// belongs to the IDE's form: Mono posts the quit of a loop without a main form to the
-		/// first thread that used Windows Forms, which may be another test's.
+		/// Mono raises Application.Idle only from a message loop, not from DoEvents; its Application
+		/// has a RaiseIdle that the reference assemblies do not show.
+		/// </summary>
+		private static readonly MethodInfo RaiseIdle = typeof(Application).GetMethod("RaiseIdle", BindingFlags.Static | BindingFlags.Public);
+
+		/// <summary>
+		/// Handles the waiting messages and raises Idle for a while, so that paints, layouts,
+		/// timers and Idle handlers run.
 		/// </summary>
 		public void Pump(int milliseconds = 100)
 		{
-			ApplicationContext context = new ApplicationContext(Form);
-			using (Timer timer = new Timer { Interval = milliseconds })
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+			do
 			{
-				timer.Tick += delegate { timer.Stop(); context.ExitThread(); };
-				timer.Start();
-				Application.Run(context);
+				Application.DoEvents();
+				RaiseIdle.Invoke(null, new object[] { EventArgs.Empty });
+				Thread.Sleep(10);
 			}
-			context.MainForm = null;
+			while (DateTime.Now < end);
 		}
 
 		/// <summary>
@@ -65,16 +72,47 @@ namespace GarriVan.Tests
 		/// </summary>
 		public void Click(string key, params Action<Form>[] answers)
 		{
-			ToolStripItem item = null;
-			foreach (Control control in Controls(Form))
-			{
-				ToolStrip strip = control as ToolStrip;
-				if (strip != null && item == null) item = FindItem(strip.Items, key);
-			}
+			Click(Form, key, answers);
+		}
+
+		/// <summary>
+		/// Clicks a tool of the tool bars that belong to the form or user control (a chart window,
+		/// a pane).
+		/// </summary>
+		public void Click(Control owner, string key, params Action<Form>[] answers)
+		{
+			ToolStripItem item = Item(owner, key);
 			Assert.IsNotNull(item, "No item for tool " + key);
 			Assert.IsTrue(item.Enabled && item.Available, "Tool " + key + " cannot be clicked");
+			// The menus opened to find the item give the focus back once they have closed.
+			Pump();
 			Run(item.PerformClick, answers);
 			Pump();
+		}
+
+		/// <summary>
+		/// The first menu or tool bar item of the IDE's own tool bars that shows the tool with the
+		/// key, or null.
+		/// </summary>
+		public ToolStripItem Item(string key)
+		{
+			return Item(Form, key);
+		}
+
+		/// <summary>
+		/// The first item with the key on the tool bars of the form or user control.
+		/// </summary>
+		public static ToolStripItem Item(Control owner, string key)
+		{
+			foreach (Control control in Controls(owner))
+			{
+				ToolStrip strip = control as ToolStrip;
+				Control container = control.Parent;
+				while (!(container is Form || container is UserControl)) container = container.Parent;
+				ToolStripItem item = strip != null && container == owner ? FindItem(strip.Items, key) : null;
+				if (item != null) return item;
+			}
+			return null;
 		}
 
 		private static ToolStripItem FindItem(ToolStripItemCollection items, string key)
@@ -102,7 +140,7 @@ namespace GarriVan.Tests
 			Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
 			List<Form> seen = new List<Form>();
 			List<string> unexpected = new List<string>();
-			using (Timer timer = new Timer { Interval = 100 })
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
 			{
 				timer.Tick += delegate
 				{
@@ -174,6 +212,16 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
+		/// Calls a control's protected On... method (OnMouseDown, OnLinkClicked, ...), as the
+		/// user's input does.
+		/// </summary>
+		public static void Raise(Control control, string method, EventArgs e)
+		{
+			control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { e.GetType() }, null)
+				.Invoke(control, new object[] { e });
+		}
+
+		/// <summary>
 		/// The control with the name under the root.
 		/// </summary>
 		public static T Find<T>(Control root, string name) where T : Control
@@ -212,7 +260,7 @@ namespace GarriVan.Tests
 		/// </summary>
 		public void Dispose()
 		{
-			using (Timer timer = new Timer { Interval = 100 })
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
 			{
 				timer.Tick += delegate
 				{
@@ -222,7 +270,7 @@ namespace GarriVan.Tests
 					}
 				};
 				timer.Start();
-				Form.Close();
+				if (!Form.IsDisposed) Form.Close();
 			}
 			if (Registry.Project != null) Registry.UnregisterProject();
 			Form.Dispose();

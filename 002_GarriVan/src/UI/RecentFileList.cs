@@ -26,8 +26,7 @@ namespace GarriVan.UI
 		// Settings file names
 		private const string DEFAULT_CONFIG_FILE = "mrulist.dat";
 		/// <summary>
-		/// Only the copy written by SaveList is capped. The in-memory list keeps every entry added
-		/// this session, and GetFileList returns them all.
+		/// The list keeps at most this many entries, in memory and in the file.
 		/// </summary>
 		private const int NUMBER_OF_FILES_IN_LIST = 4;
 
@@ -204,6 +203,10 @@ namespace GarriVan.UI
 			RemoveFilename(fileToInsert);
 
 			m_fileList.Insert(0, fileToInsert);
+			if (m_fileList.Count > NUMBER_OF_FILES_IN_LIST)
+			{
+				m_fileList.RemoveAt(NUMBER_OF_FILES_IN_LIST);
+			}
 
 			SaveList();
 
