@@ -30,7 +30,7 @@ namespace GarriVan.Tests
 		/// </summary>
 		private string SavedProject(string name)
 		{
-			string file = Path.Combine(Path.Combine(IdeDriver.Home, Path.GetRandomFileName()), name + ".flow");
+			string file = Path.Combine(Path.Combine(IdeDriver.Home, Path.GetRandomFileName()), name + ".prj");
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			m_ide.Click("NewProject");
 			Registry.Project.ProjectName = name;
@@ -45,13 +45,23 @@ namespace GarriVan.Tests
 			return project.ProjectName;
 		}
 
+		/// <summary>
+		/// A new project takes the place of the open one, its tasks included.
+		/// </summary>
 		[Test]
-		public void NewProjectOpensAnEmptyProject()
+		public void NewProjectReplacesTheOpenProject()
 		{
-			m_ide.Click("NewProject");
+			string file = SavedProject("Scale");
+			Registry.Project.Tasks.Add(new Task { Description = "Calibrate" });
+			m_ide.Click("Save");
+			m_ide.Click("OpenProject", IdeDriver.AnswerFile(file));
+			ListView tasks = IdeDriver.Find<ListView>(m_ide.Form, "taskListView");
+			Assert.AreEqual(1, tasks.Items.Count);
 
+			m_ide.Click("NewProject");
 			Assert.IsTrue(Registry.Project.IsNew);
 			StringAssert.StartsWith("New Project - ", m_ide.Form.Text);
+			Assert.AreEqual(0, tasks.Items.Count);
 		}
 
 		[Test]
@@ -91,7 +101,7 @@ namespace GarriVan.Tests
 		[Test]
 		public void SaveOfANewProjectAsksForItsFile()
 		{
-			string file = Path.Combine(IdeDriver.Home, Path.GetRandomFileName() + ".flow");
+			string file = Path.Combine(IdeDriver.Home, Path.GetRandomFileName() + ".prj");
 			m_ide.Click("NewProject");
 			m_ide.Click("Save", IdeDriver.Answer(DialogResult.Cancel));
 			Assert.IsTrue(Registry.Project.IsNew);

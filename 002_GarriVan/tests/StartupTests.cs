@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using EVTADOR.Windows.Forms;
+using GarriVan.Properties;
 using GarriVan.UI;
 using NUnit.Framework;
 
@@ -42,7 +43,7 @@ namespace GarriVan.Tests
 		{
 			using (IdeDriver ide = new IdeDriver())
 			{
-				string file = Path.Combine(IdeDriver.Home, Path.GetRandomFileName() + ".flow");
+				string file = Path.Combine(IdeDriver.Home, Path.GetRandomFileName() + ".prj");
 				ide.Click("NewProject");
 				ide.Click("SaveAs", IdeDriver.AnswerFile(file));
 				ide.Click("NewProject");
@@ -54,6 +55,33 @@ namespace GarriVan.Tests
 				IdeDriver.Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
 
 				Assert.AreEqual(file, Registry.Project.Filename);
+			}
+		}
+
+		/// <summary>
+		/// With Reopen the last project set, the IDE starts with the project last saved from the
+		/// file dialog, which names it with the filter's extension.
+		/// </summary>
+		[Test]
+		public void StartReopensTheLastProject()
+		{
+			string file = Path.Combine(IdeDriver.Home, Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
+			Settings.Default.ReopenLastProject = true;
+			try
+			{
+				using (IdeDriver ide = new IdeDriver())
+				{
+					ide.Click("NewProject");
+					ide.Click("SaveAs", IdeDriver.AnswerFile(file));
+				}
+				using (IdeDriver ide = new IdeDriver())
+				{
+					Assert.AreEqual(file + ".prj", Registry.Project.Filename);
+				}
+			}
+			finally
+			{
+				Settings.Default.ReopenLastProject = false;
 			}
 		}
 

@@ -562,6 +562,7 @@ namespace GarriVan.UI
         CloseAll();
         CreateProject();
         UpdateFormTitle();
+        LoadTaskList();
       }
     }
 

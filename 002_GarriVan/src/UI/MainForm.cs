@@ -18,14 +18,14 @@ namespace GarriVan.UI
     {
         /// <summary>
         /// Keeps the leading dot, the same form Path.GetExtension returns, so the two can be
-        /// compared directly.
+        /// compared directly. It is the extension the project file dialogs' filter shows.
         /// </summary>
-        private const string DEFAULT_FILE_EXTENSION = ".flow";
+        private const string DEFAULT_FILE_EXTENSION = ".prj";
         private const string HELP_FILE_NAME = "iRite_IDE_Help.chm";
 
         private MemoryStream m_designTimeToolbarState = new MemoryStream();
         private MemoryStream m_designTimeDockState = new MemoryStream();
-        private string m_currentUserFolder;
+        private string m_currentUserFolder = string.Empty;
         private Point m_screenOffset;
         private StreamWriter m_commLogStream;
         private bool m_sendingFile = false;
