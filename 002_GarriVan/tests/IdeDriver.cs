@@ -77,7 +77,7 @@ namespace GarriVan.Tests
 
 		/// <summary>
 		/// Clicks a tool of the tool bars that belong to the form or user control (a chart window,
-		/// a pane).
+		/// a pane), as Item finds it.
 		/// </summary>
 		public void Click(Control owner, string key, params Action<Form>[] answers)
 		{
@@ -91,8 +91,8 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// The first menu or tool bar item of the IDE's own tool bars that shows the tool with the
-		/// key, or null.
+		/// The first menu or tool bar item that shows the tool with the key, or null: the IDE's
+		/// own tool bars come first.
 		/// </summary>
 		public ToolStripItem Item(string key)
 		{
@@ -100,17 +100,21 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// The first item with the key on the tool bars of the form or user control.
+		/// The first item with the key on the tool bars of the form or user control, else on those
+		/// of the windows and panes inside it.
 		/// </summary>
 		public static ToolStripItem Item(Control owner, string key)
 		{
-			foreach (Control control in Controls(owner))
+			foreach (bool own in new bool[] { true, false })
 			{
-				ToolStrip strip = control as ToolStrip;
-				Control container = control.Parent;
-				while (!(container is Form || container is UserControl)) container = container.Parent;
-				ToolStripItem item = strip != null && container == owner ? FindItem(strip.Items, key) : null;
-				if (item != null) return item;
+				foreach (Control control in Controls(owner))
+				{
+					ToolStrip strip = control as ToolStrip;
+					Control container = control.Parent;
+					while (!(container is Form || container is UserControl)) container = container.Parent;
+					ToolStripItem item = strip != null && (container == owner || !own) ? FindItem(strip.Items, key) : null;
+					if (item != null) return item;
+				}
 			}
 			return null;
 		}
