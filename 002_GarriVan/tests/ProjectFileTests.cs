@@ -137,6 +137,19 @@ namespace GarriVan.Tests
 			Assert.AreEqual(staysOpen, m_ide.Form.Visible);
 		}
 
+		/// <summary>
+		/// Yes to saving a new project, then Cancel in its Save As dialog, keeps the IDE open.
+		/// </summary>
+		[Test]
+		public void ExitStaysWhenTheSaveIsCancelled()
+		{
+			m_ide.Click("NewProject");
+			Registry.Project.ProjectName = "Truck";
+			m_ide.Click("Exit", IdeDriver.Answer(DialogResult.Yes), IdeDriver.Answer(DialogResult.Cancel));
+
+			Assert.IsTrue(m_ide.Form.Visible);
+		}
+
 		[Test]
 		public void RecentProjectsMenuReopensAProject()
 		{

@@ -749,8 +749,8 @@ namespace GarriVan.UI
     private bool IsProjectOkToClose
     {
       // Reading this property can show a dialog and save the project, so evaluate it only when the
-      // user is actually leaving the project. Yes saves first; any result other than Cancel allows
-      // closing.
+      // user is actually leaving the project. Yes saves first and allows closing once the project
+      // is saved; No allows closing; Cancel does not.
       get
       {
         if ((Registry.Project != null) && (Registry.Project.IsDirty))
@@ -761,7 +761,7 @@ namespace GarriVan.UI
           {
             case DialogResult.Yes:
               Save();
-              return true;
+              return !Registry.Project.IsDirty;
 
             case DialogResult.No:
               return true;
