@@ -31,6 +31,7 @@ namespace GarriVan.Tests
 			Directory.CreateDirectory(Home);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
+			AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(Home, true); };
 			// The event browser reads events.xml beside the running program, here the test runner.
 			string events = Path.Combine(Application.StartupPath, "events.xml");
 			if (!File.Exists(events)) File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "events.xml"), events);
