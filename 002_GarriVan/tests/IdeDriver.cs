@@ -22,16 +22,17 @@ namespace GarriVan.Tests
 		public readonly MainForm Form;
 
 		/// <summary>
-		/// The folder that stands for the user's local and roaming application data.
+		/// The folder that stands for the user's local and roaming application data, emptied at
+		/// the start of each test run.
 		/// </summary>
-		public static readonly string Home = Path.Combine(Path.GetTempPath(), "GarriVanIdeTests." + Guid.NewGuid().ToString("N"));
+		public static readonly string Home = Path.Combine(TestContext.CurrentContext.TestDirectory, "IdeTests");
 
 		static IdeDriver()
 		{
+			if (Directory.Exists(Home)) Directory.Delete(Home, true);
 			Directory.CreateDirectory(Home);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
-			AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(Home, true); };
 			// The event browser reads events.xml beside the running program, here the test runner.
 			string events = Path.Combine(Application.StartupPath, "events.xml");
 			if (!File.Exists(events)) File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "events.xml"), events);
