@@ -212,24 +212,24 @@ namespace GarriVan.Tests
 			Drop(ToolboxItem("Print"), i => i is TrueConnectionPoint, 0);
 
 			Select(Named("Print"));
-			m_ide.Click("Cut");
+			m_ide.Click(Active(), "Cut");
 			Select(item => item is FalseConnectionPoint);
-			m_ide.Click("Paste");
+			m_ide.Click(Active(), "Paste");
 			Assert.AreEqual("Zero Scale(-,Print)", Shape(Method("Startup").Root));
 
-			m_ide.Click("Undo");
+			m_ide.Click(Active(), "Undo");
 			Assert.AreEqual("Zero Scale", Shape(Method("Startup").Root));
 			Assert.AreEqual(0, Chart().Nodes.OfType<ProcessUINode>().Count());
-			m_ide.Click("Redo");
+			m_ide.Click(Active(), "Redo");
 			Assert.AreEqual("Print", Chart().Nodes.OfType<ProcessUINode>().Single().Text);
 
 			Select(Named("Print"));
-			m_ide.Click("Copy");
+			m_ide.Click(Active(), "Copy");
 			Select(item => item is TrueConnectionPoint);
-			m_ide.Click("Paste");
+			m_ide.Click(Active(), "Paste");
 			Assert.AreEqual("Zero Scale(Print,Print)", Shape(Method("Startup").Root));
 			Select(Named("Print"));
-			m_ide.Click("Delete");
+			m_ide.Click(Active(), "Delete");
 			Assert.AreEqual(1, Chart().Nodes.OfType<ProcessUINode>().Count());
 		}
 
@@ -242,14 +242,14 @@ namespace GarriVan.Tests
 			Drop(ToolboxItem("Get Value"), i => i is FalseConnectionPoint, 0);
 
 			Select(Named("Get Value"));
-			m_ide.Click("Select Node with Children");
-			m_ide.Click("Cut");
+			m_ide.Click(Active(), "Select Node with Children");
+			m_ide.Click(Active(), "Cut");
 			Assert.AreEqual("Zero Scale(Print)", Shape(Method("Startup").Root));
 
 			Select(item => item is ProcessUINode);
 			Assert.IsFalse(Active().CanPaste, "A branch pastes only at a connection point.");
 			Select(item => item is FalseConnectionPoint);
-			m_ide.Click("Paste");
+			m_ide.Click(Active(), "Paste");
 			Assert.AreEqual("Zero Scale(Print,Get Value)", Shape(Method("Startup").Root));
 			Assert.AreEqual(7, Chart().Nodes.Count);
 		}
@@ -261,8 +261,7 @@ namespace GarriVan.Tests
 			Drop(ToolboxItem("Zero Scale"), i => i is ConnectionPoint, 0);
 			AddFlow chart = Chart();
 			Size full = chart.AutoScrollMinSize;
-			ToolStripComboBox zoom = IdeDriver.Controls(Active()).OfType<ToolStrip>()
-				.SelectMany(strip => strip.Items.OfType<ToolStripComboBox>()).Single();
+			ToolStripComboBox zoom = (ToolStripComboBox)IdeDriver.Item(Active(), "Zoom");
 
 			zoom.SelectedIndex = 0;
 			m_ide.Pump();
@@ -272,7 +271,7 @@ namespace GarriVan.Tests
 			Assert.IsInstanceOf<DecisionUINode>(chart.SelectedItem, "Hit testing follows the zoom.");
 
 			Node before = chart.Nodes[1];
-			m_ide.Click("Refresh");
+			m_ide.Click(Active(), "Refresh");
 			Assert.AreNotSame(before, chart.Nodes[1]);
 			Assert.AreEqual("Zero Scale", chart.Nodes.OfType<DecisionUINode>().Single().Text);
 		}
@@ -307,7 +306,7 @@ namespace GarriVan.Tests
 			Drop(ToolboxItem("Get Value"), i => i is FalseConnectionPoint, 0);
 
 			Select(Named("Zero Scale"));
-			m_ide.Click("Delete", IdeDriver.Fill(dialog => { }, button));
+			m_ide.Click(Active(), "Delete", IdeDriver.Fill(dialog => { }, button));
 
 			Assert.AreEqual(shape, Method("Startup").Root == null ? null : Shape(Method("Startup").Root));
 			Assert.AreEqual(shape == null ? 2 : shape == "Print" ? 3 : 4, Chart().Nodes.Count);
@@ -334,10 +333,10 @@ namespace GarriVan.Tests
 			Drop(ToolboxItem("Print"), i => i is ConnectionPoint, 0);
 			Drop(ToolboxItem("Increment"), i => i is ConnectionPoint, 0);
 			Select(Named("Increment"));
-			m_ide.Click("Copy");
+			m_ide.Click(Active(), "Copy");
 
 			Select(Named("Print"));
-			m_ide.Click("Paste");
+			m_ide.Click(Active(), "Paste");
 
 			Assert.AreEqual("Increment(Increment)", Shape(Method("Startup").Root));
 		}
@@ -400,7 +399,7 @@ namespace GarriVan.Tests
 			UltraTreeNode node = tree.GetNodeByKey(key);
 			node.EnsureVisible();
 			tree.SelectedNode = node;
-			Raise(tree, "OnDoubleClick", EventArgs.Empty);
+			IdeDriver.Raise(tree, "OnDoubleClick", EventArgs.Empty);
 			m_ide.Pump();
 		}
 
@@ -465,9 +464,9 @@ namespace GarriVan.Tests
 		private void Select(Func<Item, bool> match)
 		{
 			Point p = At(match);
-			Raise(Chart(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-			Raise(Chart(), "OnClick", EventArgs.Empty);
-			Raise(Chart(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+			IdeDriver.Raise(Chart(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+			IdeDriver.Raise(Chart(), "OnClick", EventArgs.Empty);
+			IdeDriver.Raise(Chart(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
 			m_ide.Pump();
 		}
 
@@ -481,9 +480,9 @@ namespace GarriVan.Tests
 			Point p = chart.PointToScreen(At(target));
 			DataObject data = new DataObject(toolboxItem);
 			DragEventArgs over = new DragEventArgs(data, keyState | 1, p.X, p.Y, DragDropEffects.All, DragDropEffects.None);
-			Raise(chart, "OnDragOver", over);
+			IdeDriver.Raise(chart, "OnDragOver", over);
 			if (over.Effect != DragDropEffects.None)
-				IdeDriver.Run(() => Raise(chart, "OnDragDrop", new DragEventArgs(data, keyState, p.X, p.Y, DragDropEffects.All, over.Effect)), answers);
+				IdeDriver.Run(() => IdeDriver.Raise(chart, "OnDragDrop", new DragEventArgs(data, keyState, p.X, p.Y, DragDropEffects.All, over.Effect)), answers);
 			return over.Effect;
 		}
 
@@ -524,7 +523,7 @@ namespace GarriVan.Tests
 		private void DoubleClickToolbox(string key)
 		{
 			Point p = ToolboxRow(key);
-			Raise(Toolbox(), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+			IdeDriver.Raise(Toolbox(), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
 			m_ide.Pump();
 		}
 
@@ -542,28 +541,10 @@ namespace GarriVan.Tests
 				from.X, from.Y, from.X + 20, from.Y + 10, keyDown, to.X, to.Y, to.X + 1, keyDown.Replace("keydown", "keyup"));
 			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
 			{
-				// The drag runs its own loop, which a pump's quit would end too early.
 				while (!xdotool.HasExited)
-					Application.DoEvents();
+					m_ide.Pump();
 			}
 			m_ide.Pump(300);
-		}
-
-		/// <summary>
-		/// Raises a control's event the way its window does, through its protected On method.
-		/// </summary>
-		private static void Raise(Control control, string method, EventArgs args)
-		{
-			for (Type type = control.GetType(); type != null; type = type.BaseType)
-			{
-				MethodInfo on = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, new[] { args.GetType() }, null);
-				if (on != null)
-				{
-					on.Invoke(control, new object[] { args });
-					return;
-				}
-			}
-			Assert.Fail(method);
 		}
 
 		/// <summary>
