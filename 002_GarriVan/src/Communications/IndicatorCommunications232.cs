@@ -138,8 +138,9 @@ namespace GarriVan.Communications
 			
 			// Each pass appends to the same inputBuffer, so echo stripping always sees everything
 			// received since the command went out. Because && binds tighter than ||, the loop
-			// repeats while only echo has been seen, or while the processor left its status
-			// Unknown. A timeout or cancel with no echo ends the loop and returns an empty string.
+			// repeats while only echo has been seen, until a pass times out, or while the processor
+			// left its status Unknown. A timeout or cancel with no reply ends the loop and returns
+			// an empty string.
 			do
 			{
 				receiveProcessor.Receive(inputBuffer, outputCommand);
@@ -170,7 +171,7 @@ namespace GarriVan.Communications
 					}
 				}
 			}
-			while (receivedData.Length == 0 && someEcho == true || receiveProcessor.ReceiveProcessStatus == ReceiveProcessStatus.Unknown);
+			while (receivedData.Length == 0 && someEcho == true && receiveProcessor.ReceiveProcessStatus != ReceiveProcessStatus.TimeoutElapsed || receiveProcessor.ReceiveProcessStatus == ReceiveProcessStatus.Unknown);
 
 			return receivedData;
 		}
