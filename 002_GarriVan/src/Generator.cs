@@ -271,7 +271,7 @@ namespace GarriVan
             ReportProgress(25);
 
             System.Text.RegularExpressions.Regex regExProjectName = new System.Text.RegularExpressions.Regex(@"\$PROJECT_NAME\$");
-            output = regExProjectName.Replace(output, Registry.Project.ProjectName);
+            output = regExProjectName.Replace(output, match => Registry.Project.ProjectName);
 
             ReportProgress(30);
 
