@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
-using System.Timers;
 using System.Windows.Forms;
 
 using EVTADOR.Windows.Forms.AppUpdater;
