@@ -175,7 +175,7 @@ namespace GarriVan.Tests
 			}
 			UltraTree tree = IdeDriver.Find<UltraTree>(IdeDriver.Find<EventBrowser>(ide.Form, "eventBrowser"), "ultraTree");
 			tree.GetNodeByKey("Startup").Selected = true;
-			typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { EventArgs.Empty });
+			IdeDriver.Raise(tree, "OnDoubleClick", EventArgs.Empty);
 			ide.Pump();
 		}
 
