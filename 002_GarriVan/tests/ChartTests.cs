@@ -170,8 +170,7 @@ namespace GarriVan.Tests
 			DoubleClickToolbox("Call User Procedure");
 			Select(item => item is ProcessUINode);
 
-			PropertyGrid grid = IdeDriver.Controls(m_ide.Form).OfType<PropertyGrid>().Single();
-			var command = (CallUserProcedureCommandNode)grid.SelectedObject;
+			var command = (CallUserProcedureCommandNode)Selected();
 			PropertyDescriptor name = TypeDescriptor.GetProperties(command)["ProcedureName"];
 			var editor = (UITypeEditor)name.GetEditor(typeof(UITypeEditor));
 			var dropDown = new DropDownService("Weigh");
