@@ -285,6 +285,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 			form.TextChanged += delegate { UpdateTabStrip(); };
 			form.FormClosed += delegate { RemoveTab(tab); };
 			LayoutGroups();
+			UpdateTabStrip();
 		}
 
 		private void RemoveTab(MdiTab tab)
@@ -292,6 +293,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 			m_tabs.Remove(tab);
 			LeaveGroup(tab);
 			LayoutGroups();
+			UpdateTabStrip();
 			if (TabClosed != null)
 			{
 				TabClosed(this, new MdiTabEventArgs(tab));
@@ -314,6 +316,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 			tab.m_group = group;
 			group.m_tabs.Add(tab);
 			LayoutGroups();
+			UpdateTabStrip();
 			tab.Form.Activate();
 			if (TabMoved != null)
 			{
@@ -345,7 +348,6 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 					}
 				}
 			}
-			UpdateTabStrip();
 		}
 
 		private void UpdateTabStrip()
