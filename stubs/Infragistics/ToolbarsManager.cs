@@ -292,7 +292,7 @@ namespace Infragistics.Win.UltraWinToolbars
 					}
 					m_manager.FillItems(strip.Items, toolbar.Tools, toolbar.IsMainMenuBar);
 				}
-				strip.ContextMenuStrip = m_manager.CreateToolbarListMenu();
+				strip.ContextMenuStrip = m_manager.m_toolbarListMenu;
 				strips.Add(strip);
 				height += strip.GetPreferredSize(Size.Empty).Height;
 			}
@@ -316,6 +316,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		private ToolbarsEventManager m_eventManager = new ToolbarsEventManager();
 		private List<UltraToolbarsDockArea> m_dockAreas = new List<UltraToolbarsDockArea>();
 		private bool m_initializing;
+		internal ContextMenuStrip m_toolbarListMenu;
 
 		public event ToolClickEventHandler ToolClick;
 		public event ToolEventHandler ToolValueChanged;
@@ -324,6 +325,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		{
 			m_tools = new ToolsCollection(delegate { return this; });
 			m_toolbars = new ToolbarsCollection(this);
+			m_toolbarListMenu = CreateToolbarListMenu();
 		}
 
 		public UltraToolbarsManager(IContainer container)
@@ -433,12 +435,12 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 
 		/// <summary>
-		/// The right-click menu of the tool bars: shows or hides each tool bar that allows hiding.
+		/// The right-click menu of the tool bars, one for all of them: shows or hides each tool bar
+		/// that allows hiding.
 		/// </summary>
-		internal ContextMenuStrip CreateToolbarListMenu()
+		private ContextMenuStrip CreateToolbarListMenu()
 		{
 			ContextMenuStrip menu = new ContextMenuStrip();
-			menu.Items.Add(new ToolStripSeparator());
 			menu.Opening += delegate(object sender, CancelEventArgs e)
 			{
 				menu.Items.Clear();
