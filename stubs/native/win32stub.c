@@ -271,18 +271,21 @@ static RectF twips_to_page(void *graphics, const RECT *rc)
 	return r;
 }
 
-/* Draws the band in rc. GetHdc leaves the graphics busy, so it is handed back for the drawing
-   and taken again after it, as the managed ReleaseHdc expects. */
-static void draw_band(const RECT *rc)
+/* Measures the band in rc, setting fitted to the characters that fit, or with fitted NULL draws
+   it. GetHdc leaves the graphics busy, so it is handed back for the work and taken again after
+   it, as the managed ReleaseHdc expects. */
+static void use_band(const RECT *rc, int *fitted)
 {
 	void *hdc = band_graphics;
-	RectF r;
+	int lines;
+	RectF r, box;
 
-	if (band_graphics == NULL)
-		return;
 	GdipReleaseDC(band_graphics, hdc);
 	r = twips_to_page(band_graphics, rc);
-	GdipDrawString(band_graphics, band_text, band_length, font, &r, format, brush);
+	if (fitted != NULL)
+		GdipMeasureString(band_graphics, band_text, band_length, font, &r, format, &box, fitted, &lines);
+	else
+		GdipDrawString(band_graphics, band_text, band_length, font, &r, format, brush);
 	GdipGetDC(band_graphics, &hdc);
 }
 
@@ -298,13 +301,12 @@ EXPORT intptr_t SendMessage(void *hwnd, int msg, intptr_t wParam, void *lParam)
 {
 	FORMATRANGE *fr = lParam;
 	uint16_t *text;
-	int length = 0, first, last, fitted = 0, lines = 0;
-	void *hdc;
-	RectF r, box;
+	int length = 0, first, last, fitted = 0;
 
 	if (msg == EM_DISPLAYBAND)
 	{
-		draw_band(lParam);
+		if (band_graphics != NULL)
+			use_band(lParam, NULL);
 		return band_graphics != NULL;
 	}
 	if (msg != EM_FORMATRANGE)
@@ -329,13 +331,9 @@ EXPORT intptr_t SendMessage(void *hwnd, int msg, intptr_t wParam, void *lParam)
 	memcpy(band_text, text + first, sizeof(uint16_t) * (size_t)band_length);
 	free(text);
 
-	hdc = band_graphics;
-	GdipReleaseDC(band_graphics, hdc);
-	r = twips_to_page(band_graphics, &fr->rc);
-	GdipMeasureString(band_graphics, band_text, band_length, font, &r, format, &box, &fitted, &lines);
-	GdipGetDC(band_graphics, &hdc);
+	use_band(&fr->rc, &fitted);
 	band_length = fitted;
 	if ((int)wParam != 0)
-		draw_band(&fr->rc);
+		use_band(&fr->rc, NULL);
 	return first + fitted;
 }
