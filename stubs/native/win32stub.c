@@ -327,9 +327,7 @@ EXPORT intptr_t SendMessage(void *hwnd, int msg, intptr_t wParam, void *lParam)
 	last = (fr->chrg.cpMax < 0 || fr->chrg.cpMax > length) ? length : fr->chrg.cpMax;
 	band_graphics = fr->hdc;
 	band_length = last > first ? last - first : 0;
-	band_text = malloc(sizeof(uint16_t) * (size_t)(band_length + 1));
-	memcpy(band_text, text + first, sizeof(uint16_t) * (size_t)band_length);
-	free(text);
+	band_text = memmove(text, text + first, sizeof(uint16_t) * (size_t)band_length);
 
 	use_band(&fr->rc, &fitted);
 	band_length = fitted;
