@@ -281,9 +281,8 @@ namespace Lassalle.Flow
 			Graphics g = e.Graphics;
 			g.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
 			g.ScaleTransform(m_zoom.X, m_zoom.Y);
-			Rectangle clip = Rectangle.Round(RectangleF.FromLTRB(
-				PointToAddFlow(Point.Empty).X, PointToAddFlow(Point.Empty).Y,
-				PointToAddFlow(new Point(ClientSize)).X + 1, PointToAddFlow(new Point(ClientSize)).Y + 1));
+			Point topLeft = PointToAddFlow(Point.Empty), bottomRight = PointToAddFlow(new Point(ClientSize));
+			Rectangle clip = Rectangle.FromLTRB(topLeft.X, topLeft.Y, bottomRight.X + 1, bottomRight.Y + 1);
 			if (m_grid.Draw)
 				DrawGrid(g, clip);
 			DrawItems(g, m_antiAliasing, false, true);
