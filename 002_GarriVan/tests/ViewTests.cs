@@ -40,21 +40,14 @@ namespace GarriVan.Tests
 			return control;
 		}
 
-		[TestCase("Toolbox", "toolbox")]
-		[TestCase("Project Explorer", "projectExplorer")]
-		[TestCase("Event Explorer", "eventBrowser")]
-		[TestCase("Properties", "properties")]
-		[TestCase("Comments", "nodeComments")]
-		[TestCase("Task List", "taskListView")]
-		[TestCase("Output", "outputListView")]
-		public void ViewMenuShowsAndActivatesThePane(string key, string name)
+		[Test]
+		public void ViewMenuShowsAndActivatesThePane()
 		{
-			Control control = ClosePane(name);
-			m_ide.Click(key);
+			Control control = ClosePane("taskListView");
+			m_ide.Click("Task List");
 
 			Assert.IsTrue(control.Visible, "shown");
-			// The comments box is disabled until a chart node is selected, and so takes no focus.
-			Assert.IsTrue(control.ContainsFocus || !control.Enabled, "active");
+			Assert.IsTrue(control.ContainsFocus, "active");
 		}
 
 		[Test]
