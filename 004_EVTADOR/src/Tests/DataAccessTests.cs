@@ -112,8 +112,9 @@ namespace EVTADOR.Tests
 			Assert.IsNull( m_factory.ExecuteDataSet( ref bad ) );
 			Assert.IsNotNull( bad.Exception );
 
-			// A transactional insert whose identity can not be read is rolled back.
-			EVTADORRequest twice = Request( "INSERT INTO dal_items (id, name) VALUES (1, 'a'), (1, 'b')" );
+			// A transactional insert that fails (the same id twice) is rolled back.
+			EVTADORRequest twice = Request( "INSERT INTO dal_items (id, name) VALUES (@id, @name), (@id, @name)", "id", "name", "id", "name" );
+			foreach ( IDataParameter parameter in twice.Command.Parameters ) parameter.Value = parameter.SourceColumn == "id" ? (object)1 : "a";
 			twice.Transactional = true;
 			Assert.IsNull( m_factory.ExecuteNonQuery( ref twice ) );
 			EVTADORRequest count = Request( "SELECT COUNT(*) FROM dal_items" );
