@@ -35,7 +35,8 @@ namespace GarriVan.Communications
 			do
 			{
 				// ReadExisting returns at once, possibly empty, so this loop polls.
-				string incomingData = m_serialPort.ReadExisting();
+				// Mono's ReadExisting with nothing received waits ReadTimeout, then throws TimeoutException.
+				string incomingData = m_serialPort.BytesToRead > 0 ? m_serialPort.ReadExisting() : "";
 				
 				// Dynamic Weather API does not consistently terminate record displays with linefeeds.
 				if (m_stripLinefeeds == true)

@@ -56,7 +56,8 @@ namespace GarriVan.Communications
 
             do
             {
-                string incomingData = m_serialPort.ReadExisting();
+                // Mono's ReadExisting with nothing received waits ReadTimeout, then throws TimeoutException.
+                string incomingData = m_serialPort.BytesToRead > 0 ? m_serialPort.ReadExisting() : "";
 
                 // Dynamic Weather API does not consistently terminate record displays with linefeeds.
                 if (m_stripLinefeeds)
