@@ -191,10 +191,12 @@ namespace GarriVan.Tests
 
 			Select(item => item is DecisionUINode);
 			comments.Text = "tare first";
+			m_ide.Click("SaveAs", IdeDriver.AnswerFile(System.IO.Path.Combine(IdeDriver.Home, System.IO.Path.GetRandomFileName() + ".prj")));
 			Select(item => item is ProcessUINode);
 			Assert.AreEqual("", comments.Text);
 			Select(item => item is DecisionUINode);
 
+			Assert.IsFalse(Registry.Project.IsDirty);
 			Assert.AreEqual("tare first", comments.Text);
 			Assert.AreEqual("tare first", ((CommandNode)Method("Startup").Root).Comments);
 		}

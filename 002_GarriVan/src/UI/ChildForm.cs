@@ -1576,7 +1576,8 @@ namespace GarriVan.UI
 					// straight into the tree, at each keystroke: under Mono the box is not
 					// validated before a click on the chart rebinds it. The binding must be
 					// cleared before the command is dropped or the form closes.
-					m_nodeComments.DataBindings.Add("Text", selectedCommand, "Comments", false, DataSourceUpdateMode.OnPropertyChanged);
+					// Mono's binding writes the text it puts in the box back into the command (TextChanged during its push).
+					m_nodeComments.DataBindings.Add("Text", selectedCommand, "Comments", false, DataSourceUpdateMode.Never).DataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged;
 				}
 			}
 			else 
