@@ -17,7 +17,7 @@ namespace GarriVan.Tests
 	{
 		/// <summary>
 		/// App.Run runs in a domain of its own: it shows the splash once per process and ends with
-		/// Application.Exit.
+		/// Application.Exit. The settings it saves at start keep their defaults.
 		/// </summary>
 		[Test]
 		public void SplashClosesWhenTheMainFormHasLoaded()
@@ -28,6 +28,7 @@ namespace GarriVan.Tests
 			{
 				domain.DoCallBack(RunApp);
 				Assert.AreEqual(false, domain.GetData("splash shown"));
+				Assert.AreEqual("127.0.0.1", domain.GetData("remote ip"));
 			}
 			finally
 			{
@@ -96,6 +97,7 @@ namespace GarriVan.Tests
 				form.Close();
 			};
 			App.GetInstance().Run();
+			AppDomain.CurrentDomain.SetData("remote ip", new Settings().RemoteIP);
 		}
 
 		private static T FirstOpen<T>() where T : Form

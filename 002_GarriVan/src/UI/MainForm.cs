@@ -88,6 +88,9 @@ namespace GarriVan.UI
             EVTADOR.Windows.Forms.FormPosManager.GetInstance().RegisterForm(this);
             // Turn communications logging off.
             Properties.Settings.Default.LogCommunications = false;
+            // Mono 6.8's Save writes every user setting, and one not yet given a value (unread, or read as its default) as empty.
+            foreach (System.Configuration.SettingsPropertyValue value in Properties.Settings.Default.PropertyValues)
+                value.PropertyValue = value.PropertyValue;
             // Save writes the forced false value to the user's settings, so logging left on in an
             // earlier session is also off at the next start, not just for this run.
             Properties.Settings.Default.Save();
