@@ -50,24 +50,27 @@ namespace EVTADOR.Tests
 				ListValidationSummary summary = new ListValidationSummary();
 				summary.SetErrorCaption( validator, "Check the entries" );
 				summary.SetErrorMessage( validator, "These entries are not valid:" );
-				form.Show();
 				validator.EndInit();
 
 				name.Text = "Bob1";
 				quantity.Text = "1{2";
-				ok.PerformClick();
-				Assert.IsFalse( validator.IsValid );
-				Assert.AreEqual( DialogResult.None, form.DialogResult );
-				ValidationSummaryForm shown = OpenSummary();
-				Assert.AreEqual( "Check the entries", shown.ErrorCaption );
-				ListBox errors = (ListBox)shown.Controls[0];
-				CollectionAssert.AreEqual( new object[] { "Entered data must be numeric.", "Enter a name in lower case." }, errors.Items );
-
-				name.Text = "bob";
-				quantity.Text = "12";
-				ok.PerformClick();
+				DialogResult result = DialogResult.None;
+				string caption = null;
+				System.Collections.ArrayList errors = null;
+				// OK with invalid entries keeps the dialog open beside the summary; valid entries then close it.
+				DialogDriver.Run( delegate { result = form.ShowDialog(); }, delegate { ok.PerformClick(); },
+					delegate( Form shown )
+					{
+						caption = ((ValidationSummaryForm)shown).ErrorCaption;
+						errors = new System.Collections.ArrayList( ((ListBox)shown.Controls[0]).Items );
+						name.Text = "bob";
+						quantity.Text = "12";
+						ok.PerformClick();
+					} );
+				Assert.AreEqual( "Check the entries", caption );
+				CollectionAssert.AreEqual( new object[] { "Entered data must be numeric.", "Enter a name in lower case." }, errors );
 				Assert.IsTrue( validator.IsValid );
-				Assert.AreEqual( DialogResult.OK, form.DialogResult );
+				Assert.AreEqual( DialogResult.OK, result );
 				Assert.IsNull( OpenSummary() );
 			}
 		}

@@ -44,6 +44,8 @@ namespace EVTADOR.Windows.Forms.Validation
 				if (accept != null)
 				{
 					accept.Click += new EventHandler(AcceptButton_Click);
+					// Mono closes a modal form when the Button sets DialogResult, before Click; cancelling FormClosing keeps it open
+					this.HostingForm.FormClosing += new FormClosingEventHandler(HostingForm_FormClosing);
 				}
 			}
 		}
@@ -64,6 +66,15 @@ namespace EVTADOR.Windows.Forms.Validation
 					// set DialogResult so we don't close
 					this.HostingForm.DialogResult = DialogResult.None;
 				}
+			}
+		}
+
+		private void HostingForm_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			if(this.HostingForm.DialogResult == DialogResult.OK)
+			{
+				this.Validate();
+				e.Cancel = !this.IsValid;
 			}
 		}
 		#endregion
