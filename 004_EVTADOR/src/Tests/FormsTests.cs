@@ -230,7 +230,9 @@ namespace EVTADOR.Tests
 			{
 				form.Show();
 				form.Percent = 0.42f;
-				Assert.AreEqual( 42, DialogDriver.Find<ProgressBar>( form, "progressBar" ).Value );
+				ProgressBar bar = DialogDriver.Find<ProgressBar>( form, "progressBar" );
+				Assert.AreEqual( 42, bar.Value );
+				Assert.IsTrue( form.ClientRectangle.Contains( bar.Bounds ), bar.Bounds + " lies outside " + form.ClientRectangle );
 				Assert.AreEqual( 0.42f, form.Percent, 0.001f );
 				Assert.Throws<ApplicationException>( delegate { form.Percent = 1.5f; } );
 			}

@@ -17,14 +17,15 @@ namespace EVTADOR.Windows.Forms.Progress
         public ProgressBarForm()
         {
             //
+            // Because we have no Title bar, we have to fake it.
+            // Hey, it's better than "Form1" for the Alt+Tab box...
+            // Mono keeps the window's size when the text adds a caption, so it goes before the form is sized.
+            //
+            this.Text = "   ";
+            //
             // Required for Windows Form Designer support
             //
             InitializeComponent();
-            //
-            // Because we have no Title bar, we have to fake it.
-            // Hey, it's better than "Form1" for the Alt+Tab box...
-            //
-            this.Text = "   ";
         }
 
         #region Windows Form Designer generated code
