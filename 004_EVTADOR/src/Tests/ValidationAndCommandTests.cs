@@ -65,6 +65,8 @@ namespace EVTADOR.Tests
 						errors = new System.Collections.ArrayList( ((ListBox)shown.Controls[0]).Items );
 						name.Text = "bob";
 						quantity.Text = "12";
+						// With no window manager no form is active; as one does on a click, the dialog takes the X input focus.
+						System.Diagnostics.Process.Start( "xdotool", "windowfocus " + form.Handle ).WaitForExit();
 						ok.PerformClick();
 					} );
 				Assert.AreEqual( "Check the entries", caption );

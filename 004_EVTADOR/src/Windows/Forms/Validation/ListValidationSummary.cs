@@ -28,7 +28,8 @@ namespace EVTADOR.Windows.Forms.Validation
 			{
 				if (m_dialog != null)
 				{
-					m_dialog.Close ();
+					// Mono ignores Close () on a form while another modal form (the dialog being OK'd) is active
+					m_dialog.Dispose ();
 					m_dialog = null;
 					m_currentExtendee = null;
 				}
