@@ -115,8 +115,12 @@ namespace GarriVan.Tests
 			}
 		}
 
+		/// <summary>
+		/// The preview after the print shows the pages and prints nothing, though Mono's print dialog
+		/// leaves its print controller in the document.
+		/// </summary>
 		[Test]
-		public void PrintingFromPageTwoPrintsNoBlankPageBeforeIt()
+		public void PrintingFromPageTwoPrintsNoBlankPageBeforeItAndThePreviewAfterItPrintsNothing()
 		{
 			using (IdeDriver ide = new IdeDriver())
 			{
@@ -135,6 +139,8 @@ namespace GarriVan.Tests
 					}
 				}, "OK"));
 				Assert.AreEqual(1, pages);
+				ide.Click("Print Preview", dialog => pages = PreviewPages(dialog));
+				Assert.AreEqual(2, pages, "the pages of the preview");
 			}
 		}
 

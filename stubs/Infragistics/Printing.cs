@@ -148,7 +148,8 @@ namespace Infragistics.Win.Printing
 	/// The WinForms print preview dialog, opened where SetDesktopBounds puts it; Style is kept
 	/// only. The document gets its print controller back when the dialog closes: Mono's preview
 	/// leaves its own in it, so a later Print would print nothing and a later preview in another
-	/// dialog would show no pages.
+	/// dialog would show no pages. While the dialog is open the document has none, so the preview
+	/// does not print through the one a Print left.
 	/// </summary>
 	public class UltraPrintPreviewDialog : PrintPreviewDialog
 	{
@@ -180,6 +181,8 @@ namespace Infragistics.Win.Printing
 		protected override void OnLoad(EventArgs e)
 		{
 			m_printController = Document == null ? null : Document.PrintController;
+			// Mono's preview prints through a status dialog controller it finds in the document (Mono's print dialog leaves one there)
+			if (Document != null) Document.PrintController = null;
 			base.OnLoad(e);
 		}
 
