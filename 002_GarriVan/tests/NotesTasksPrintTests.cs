@@ -101,7 +101,10 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// Twenty blocks under one another are taller than a page: the chart goes on two pages.
+		/// Twenty blocks under one another are taller than a page: in landscape with a top margin of
+		/// 40 mm the chart goes on three pages. A job ends with the settings it began with made portrait:
+		/// Mono hands their orientation to CUPS, which would turn each page after the first. The next
+		/// job is landscape again.
 		/// </summary>
 		[Test]
 		public void ChartPrintPreviewEndsWithThePagesOfTheChart()
@@ -109,9 +112,20 @@ namespace GarriVan.Tests
 			using (IdeDriver ide = new IdeDriver())
 			{
 				OpenLongChart(ide);
+				ide.Click("Page Setup", IdeDriver.Fill(dialog =>
+				{
+					IdeDriver.Find<Control>(dialog, "textbox_top").Text = "40";
+					IdeDriver.Find<RadioButton>(dialog, "radio_landscape").Checked = true;
+				}, "OK"));
+				object prnFlow = typeof(MainForm).GetField("m_prnFlow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ide.Form);
+				PrintDocument document = (PrintDocument)prnFlow.GetType().GetField("printDoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(prnFlow);
+				PageSettings job = null;
+				document.BeginPrint += delegate { job = document.DefaultPageSettings; };
 				int pages = 0;
 				ide.Click("Print Preview", dialog => pages = PreviewPages(dialog));
-				Assert.AreEqual(2, pages);
+				Assert.AreEqual(3, pages);
+				Assert.IsFalse(job.Landscape, "the settings the job ended with");
+				Assert.IsTrue(document.DefaultPageSettings.Landscape, "the settings of the next job");
 			}
 		}
 

@@ -468,6 +468,10 @@ namespace Lassalle.PrnFlow
 					// This recomputes the full count so that a later job started from the preview
 					// covers the whole diagram again.
 					pagesCount = GetPageCount(printDoc, metafile);
+					// Mono asks CUPS to turn the pages of a landscape job it drew landscape (CUPS turns each after the first): the job's settings end portrait, a copy goes on
+					printDoc.DefaultPageSettings = (PageSettings)pageSetupDialog.PageSettings.Clone();
+					pageSetupDialog.PageSettings.Landscape = false;
+					pageSetupDialog.Document = printDoc;
 				}
 				// A page before the range is not printed blank: the next page goes on this sheet
 				if (pageNumber <= startPageNumber && ppea.HasMorePages)
@@ -503,6 +507,9 @@ namespace Lassalle.PrnFlow
 			// Ceompute the horizontal and vertical margins (from print document, in 1/100th of inch)
 			int horzMargin100 = docMargin.Left + docMargin.Right;
 			int vertMargin100 = docMargin.Top + docMargin.Bottom;
+			// Mono's PageSettings.Bounds is the page less its margins already
+			if (Type.GetType("Mono.Runtime") != null)
+				horzMargin100 = vertMargin100 = 0;
 
 			// Horizontal and vertical sizes of the page
 			int pageWidth100 = docBounds.Width - horzMargin100;
