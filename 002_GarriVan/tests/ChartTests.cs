@@ -203,21 +203,27 @@ namespace GarriVan.Tests
 
 		#region Editing
 
+		/// <summary>
+		/// Paste and Undo go by their keys after a click on the chart, with the notes open behind it.
+		/// </summary>
 		[Test]
-		public void EditToolsCutCopyPasteDeleteUndoAndRedoTheChart()
+		public void EditToolsAndTheirKeysCutCopyPasteDeleteUndoAndRedoTheChart()
 		{
+			m_ide.Click("Project Notes");
+			RichTextBox notes = IdeDriver.Find<RichTextBox>(m_ide.Child<ProjectNotesForm>(), "notes");
+			ClickAndPress(notes, new Point(20, 20), "type word");
 			Open("Startup");
 			Drop(ToolboxItem("Zero Scale"), i => i is ConnectionPoint, 0);
 			Drop(ToolboxItem("Print"), i => i is TrueConnectionPoint, 0);
 
 			Select(Named("Print"));
 			m_ide.Click(Active(), "Cut");
-			Select(item => item is FalseConnectionPoint);
-			m_ide.Click(Active(), "Paste");
+			ClickAndPress(Chart(), At(item => item is FalseConnectionPoint), "key ctrl+v");
 			Assert.AreEqual("Zero Scale(-,Print)", Shape(Method("Startup").Root));
 
-			m_ide.Click(Active(), "Undo");
+			ClickAndPress(Chart(), At(Named("Zero Scale")), "key ctrl+z");
 			Assert.AreEqual("Zero Scale", Shape(Method("Startup").Root));
+			Assert.AreEqual("word", notes.Text);
 			Assert.AreEqual(0, Chart().Nodes.OfType<ProcessUINode>().Count());
 			m_ide.Click(Active(), "Redo");
 			Assert.AreEqual("Print", Chart().Nodes.OfType<ProcessUINode>().Single().Text);
@@ -532,18 +538,51 @@ namespace GarriVan.Tests
 		/// </summary>
 		private void Drag(string key, Func<Item, bool> target, string keyDown)
 		{
-			if (!System.IO.File.Exists("/usr/bin/xdotool"))
-				Assert.Ignore("xdotool is not installed.");
 			Point from = Toolbox().PointToScreen(ToolboxRow(key));
 			Point to = Chart().PointToScreen(At(target));
-			string script = string.Format("mousemove {0} {1} mousedown 1 sleep 0.2 mousemove {2} {3} {4} sleep 0.2 mousemove {5} {6} sleep 0.3 mousemove {7} {6} sleep 0.3 mouseup 1 sleep 0.3 {8}",
-				from.X, from.Y, from.X + 20, from.Y + 10, keyDown, to.X, to.Y, to.X + 1, keyDown.Replace("keydown", "keyup"));
+			Xdotool(string.Format("mousemove {0} {1} mousedown 1 sleep 0.2 mousemove {2} {3} {4} sleep 0.2 mousemove {5} {6} sleep 0.3 mousemove {7} {6} sleep 0.3 mouseup 1 sleep 0.3 {8}",
+				from.X, from.Y, from.X + 20, from.Y + 10, keyDown, to.X, to.Y, to.X + 1, keyDown.Replace("keydown", "keyup")));
+		}
+
+		/// <summary>
+		/// Clicks the control at the point with the X server's mouse, then types or presses keys
+		/// ("type word", "key ctrl+z") with xdotool.
+		/// </summary>
+		private void ClickAndPress(Control control, Point point, string keys)
+		{
+			Point p = control.PointToScreen(point);
+			KeyLoop loop = new KeyLoop();
+			Application.AddMessageFilter(loop);
+			Xdotool(string.Format("mousemove {0} {1} click 1 sleep 0.3 {2}", p.X, p.Y, keys));
+			Application.RemoveMessageFilter(loop);
+		}
+
+		/// <summary>
+		/// Runs the xdotool commands while the IDE handles its messages.
+		/// </summary>
+		private void Xdotool(string script)
+		{
+			if (!System.IO.File.Exists("/usr/bin/xdotool"))
+				Assert.Ignore("xdotool is not installed.");
 			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
 			{
 				while (!xdotool.HasExited)
 					m_ide.Pump();
 			}
 			m_ide.Pump(300);
+		}
+
+		/// <summary>
+		/// Gives a key first to the shortcuts of the control that gets it, as the program's message
+		/// loop does; the driver's DoEvents does not.
+		/// </summary>
+		private class KeyLoop : IMessageFilter
+		{
+			public bool PreFilterMessage(ref Message m)
+			{
+				Control control = Control.FromHandle(m.HWnd);
+				return m.Msg == 0x100 && control != null && control.PreProcessControlMessage(ref m) == PreProcessControlState.MessageProcessed;
+			}
 		}
 
 		/// <summary>

@@ -253,7 +253,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		/// </summary>
 		internal virtual ToolStripItem CreateItem(UltraToolbarsManager manager, ToolBase instance, bool inMenu)
 		{
-			ToolStripItem item = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
+			ToolStripItem item = inMenu ? (ToolStripItem)new ShortcutMenuItem(manager) : new ToolStripButton();
 			item.Click += delegate { OnItemClick(manager, instance); };
 			return item;
 		}
@@ -308,6 +308,26 @@ namespace Infragistics.Win.UltraWinToolbars
 		internal virtual Image ItemImage
 		{
 			get { return m_sharedProps.SmallImage; }
+		}
+	}
+
+	/// <summary>
+	/// A tool's menu item; its shortcut acts unless the manager's form is an inactive MDI child.
+	/// </summary>
+	internal class ShortcutMenuItem : ToolStripMenuItem
+	{
+		private UltraToolbarsManager m_manager;
+
+		internal ShortcutMenuItem(UltraToolbarsManager manager)
+		{
+			m_manager = manager;
+		}
+
+		protected override bool ProcessCmdKey(ref Message m, Keys keyData)
+		{
+			// Mono hands a shortcut to the first enabled menu item with it under the top-level form, an inactive MDI child's too.
+			Form form = m_manager.DockWithinContainer.FindForm();
+			return (!form.IsMdiChild || form.MdiParent.ActiveMdiChild == form) && base.ProcessCmdKey(ref m, keyData);
 		}
 	}
 
