@@ -75,6 +75,27 @@ namespace GarriVan.Tests
 			ExplorerMenu("Add Procedure", IdeDriver.Fill(dialog => Assert.IsFalse(Items(dialog).Contains("Soft2KeyPressed")), "Cancel"));
 		}
 
+		/// <summary>
+		/// The X server's mouse (xdotool) rests on an event with no commands; xdotool then finds
+		/// the shown tooltip window by its text.
+		/// </summary>
+		[Test]
+		public void ProjectExplorerTipsAnEventWithNoCommands()
+		{
+			if (!System.IO.File.Exists("/usr/bin/xdotool"))
+				Assert.Ignore("xdotool is not installed.");
+			Open("Soft1KeyPressed");
+			UltraTreeNode node = Tree<ProjectExplorer>().GetNodeByKey("Soft1KeyPressed");
+			Point at = Tree<ProjectExplorer>().PointToScreen(new Point(node.Bounds.X + 5, node.Bounds.Y + 5));
+			string script = string.Format("mousemove {0} {1} sleep 1 search --onlyvisible --name \"{2}\"", at.X, at.Y, GarriVan.Properties.Resources.ProjectExplorerEventNoCommands);
+			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
+			{
+				while (!xdotool.HasExited)
+					m_ide.Pump();
+				Assert.AreEqual(0, xdotool.ExitCode, "No tooltip window shows the text.");
+			}
+		}
+
 		[Test]
 		public void RemoveClosesTheChartButKeepsAProcedureAnEventCalls()
 		{

@@ -1,10 +1,12 @@
 // Stand-in for Infragistics.Win.UltraWinTree (Infragistics NetAdvantage): a tree built on the
-// WinForms TreeView, with keyed nodes, per-node appearance and the events GarriVan's project
-// explorer and event browser use. Written from GarriVan's callers only.
+// WinForms TreeView, with keyed nodes, per-node appearance, the events GarriVan's project
+// explorer and event browser use and the tooltips its creation filter gives nodes and expand
+// signs. Written from GarriVan's callers only.
 using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
@@ -64,17 +66,26 @@ namespace Infragistics.Win.UltraWinTree
 	}
 
 	/// <summary>
-	/// The element that draws a node (kept for the creation filter, which is never called).
+	/// The element that draws a node, made for the node under the resting mouse.
 	/// </summary>
 	public class TreeNodeUIElement : UIElement
 	{
+		internal TreeNodeUIElement(UltraTreeNode node)
+			: base(node)
+		{
+		}
 	}
 
 	/// <summary>
-	/// The element that draws a node's expand/collapse sign (kept for the creation filter).
+	/// The element that draws a node's expand/collapse sign, made for the sign under the resting
+	/// mouse; its context is the node.
 	/// </summary>
 	public class ExpansionIndicatorUIElement : UIElement
 	{
+		internal ExpansionIndicatorUIElement(UltraTreeNode node)
+			: base(node)
+		{
+		}
 	}
 
 	/// <summary>
@@ -286,13 +297,21 @@ namespace Infragistics.Win.UltraWinTree
 	}
 
 	/// <summary>
-	/// A tree of UltraTreeNodes on the WinForms TreeView.
+	/// A tree of UltraTreeNodes on the WinForms TreeView. When the mouse rests on a node or its
+	/// expand sign, the tree makes its element, lets the creation filter give it a tooltip item and
+	/// shows the tooltip the item returns until the mouse leaves the element or a button is pressed.
 	/// </summary>
 	public class UltraTree : TreeView, ISupportInitialize
 	{
+		// The balloon's stem: its tip sits this far right of the box's left edge, above the box.
+		private const int STEM = 12;
+
 		private ColumnSettings m_columnSettings = new ColumnSettings();
 		private Override m_override = new Override();
 		private SelectedNodesCollection m_selectedNodes;
+		private readonly ToolTip m_toolTip = new ToolTip();
+		private readonly Timer m_restTimer = new Timer();
+		private UIElement m_tipElement;
 
 		public new event AfterNodeChangedEventHandler AfterExpand;
 		public new event AfterNodeChangedEventHandler AfterCollapse;
@@ -300,6 +319,16 @@ namespace Infragistics.Win.UltraWinTree
 		public UltraTree()
 		{
 			m_selectedNodes = new SelectedNodesCollection(this);
+			m_restTimer.Interval = m_toolTip.InitialDelay;
+			m_restTimer.Tick += delegate { m_restTimer.Stop(); ShowToolTip(); };
+			m_toolTip.Popup += delegate(object sender, PopupEventArgs e)
+			{
+				if (m_toolTip.OwnerDraw)
+				{
+					e.ToolTipSize += new Size(STEM, 2 * STEM);
+				}
+			};
+			m_toolTip.Draw += DrawBalloon;
 		}
 
 		public ColumnSettings ColumnSettings
@@ -308,7 +337,7 @@ namespace Infragistics.Win.UltraWinTree
 		}
 
 		/// <summary>
-		/// Kept and never called: the stand-in builds no UI elements.
+		/// Given the element of the node or expand sign under the resting mouse.
 		/// </summary>
 		public IUIElementCreationFilter CreationFilter { get; set; }
 
@@ -355,6 +384,128 @@ namespace Infragistics.Win.UltraWinTree
 			{
 				AfterCollapse(this, new NodeEventArgs((UltraTreeNode)e.Node));
 			}
+		}
+
+		/// <summary>
+		/// Makes the element of the node or expand sign at the point and lets the creation filter
+		/// give it its tooltip item; null where there is neither.
+		/// </summary>
+		private UIElement CreateElement(Point point)
+		{
+			TreeViewHitTestInfo hit = HitTest(point);
+			UltraTreeNode node = hit.Node as UltraTreeNode;
+			UIElement element = null;
+			if (node != null && hit.Location == TreeViewHitTestLocations.PlusMinus)
+			{
+				element = new ExpansionIndicatorUIElement(node);
+			}
+			else if (node != null && (hit.Location == TreeViewHitTestLocations.Label || hit.Location == TreeViewHitTestLocations.Image))
+			{
+				element = new TreeNodeUIElement(node);
+			}
+			if (element != null && CreationFilter != null)
+			{
+				CreationFilter.AfterCreateChildElements(element);
+			}
+			return element;
+		}
+
+		/// <summary>
+		/// Shows the tooltip the item of the element under the mouse returns: the default is no text,
+		/// standard, below the mouse (screen coordinates, as the mouse position the item gets).
+		/// </summary>
+		private void ShowToolTip()
+		{
+			Point mouse = MousePosition;
+			UIElement element = CreateElement(PointToClient(mouse));
+			if (element == null || element.ToolTipItem == null)
+			{
+				return;
+			}
+			ToolTipInfo info = new ToolTipInfo();
+			info.Location = new Point(mouse.X, mouse.Y + Cursor.Size.Height);
+			info = element.ToolTipItem.GetToolTipInfo(mouse, element, m_tipElement, info);
+			if (string.IsNullOrEmpty(info.ToolTipText))
+			{
+				HideToolTip();
+				return;
+			}
+			m_tipElement = element;
+			// Mono's ToolTip draws no balloon for IsBalloon, so the tree draws it (Windows draws its own).
+			m_toolTip.IsBalloon = m_toolTip.OwnerDraw = info.DisplayStyle == ToolTipDisplayStyle.BalloonTip;
+			Point at = PointToClient(info.Location);
+			// The balloon's stem points at the location, a pixel below it so the mouse stays on the tree.
+			m_toolTip.Show(info.ToolTipText, this, m_toolTip.IsBalloon ? new Point(at.X - STEM, at.Y + 1) : at);
+		}
+
+		private void HideToolTip()
+		{
+			m_restTimer.Stop();
+			m_tipElement = null;
+			m_toolTip.Hide(this);
+		}
+
+		/// <summary>
+		/// A rounded box in the tooltip colours with the text, under a stem at its top left.
+		/// </summary>
+		private void DrawBalloon(object sender, DrawToolTipEventArgs e)
+		{
+			Rectangle box = new Rectangle(0, STEM, e.Bounds.Width - 1, e.Bounds.Height - STEM - 1);
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddArc(box.Left, box.Top, STEM, STEM, 180, 90);
+				path.AddLines(new Point[] { new Point(STEM, box.Top), new Point(STEM, 0), new Point(2 * STEM, box.Top) });
+				path.AddArc(box.Right - STEM, box.Top, STEM, STEM, 270, 90);
+				path.AddArc(box.Right - STEM, box.Bottom - STEM, STEM, STEM, 0, 90);
+				path.AddArc(box.Left, box.Bottom - STEM, STEM, STEM, 90, 90);
+				path.CloseFigure();
+				e.Graphics.Clear(BackColor);
+				e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
+				e.Graphics.FillPath(SystemBrushes.Info, path);
+				e.Graphics.DrawPath(SystemPens.InfoText, path);
+			}
+			TextRenderer.DrawText(e.Graphics, e.ToolTipText, e.Font, box, SystemColors.InfoText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+		}
+
+		/// <summary>
+		/// A shown tooltip stays while the mouse is on its element; the next waits for the mouse
+		/// to rest.
+		/// </summary>
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (m_tipElement != null)
+			{
+				UIElement element = CreateElement(e.Location);
+				if (element == null || element.GetType() != m_tipElement.GetType() || element.GetContext(typeof(UltraTreeNode)) != m_tipElement.GetContext(typeof(UltraTreeNode)))
+				{
+					HideToolTip();
+				}
+			}
+			m_restTimer.Stop();
+			m_restTimer.Start();
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			HideToolTip();
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			HideToolTip();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				m_restTimer.Dispose();
+				m_toolTip.Dispose();
+			}
+			base.Dispose(disposing);
 		}
 
 		void ISupportInitialize.BeginInit()

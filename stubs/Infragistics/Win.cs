@@ -170,8 +170,8 @@ namespace Infragistics.Win
 	}
 
 	/// <summary>
-	/// Lets a caller adjust the UI elements a control creates. The stand-in controls keep the filter
-	/// but never call it.
+	/// Lets a caller adjust the UI elements a control creates. Of the stand-in controls only the
+	/// tree calls it, with AfterCreateChildElements on the element under the resting mouse.
 	/// </summary>
 	public interface IUIElementCreationFilter
 	{
@@ -180,10 +180,17 @@ namespace Infragistics.Win
 	}
 
 	/// <summary>
-	/// A drawn part of a control.
+	/// A drawn part of a control, made for the object it shows.
 	/// </summary>
 	public abstract class UIElement
 	{
+		private object m_context;
+
+		internal UIElement(object context)
+		{
+			m_context = context;
+		}
+
 		public IToolTipItem ToolTipItem { get; set; }
 
 		/// <summary>
@@ -191,7 +198,7 @@ namespace Infragistics.Win
 		/// </summary>
 		public virtual object GetContext(Type type)
 		{
-			return null;
+			return type.IsInstanceOfType(m_context) ? m_context : null;
 		}
 	}
 
