@@ -11,9 +11,11 @@ namespace GarriVan.Tests
 {
     /// <summary>
     /// The indicator protocol over TCP against a peer on 127.0.0.1 that answers OK, refuses BAD
-    /// with ??, lets the first SLOW go unanswered and only echoes MUTE.
+    /// with ??, lets the first SLOW go unanswered and only echoes MUTE. The sends pump messages
+    /// (DoEvents), so they run on the UI thread, as in the IDE: under Mono the first thread to
+    /// pump owns the window that Application.Exit posts its quit to.
     /// </summary>
-    [TestFixture]
+    [TestFixture, Apartment(ApartmentState.STA)]
     public class CommunicationsTests
     {
         private readonly List<string> m_received = new List<string>();
