@@ -11,7 +11,8 @@ runner=bin/nunit/nunit3-console.exe
 export MONO_EVENTLOG_TYPE="local:$PWD/bin/eventlog"
 status=0
 # Mono's SerialPort opens a pty (the serial tests' cable) only with bin/libptymodem.so preloaded.
-xvfb-run -a -s "-screen 0 1280x1024x24" env LD_PRELOAD="$PWD/bin/libptymodem.so" mono "$runner" bin/*.Tests.dll --where "cat != Manual" \
+# One test assembly at a time: their tests share the display's mouse, keys and input focus.
+xvfb-run -a -s "-screen 0 1280x1024x24" env LD_PRELOAD="$PWD/bin/libptymodem.so" mono "$runner" bin/*.Tests.dll --where "cat != Manual" --agents=1 \
     --result=bin/TestResult.xml --noheader --labels=Off > bin/test-output.txt 2>&1 || status=$?
 cat bin/test-output.txt
 python3 - <<'PY'
