@@ -82,18 +82,11 @@ namespace GarriVan.Tests
 		[Test]
 		public void ProjectExplorerTipsAnEventWithNoCommands()
 		{
-			if (!System.IO.File.Exists("/usr/bin/xdotool"))
-				Assert.Ignore("xdotool is not installed.");
 			Open("Soft1KeyPressed");
 			UltraTreeNode node = Tree<ProjectExplorer>().GetNodeByKey("Soft1KeyPressed");
 			Point at = Tree<ProjectExplorer>().PointToScreen(new Point(node.Bounds.X + 5, node.Bounds.Y + 5));
 			string script = string.Format("mousemove {0} {1} sleep 1 search --onlyvisible --name \"{2}\"", at.X, at.Y, GarriVan.Properties.Resources.ProjectExplorerEventNoCommands);
-			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
-			{
-				while (!xdotool.HasExited)
-					m_ide.Pump();
-				Assert.AreEqual(0, xdotool.ExitCode, "No tooltip window shows the text.");
-			}
+			Assert.AreEqual(0, Xdotool(script), "No tooltip window shows the text.");
 		}
 
 		[Test]
@@ -581,9 +574,9 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// Runs the xdotool commands while the IDE handles its messages.
+		/// Runs the xdotool commands while the IDE handles its messages; gives xdotool's exit code.
 		/// </summary>
-		private void Xdotool(string script)
+		private int Xdotool(string script)
 		{
 			if (!System.IO.File.Exists("/usr/bin/xdotool"))
 				Assert.Ignore("xdotool is not installed.");
@@ -591,8 +584,9 @@ namespace GarriVan.Tests
 			{
 				while (!xdotool.HasExited)
 					m_ide.Pump();
+				m_ide.Pump(300);
+				return xdotool.ExitCode;
 			}
-			m_ide.Pump(300);
 		}
 
 		/// <summary>
