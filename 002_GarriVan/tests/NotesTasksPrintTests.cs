@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.Reflection;
 using System.Threading;
@@ -104,7 +105,8 @@ namespace GarriVan.Tests
 		/// Twenty blocks under one another are taller than a page: in landscape with a top margin of
 		/// 40 mm the chart goes on three pages. A job ends with the settings it began with made portrait:
 		/// Mono hands their orientation to CUPS, which would turn each page after the first. The next
-		/// job is landscape again.
+		/// job is landscape again. Each page is a landscape sheet within the margins set, though Mono
+		/// takes the margins off the paper before turning it.
 		/// </summary>
 		[Test]
 		public void ChartPrintPreviewEndsWithThePagesOfTheChart()
@@ -121,9 +123,14 @@ namespace GarriVan.Tests
 				PrintDocument document = (PrintDocument)prnFlow.GetType().GetField("printDoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(prnFlow);
 				PageSettings job = null;
 				document.BeginPrint += delegate { job = document.DefaultPageSettings; };
+				Rectangle sheet = Rectangle.Empty, margins = Rectangle.Empty;
+				document.PrintPage += delegate(object sender, PrintPageEventArgs e) { sheet = e.PageBounds; margins = e.MarginBounds; };
 				int pages = 0;
 				ide.Click("Print Preview", dialog => pages = PreviewPages(dialog));
 				Assert.AreEqual(3, pages);
+				Assert.Greater(sheet.Width, sheet.Height, "a landscape sheet");
+				Margins set = job.Margins;
+				Assert.AreEqual(new Rectangle(set.Left, set.Top, sheet.Width - set.Left - set.Right, sheet.Height - set.Top - set.Bottom), margins);
 				Assert.IsFalse(job.Landscape, "the settings the job ended with");
 				Assert.IsTrue(document.DefaultPageSettings.Landscape, "the settings of the next job");
 			}

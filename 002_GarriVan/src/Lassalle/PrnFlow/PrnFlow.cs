@@ -270,6 +270,7 @@ namespace Lassalle.PrnFlow
 		  	// Every dialog shares one PrintDocument and one PrintPage handler, so preview and
 		  	// print render identical pages.
 		  	printDoc.PrintPage += new PrintPageEventHandler(OnPrintPage);
+		  	printDoc.QueryPageSettings += delegate(object obj, QueryPageSettingsEventArgs e) { e.PageSettings = Upright(e.PageSettings); };
 		  	pageSetupDialog.Document = printDoc;
 			printPreviewDialog.Document = printDoc;
 			printDialog.Document = printDoc;
@@ -502,7 +503,7 @@ namespace Lassalle.PrnFlow
 			Margins docMargin = pageSetupDialog.PageSettings.Margins;
 			// The page size comes from the setup dialog's page settings, not from prndoc, so the
 			// margins the user chose always apply.
-			Rectangle docBounds = pageSetupDialog.PageSettings.Bounds;
+			Rectangle docBounds = Upright(pageSetupDialog.PageSettings).Bounds;
 
 			// Ceompute the horizontal and vertical margins (from print document, in 1/100th of inch)
 			int horzMargin100 = docMargin.Left + docMargin.Right;
@@ -533,6 +534,17 @@ namespace Lassalle.PrnFlow
 			}
 			// Returns the production of horzPages * vertPages
 			return(horzPagesCount * vertPagesCount);
+		}
+
+		// Mono takes the margins off the paper before turning it to landscape and previews portrait sheets: a landscape page goes as the turned paper, upright
+		private static PageSettings Upright(PageSettings settings)
+		{
+			if (!settings.Landscape || Type.GetType("Mono.Runtime") == null)
+				return settings;
+			PageSettings upright = (PageSettings)settings.Clone();
+			upright.PaperSize = new PaperSize(settings.PaperSize.PaperName, settings.PaperSize.Height, settings.PaperSize.Width);
+			upright.Landscape = false;
+			return upright;
 		}
 
 		/// <summary>
