@@ -295,6 +295,13 @@ namespace GarriVan.Tests
 			m_ide.Click(Active(), "Refresh");
 			Assert.AreNotSame(before, chart.Nodes[1]);
 			Assert.AreEqual("Zero Scale", chart.Nodes.OfType<DecisionUINode>().Single().Text);
+
+			// Saved, so that a Compile taking F5 would not wait at its prompt to save a new project.
+			m_ide.Click("SaveAs", IdeDriver.AnswerFile(System.IO.Path.Combine(IdeDriver.Home, System.IO.Path.GetRandomFileName() + ".prj")));
+			before = chart.Nodes[1];
+			ClickAndPress(chart, At(Named("Zero Scale")), "key F5");
+			Assert.AreNotSame(before, chart.Nodes[1], "F5 on the chart refreshes it.");
+			Assert.IsEmpty(IdeDriver.Find<ListView>(m_ide.Form, "outputListView").Items, "F5 on the chart compiled.");
 		}
 
 		#endregion

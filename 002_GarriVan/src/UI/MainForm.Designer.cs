@@ -159,7 +159,7 @@ namespace GarriVan.UI
                 new ButtonTool("Move to Next Tab Group") { SharedProps = { Caption = "Move to Ne&xt Tab Group" } },
                 new ButtonTool("Project Properties") { SharedProps = { Caption = "Project &Properties..." } },
                 new ButtonTool("Project Notes") { SharedProps = { Caption = "Project &Notes" } },
-                new ButtonTool("Compile") { SharedProps = { Caption = "&Compile", Shortcut = System.Windows.Forms.Shortcut.F5 } },
+                new ButtonTool("Compile") { SharedProps = { Caption = "&Compile" } },
                 new ButtonTool("Send To Indicator") { SharedProps = { Caption = "Send To &Indicator" } },
                 new ButtonTool("Add Task") { SharedProps = { Caption = "&Add Task..." } },
                 new ButtonTool("Edit Task") { SharedProps = { Caption = "&Edit Task..." } },
