@@ -76,17 +76,21 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// The X server's mouse (xdotool) rests on an event with no commands; xdotool then finds
-		/// the shown tooltip window by its text.
+		/// With the IDE filling the screen, the X server's mouse (xdotool) rests on the right end of
+		/// an event with no commands, near the screen's right edge; xdotool then finds the shown
+		/// tooltip window by its text and gives its place, which must lie on the screen.
 		/// </summary>
 		[Test]
 		public void ProjectExplorerTipsAnEventWithNoCommands()
 		{
+			m_ide.Form.Bounds = Screen.PrimaryScreen.WorkingArea;
 			Open("Soft1KeyPressed");
 			UltraTreeNode node = Tree<ProjectExplorer>().GetNodeByKey("Soft1KeyPressed");
-			Point at = Tree<ProjectExplorer>().PointToScreen(new Point(node.Bounds.X + 5, node.Bounds.Y + 5));
-			string script = string.Format("mousemove {0} {1} sleep 1 search --onlyvisible --name \"{2}\"", at.X, at.Y, GarriVan.Properties.Resources.ProjectExplorerEventNoCommands);
-			Assert.AreEqual(0, Xdotool(script), "No tooltip window shows the text.");
+			Point at = Tree<ProjectExplorer>().PointToScreen(new Point(node.Bounds.Right - 5, node.Bounds.Y + 5));
+			string script = string.Format("mousemove {0} {1} sleep 1 search --onlyvisible --name \"{2}\" getwindowgeometry --shell", at.X, at.Y, GarriVan.Properties.Resources.ProjectExplorerEventNoCommands);
+			var tip = Xdotool(script).Split('\n').Where(line => line.Contains("=")).ToDictionary(line => line.Split('=')[0], line => int.Parse(line.Split('=')[1]));
+			Assert.IsTrue(tip.ContainsKey("X"), "No tooltip window shows the text.");
+			Assert.LessOrEqual(tip["X"] + tip["WIDTH"], Screen.FromPoint(at).WorkingArea.Right, "The balloon runs past the screen's right edge.");
 		}
 
 		[Test]
@@ -581,18 +585,18 @@ namespace GarriVan.Tests
 		}
 
 		/// <summary>
-		/// Runs the xdotool commands while the IDE handles its messages; gives xdotool's exit code.
+		/// Runs the xdotool commands while the IDE handles its messages; gives what xdotool printed.
 		/// </summary>
-		private int Xdotool(string script)
+		private string Xdotool(string script)
 		{
 			if (!System.IO.File.Exists("/usr/bin/xdotool"))
 				Assert.Ignore("xdotool is not installed.");
-			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start("xdotool", script))
+			using (System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", script) { UseShellExecute = false, RedirectStandardOutput = true }))
 			{
 				while (!xdotool.HasExited)
 					m_ide.Pump();
 				m_ide.Pump(300);
-				return xdotool.ExitCode;
+				return xdotool.StandardOutput.ReadToEnd();
 			}
 		}
 

@@ -312,6 +312,7 @@ namespace Infragistics.Win.UltraWinTree
 		private readonly ToolTip m_toolTip = new ToolTip();
 		private readonly Timer m_restTimer = new Timer();
 		private UIElement m_tipElement;
+		private Size m_tipSize;
 
 		public new event AfterNodeChangedEventHandler AfterExpand;
 		public new event AfterNodeChangedEventHandler AfterCollapse;
@@ -327,6 +328,7 @@ namespace Infragistics.Win.UltraWinTree
 				{
 					e.ToolTipSize += new Size(STEM, 2 * STEM);
 				}
+				m_tipSize = e.ToolTipSize;
 			};
 			m_toolTip.Draw += DrawBalloon;
 		}
@@ -435,7 +437,14 @@ namespace Infragistics.Win.UltraWinTree
 			m_toolTip.IsBalloon = m_toolTip.OwnerDraw = info.DisplayStyle == ToolTipDisplayStyle.BalloonTip;
 			Point at = PointToClient(info.Location);
 			// The balloon's stem points at the location, a pixel below it so the mouse stays on the tree.
-			m_toolTip.Show(info.ToolTipText, this, m_toolTip.IsBalloon ? new Point(at.X - STEM, at.Y + 1) : at);
+			at = m_toolTip.IsBalloon ? new Point(at.X - STEM, at.Y + 1) : at;
+			m_toolTip.Show(info.ToolTipText, this, at);
+			// Mono's ToolTip.Show puts the tip at the point even where it runs past the screen's right edge.
+			int over = PointToScreen(at).X + m_tipSize.Width - Screen.FromPoint(mouse).WorkingArea.Right;
+			if (over > 0)
+			{
+				m_toolTip.Show(info.ToolTipText, this, new Point(at.X - over, at.Y));
+			}
 		}
 
 		private void HideToolTip()
