@@ -313,6 +313,8 @@ namespace GarriVan.UI
 				{
 					if (this.notes.CanUndo)
 						notes.Undo();
+					// Mono's Undo repaints only the first line it ever changed, not always the line it undid.
+					notes.Invalidate();
 					break;
 				}
 				case "Cut":
