@@ -93,15 +93,14 @@ namespace GarriVan.Commands.Comparison
         /// <returns>Another CommandNode of the same type and properties.</returns>
         public override object Clone()
         {
-            // Both sources are set before both operands. Each operand setter then validates
-            // against the copied source: an index from 1 to 1000 in the stored modes, or any
-            // number in the others.
+            // Both sources are set before both operands. The operands are copied as stored,
+            // without passing through the operand setters.
             return new AndCommandNode(null)
             {
                 DataSourceLeft = DataSourceLeft,
                 DataSourceRight = DataSourceRight,
-                OperandLeft = OperandLeft,
-                OperandRight = OperandRight,
+                m_operandLeft = m_operandLeft,
+                m_operandRight = m_operandRight,
                 Comments = Comments
             };
         }
@@ -291,12 +290,12 @@ namespace GarriVan.Commands.Comparison
             }
             set
             {
-                // The operand must first parse as a double, using the current culture. Any other
+                // The operand must first parse as a double, using the invariant culture. Any other
                 // text throws InvalidNumber and leaves the old value in place.
                 double temp;
 
                 // Just to be sure the value is a number...
-                if (double.TryParse(value, out temp))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 {
                     // Both stored modes require an integer index from 1 to 1000. This includes
                     // StoredWithLocalIndex, even though Emit does not use the operand there. For
@@ -357,7 +356,7 @@ namespace GarriVan.Commands.Comparison
                 double temp;
 
                 // Just to be sure the value is a number...
-                if (double.TryParse(value, out temp))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 {
                     // Same rule as the left operand: both stored modes require an integer from 1
                     // to 1000.
