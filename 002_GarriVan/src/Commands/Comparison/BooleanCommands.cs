@@ -52,16 +52,16 @@ namespace GarriVan.Commands.Comparison {
             m_operandRight = "0";
         }
         /// <summary>
-        /// Order matters: each DataSource is copied before its operand, because the operand setters
-        /// validate against the data source already set. A stored-slot index such as "12" is then
-        /// checked as a slot index, not as a plain constant. The copy gets a null parent.
+        /// Each DataSource is copied first, and the operands are then copied straight into their
+        /// fields, so an operand that the data source ignores is kept as it is without being
+        /// checked again. The copy gets a null parent.
         /// </summary>
         public override object Clone( ) {
             return new NotCommandNode( null ) {
                 DataSourceLeft = this.DataSourceLeft,
                 DataSourceRight = this.DataSourceRight,
-                OperandLeft = this.OperandLeft,
-                OperandRight = this.OperandRight,
+                m_operandLeft = this.m_operandLeft,
+                m_operandRight = this.m_operandRight,
                 Comments = this.Comments
             };
         }
@@ -192,10 +192,10 @@ namespace GarriVan.Commands.Comparison {
                 return m_operandLeft;
             }
             set {
-                // Every value must first parse as a number in the current culture, whatever the
+                // Every value must first parse as a number in the invariant culture, whatever the
                 // source. Otherwise InvalidNumber is thrown and nothing changes.
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     // For either stored source the value must be an integer slot from 1 to 1000.
                     // For example, "1.5" parses as a number but not as an integer, so
                     // InvalidValueDataSource is thrown. "0" and "1001" throw out of range.
@@ -236,7 +236,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     if( m_dataSourceRight == DataSource.StoredWithStaticIndex ||
                         m_dataSourceRight == DataSource.StoredWithLocalIndex ) {
                         int i;
@@ -311,13 +311,13 @@ namespace GarriVan.Commands.Comparison {
             m_operandRight = "0";
         }
         public override object Clone( ) {
-            // Each source is copied before its operand, so the operand is validated under the
-            // right rule.
+            // Each source is copied first, then each operand straight into its field, so an
+            // operand that the source ignores is not checked again.
             return new OrCommandNode( null ) {
                 DataSourceLeft = this.DataSourceLeft,
                 DataSourceRight = this.DataSourceRight,
-                OperandLeft = this.OperandLeft,
-                OperandRight = this.OperandRight,
+                m_operandLeft = this.m_operandLeft,
+                m_operandRight = this.m_operandRight,
                 Comments = this.Comments
             };
         }
@@ -443,7 +443,7 @@ namespace GarriVan.Commands.Comparison {
                 // Input must parse as a number. Stored sources then also require an integer slot
                 // from 1 to 1000, which is kept in invariant form. Other sources keep the text as
                 // typed.
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     if( m_dataSourceLeft == DataSource.StoredWithStaticIndex ||
                         m_dataSourceLeft == DataSource.StoredWithLocalIndex ) {
                         int i;
@@ -475,7 +475,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if ( double.TryParse( value, out v ) ) {
+                if ( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     if ( m_dataSourceRight == DataSource.StoredWithStaticIndex ||
                         m_dataSourceRight == DataSource.StoredWithLocalIndex ) {
                         int i;
@@ -704,7 +704,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     // Only the two static-index stored sources get the 1 to 1000 integer check
                     // here. Any other source accepts any numeric text.
                     if( m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex ||
@@ -740,7 +740,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     // The same slot-index rules as OperandLeft apply to the right side.
                     if( m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex ) {
