@@ -112,8 +112,14 @@ namespace GarriVan.Commands.Conversion {
 						this.m_value = "1";
 					}
 				}
-				// Switching back to Static leaves a numeric Value such as "1", which then fails
-				// date parsing in Emit.
+				// Switching back to Static replaces a Value that is not a date, such as "1",
+				// with the current date.
+				if( this.m_dataSource != DataSource.Static && value == DataSource.Static ) {
+					DateTime dt;
+					if( !DateTime.TryParse( this.m_value, CultureInfo.InstalledUICulture, DateTimeStyles.AssumeLocal | DateTimeStyles.AllowInnerWhite | DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite, out dt ) ) {
+						this.m_value = DateTime.Now.ToString (CultureInfo.InstalledUICulture);
+					}
+				}
 				this.m_dataSource = value;
 				this.SetDirty();
 			}
