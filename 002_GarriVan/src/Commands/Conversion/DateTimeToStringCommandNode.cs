@@ -110,6 +110,13 @@ namespace GarriVan.Commands.Conversion {
 						this.m_value = "1";
 					}
 				}
+				// Change from non-static to static: keep Value only if it is a date
+				if( this.m_dataSource != DataSource.Static && value == DataSource.Static ) {
+					DateTime dt;
+					if( !DateTime.TryParse( this.m_value, CultureInfo.InstalledUICulture, DateTimeStyles.AssumeLocal | DateTimeStyles.AllowInnerWhite | DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite, out dt ) ) {
+						this.m_value = DateTime.Now.ToString (CultureInfo.InstalledUICulture);
+					}
+				}
 				this.m_dataSource = value;
 				this.SetDirty();
 			}
