@@ -184,8 +184,8 @@ namespace GarriVan.Commands.Conversion
             set
             {
                 // Only on switching into StoredWithStaticIndex: a date, or an integer outside
-                // 1..999, is replaced by "1". As a result, switching back to Static leaves "1" in
-                // the field, not a date.
+                // 1..999, is replaced by "1". On switching into Static, text that does not parse
+                // as a date is replaced by the current date and time.
                 if (m_dataSource != DataSource.StoredWithStaticIndex &&
                     value == DataSource.StoredWithStaticIndex)
                 {
@@ -200,6 +200,15 @@ namespace GarriVan.Commands.Conversion
                     else
                     {
                         m_value = "1";
+                    }
+                }
+                if (m_dataSource != DataSource.Static &&
+                    value == DataSource.Static)
+                {
+                    DateTime dt;
+                    if (!DateTime.TryParse(m_value, CultureInfo.InstalledUICulture, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.AssumeLocal, out dt))
+                    {
+                        m_value = DateTime.Now.ToString(CultureInfo.InstalledUICulture);
                     }
                 }
                 m_dataSource = value;
