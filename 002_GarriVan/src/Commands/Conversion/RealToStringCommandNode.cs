@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Text;
@@ -136,7 +137,7 @@ namespace GarriVan.Commands.Conversion
                     break;
                 case DataSource.StoredWithStaticIndex:
                     buffer.Append("storedreals[");
-                    buffer.Append(m_value);
+                    buffer.Append(m_value.ToString(CultureInfo.InvariantCulture));
                     buffer.Append("]");
                     break;
                 case DataSource.StoredWithLocalIndex:
@@ -145,7 +146,7 @@ namespace GarriVan.Commands.Conversion
                 // Any enum value not listed above is emitted as a static literal.
                 case DataSource.Static:
                 default:
-                    buffer.Append(m_value);
+                    buffer.Append(m_value.ToString(CultureInfo.InvariantCulture));
                     break;
             }
 
