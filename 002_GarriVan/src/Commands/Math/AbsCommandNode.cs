@@ -145,8 +145,7 @@ namespace GarriVan.Commands.Math
                     }
                 case DataSourceMath.StaticReal:
                 // For StaticReal and unknown values the operand text is emitted literally. It
-                // passed Double.TryParse with the current culture, so a comma decimal separator
-                // can reach the script.
+                // passed Double.TryParse with the invariant culture.
                 default:
                     {
                         output.Append(m_operand);
@@ -241,9 +240,9 @@ namespace GarriVan.Commands.Math
             {
                 // See if the value entered is a valid number.
                 Double CompareValue;
-                // Any value must first parse as a double in the current culture. Null or empty
+                // Any value must first parse as a double in the invariant culture. Null or empty
                 // input fails here and throws ArgumentException.
-                if (Double.TryParse(value, out CompareValue) == true)
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out CompareValue) == true)
                 {
                     if ((m_dataSource == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSource == DataSourceMath.StoredRealWithStaticIndex))
                     {
