@@ -160,7 +160,7 @@ namespace GarriVan.Commands.Math
                     }
                 case DataSourceMath.StaticReal:
                 // Constants and unknown enum values emit the operand text literally, as it was
-                // accepted by the current culture's double parsing.
+                // accepted by invariant-culture double parsing.
                 default:
                     {
                         output.Append(m_operandLeft);
@@ -342,7 +342,8 @@ namespace GarriVan.Commands.Math
                 // See if the value entered is a valid number.
                 Double CompareValue;
                 // Null, empty or non-numeric text throws, and the stored operand stays unchanged.
-                if (Double.TryParse(value, out CompareValue) == true)
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out CompareValue) == true
+                    && !Double.IsInfinity(CompareValue) && !Double.IsNaN(CompareValue))
                 {
                     if ((m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex))
                     {
@@ -399,7 +400,8 @@ namespace GarriVan.Commands.Math
                 Double CompareValue;
                 // The right operand goes through the same validation as the left: it must be a
                 // number, and for index sources an integer from 1 to 1000.
-                if (Double.TryParse(value, out CompareValue) == true)
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out CompareValue) == true
+                    && !Double.IsInfinity(CompareValue) && !Double.IsNaN(CompareValue))
                 {
                     if ((m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex))
                     {
