@@ -323,9 +323,9 @@ namespace GarriVan.Commands.Math
             {
                 // See if the value entered is a valid number.
                 Double CompareValue;
-                // Validation uses the current culture, so what counts as a valid number can differ
-                // between machines with different regional settings.
-                if (Double.TryParse(value, out CompareValue) == true)
+                // Validation uses the invariant culture, so the same text is valid on every machine
+                // and is emitted as typed.
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out CompareValue) == true)
                 {
                     if ((m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex))
                     {
@@ -380,7 +380,7 @@ namespace GarriVan.Commands.Math
                 Double CompareValue;
                 // The right operand follows the same rules: it must be numeric, and for index
                 // sources an integer from 1 to 1000, otherwise it throws.
-                if (Double.TryParse(value, out CompareValue) == true)
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out CompareValue) == true)
                 {
                     if ((m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex))
                     {
