@@ -231,7 +231,7 @@ namespace GarriVan.Commands.Math
                 Double result;
                 // Every source needs text that parses as a double, even the local sources whose
                 // operand is never emitted.
-                if (Double.TryParse(value, out result))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     // Static-index sources need a whole number from 1 to 1000. Anything else
                     // throws, and the stored operand is left unchanged.
