@@ -222,7 +222,7 @@ namespace GarriVan.Commands.Math
                 Double result;
                 // Every source requires text that parses as a double, or the setter throws with
                 // the operand unchanged.
-                if (Double.TryParse(value, out result))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     // Static-index sources require a whole number from 1 to 1000.
                     if (m_dataSource == DataSourceMath.StoredIntWithStaticIndex || m_dataSource == DataSourceMath.StoredRealWithStaticIndex)
