@@ -332,7 +332,7 @@ namespace GarriVan.Commands.Math
                 double value_as_double;
                 // A value must first parse as a number. A value such as "1e3" passes this check
                 // but then fails the integer parse below when a static index is used.
-                if (Double.TryParse(value, out value_as_double))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out value_as_double))
                 {
                     /* If the data source is a *WithStaticIndex then the value has limits */
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex || m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex)
@@ -388,7 +388,7 @@ namespace GarriVan.Commands.Math
             {
                 /* Make sure it is parses as a number */
                 double value_as_double;
-                if (Double.TryParse(value, out value_as_double))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out value_as_double))
                 {
                     // The left and right setters differ only in this branch. Only the divisor gets
                     // a zero check.
