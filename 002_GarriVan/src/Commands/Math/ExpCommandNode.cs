@@ -230,7 +230,7 @@ namespace GarriVan.Commands.Math
                 double value_as_double;
                 // Any number is accepted for a literal. Unlike the logarithm nodes, zero and
                 // negative values are allowed here.
-                if (Double.TryParse(value, out value_as_double))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out value_as_double))
                 {
                     /* If the data source is a *WithStaticIndex then the value has limits */
                     if (m_dataSource == DataSourceMath.StoredIntWithStaticIndex || m_dataSource == DataSourceMath.StoredRealWithStaticIndex)
