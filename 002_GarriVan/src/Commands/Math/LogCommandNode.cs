@@ -232,7 +232,7 @@ namespace GarriVan.Commands.Math
                 double value_as_double;
                 // A value must first parse as a number. For a static index it must also parse as
                 // an integer.
-                if (Double.TryParse(value, out value_as_double))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out value_as_double))
                 {
                     /* If the data source is a *WithStaticIndex then the value has limits */
                     if (m_dataSource == DataSourceMath.StoredIntWithStaticIndex || m_dataSource == DataSourceMath.StoredRealWithStaticIndex)
