@@ -256,7 +256,7 @@ namespace GarriVan.Commands.Scale
                 // is stored as 7.
                 if (m_dataSource == DataSource.StoredWithStaticIndex)
                 {
-                    if (value <= 0)
+                    if (value < 1)
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSource);
                     }
