@@ -154,8 +154,8 @@ namespace GarriVan.Commands.Setpoint
                     break;
                 case DataSource.StoredWithStaticIndex:
                     sb.Append("storedreals[");
-                    // The stored index is whole after the setter's int cast, so 7.0 prints as "7".
-                    sb.Append(m_value);
+                    // The stored index is emitted whole, as the setter's int cast stores it, so 7.0 prints as "7".
+                    sb.Append((int)m_value);
                     sb.Append("]");
                     break;
                 case DataSource.StoredWithLocalIndex:
@@ -281,7 +281,7 @@ namespace GarriVan.Commands.Setpoint
                 // within range is kept unchanged until the next Value set truncates it.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value <= 0 || m_value > 1000)
+                    if (m_value < 1 || m_value > 1000)
                     {
                         m_value = 1;
                     }
