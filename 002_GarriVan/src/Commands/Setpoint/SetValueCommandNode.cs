@@ -151,7 +151,7 @@ namespace GarriVan.Commands.Setpoint
                     break;
                 case DataSource.StoredWithStaticIndex:
                     sb.Append("storedreals[");
-                    sb.Append(m_value);
+                    sb.Append((int)m_value);
                     sb.Append("]");
                     break;
                 case DataSource.StoredWithLocalIndex:
@@ -273,7 +273,7 @@ namespace GarriVan.Commands.Setpoint
                 // kept until Value is set again.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value <= 0 || m_value > 1000)
+                    if (m_value < 1 || m_value > 1000)
                     {
                         m_value = 1;
                     }
