@@ -1183,14 +1183,18 @@ namespace GarriVan.Commands.Setpoint
             get { return m_valueDataSource; }
             set
             {
-                // On entering stored-with-static-index, a value outside (0, 1000] is reset to 1. A
-                // fractional value inside the range is kept as it is, because this path does not
-                // truncate it. Leaving that source does no adjustment.
+                // On entering stored-with-static-index, a value outside [1, 1000] is reset to 1. A
+                // fractional value inside the range is truncated to a whole index. Leaving that
+                // source does no adjustment.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value <= 0 || m_value > 1000)
+                    if (m_value < 1 || m_value > 1000)
                     {
                         m_value = 1;
+                    }
+                    else
+                    {
+                        m_value = (int) m_value;
                     }
                 }
 
