@@ -206,8 +206,8 @@ namespace GarriVan.Commands.Storage
             }
             set
             {
-                // The search data is only coerced when entering StoredWithStaticIndex. Anything
-                // that is not 1-999 becomes "1", for example a date string.
+                // The search data is coerced when entering StoredWithStaticIndex or Static. For the
+                // index, anything that is not 1-999 becomes "1", for example a date string.
                 if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
                     int temp;
@@ -221,6 +221,17 @@ namespace GarriVan.Commands.Storage
                     else
                     {
                         m_searchData = "1";
+                    }
+                }
+                else if (m_dataSource != DataSource.Static && value == DataSource.Static)
+                {
+                    System.DateTime parsed;
+                    if (!System.DateTime.TryParse(m_searchData, CultureInfo.InstalledUICulture, System.Globalization.DateTimeStyles.AllowLeadingWhite
+                                | System.Globalization.DateTimeStyles.AllowTrailingWhite
+                                | System.Globalization.DateTimeStyles.AllowInnerWhite
+                                | System.Globalization.DateTimeStyles.AssumeLocal, out parsed))
+                    {
+                        m_searchData = System.DateTime.Now.ToString(CultureInfo.InstalledUICulture);
                     }
                 }
                 m_dataSource = value;
