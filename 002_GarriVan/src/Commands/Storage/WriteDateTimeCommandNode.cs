@@ -167,6 +167,16 @@ namespace GarriVan.Commands.Storage {
 						m_data = DEFAULT_INDEX.ToString();
 					}
 				}
+				// When switching back to Static, an m_data that is not a date is reset to the
+				// current time, written in the same culture as the default.
+				if (m_dataSource != DataSource.Static && value == DataSource.Static)
+				{
+					DateTime dtTest;
+					if (!DateTime.TryParse(m_data, CultureInfo.InstalledUICulture, DateTimeStyles.AllowWhiteSpaces|DateTimeStyles.AssumeLocal, out dtTest))
+					{
+						m_data = DateTime.Now.ToString(CultureInfo.InstalledUICulture);
+					}
+				}
 				m_dataSource = value;
 				SetDirty();
 			}
