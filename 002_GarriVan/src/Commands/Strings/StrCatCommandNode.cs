@@ -77,15 +77,15 @@ namespace GarriVan.Commands.Strings
         // Common Methods
         public override object Clone()
         {
-            // Each data source is copied before its string, so the string is checked under the
-            // copied source. For example, a stored source with "5" passes the range 1..1000, but
+            // Each string is copied before its data source, so the string is checked when the
+            // copied source is set. For example, a stored source with "5" passes the range 1..1000, but
             // the order must be kept.
             return new StrCatCommandNode(null)
             {
-                DataSourceLeft = this.DataSourceLeft,
-                DataSourceRight = this.DataSourceRight,
                 StringLeft = this.StringLeft,
                 StringRight = this.StringRight,
+                DataSourceLeft = this.DataSourceLeft,
+                DataSourceRight = this.DataSourceRight,
                 Comments = this.Comments
             };
         }
@@ -175,28 +175,16 @@ namespace GarriVan.Commands.Strings
             }
             set
             {
-                // This check uses the source as it is before the change. While the source is
-                // stored, the current text must be an index in 1..1000, and it is turned into
-                // invariant form. For example, "+07" becomes "7".
-                if (m_dsLeft == DataSource.StoredWithStaticIndex || m_dsLeft == DataSource.StoredWithLocalIndex)
+                // On entering a stored source, text that is not an index in 1..1000 becomes "1",
+                // and an index is turned into invariant form. For example, "+07" becomes "7".
+                if (value == DataSource.StoredWithStaticIndex || value == DataSource.StoredWithLocalIndex)
                 {
                     int result;
-                    if (Int32.TryParse(m_stringLeft, out result))
+                    if (!Int32.TryParse(m_stringLeft, out result) || result <= 0 || result > 1000)
                     {
-                        if (result <= 0)
-                        {
-                            throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
-                        }
-                        if (result > 1000)
-                        {
-                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
-                        }
-                        m_stringLeft = result.ToString(CultureInfo.InvariantCulture);
+                        result = 1;
                     }
-                    else
-                    {
-                        throw new ArgumentException(Properties.Resources.PropertyError_InvalidValueDataSource);
-                    }
+                    m_stringLeft = result.ToString(CultureInfo.InvariantCulture);
                 }
                 m_dsLeft = value;
                 this.SetDirty();
@@ -213,25 +201,14 @@ namespace GarriVan.Commands.Strings
             }
             set
             {
-                if (m_dsRight == DataSource.StoredWithStaticIndex || m_dsRight == DataSource.StoredWithLocalIndex)
+                if (value == DataSource.StoredWithStaticIndex || value == DataSource.StoredWithLocalIndex)
                 {
                     int result;
-                    if (Int32.TryParse(m_stringRight, out result))
+                    if (!Int32.TryParse(m_stringRight, out result) || result <= 0 || result > 1000)
                     {
-                        if (result <= 0)
-                        {
-                            throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
-                        }
-                        if (result > 1000)
-                        {
-                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
-                        }
-                        m_stringRight = result.ToString(CultureInfo.InvariantCulture);
+                        result = 1;
                     }
-                    else
-                    {
-                        throw new ArgumentException(Properties.Resources.PropertyError_InvalidValueDataSource);
-                    }
+                    m_stringRight = result.ToString(CultureInfo.InvariantCulture);
                 }
                 m_dsRight = value;
                 this.SetDirty();
