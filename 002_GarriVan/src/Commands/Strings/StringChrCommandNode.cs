@@ -149,11 +149,18 @@ namespace GarriVan.Commands.Strings
             }
             set
             {
-                // Only the change from stored-with-fixed-index to static is adjusted. An index in
-                // 1..1000 outside 1..255 is reset to 1. For example, index 300 becomes code 1.
-                if (m_dataSource == DataSource.StoredWithStaticIndex && value == DataSource.Static)
+                // A change to a source that reads the field is adjusted. A value outside the new
+                // source's range is reset to 1. For example, index 300 becomes code 1.
+                if (value == DataSource.Static)
                 {
                     if (m_asciiCharacter <= 0 || m_asciiCharacter > 255)
+                    {
+                        m_asciiCharacter = 1;
+                    }
+                }
+                else if (value == DataSource.StoredWithStaticIndex)
+                {
+                    if (m_asciiCharacter <= 0 || m_asciiCharacter > 1000)
                     {
                         m_asciiCharacter = 1;
                     }
