@@ -86,15 +86,14 @@ namespace GarriVan.Commands.Strings
 
         public override object Clone()
         {
-            // Each data source is assigned before its string, because the string setter validates
-            // against the data source in effect at that moment. The reverse order would check an
-            // index against Static, or reject it.
+            // Each string is assigned before its data source, while the new node is still Static and
+            // takes any text. The data source setter then validates that text against the new source.
             return new StringEqualCommandNode(null)
             {
-                DataSourceLeft = this.DataSourceLeft,
-                DataSourceRight = this.DataSourceRight,
                 StringLeft = this.StringLeft,
                 StringRight = this.StringRight,
+                DataSourceLeft = this.DataSourceLeft,
+                DataSourceRight = this.DataSourceRight,
                 Comments = this.Comments,
             };
         }
@@ -200,38 +199,22 @@ namespace GarriVan.Commands.Strings
             get { return m_dsLeft; }
             set
             {
-                // This checks the text against the source held before the assignment, and rewrites
-                // it to its canonical form, such as "007" becoming "7".
-                if (m_dsLeft == DataSource.StoredWithStaticIndex ||
-                    m_dsLeft == DataSource.StoredWithLocalIndex)
+                // This checks the text against the new source being assigned: text that is not an
+                // index in 1..1000 becomes "1", and an index is rewritten to its canonical form,
+                // such as "007" becoming "7".
+                if (value == DataSource.StoredWithStaticIndex ||
+                    value == DataSource.StoredWithLocalIndex)
                 {
                     // Make sure there is a valid number here
                     int n;
-                    if (Int32.TryParse(m_stringLeft, out n))
+                    if (!Int32.TryParse(m_stringLeft, out n) || n <= 0 || n > 1000)
                     {
-                        if (n <= 0)
-                        {
-                            throw new ArgumentOutOfRangeException(
-                                GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
-                        }
-                        // Stored indices are limited to the range 1 through 1000.
-                        if (n > 1000)
-                        {
-                            throw new ArgumentOutOfRangeException(string.Format(
-                                GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
-                        }
-                        // Invariant culture keeps the emitted index free of locale-specific digits
-                        // or separators.
-                        m_stringLeft = n.ToString(CultureInfo.InvariantCulture);
+                        n = 1;
                     }
-                    else
-                    {
-                        throw new ArgumentException(
-                            GarriVan.Properties.Resources.PropertyError_InvalidValueDataSource);
-                    }
+                    // Invariant culture keeps the emitted index free of locale-specific digits
+                    // or separators.
+                    m_stringLeft = n.ToString(CultureInfo.InvariantCulture);
                 }
-                // The new source is stored only after the check passes. A thrown exception leaves
-                // the node unchanged.
                 m_dsLeft = value;
                 SetDirty();
             }
@@ -245,30 +228,16 @@ namespace GarriVan.Commands.Strings
             set
             {
                 // This is the same check as DataSourceLeft, applied to the right-hand text.
-                if (m_dsRight == DataSource.StoredWithStaticIndex ||
-                    m_dsRight == DataSource.StoredWithLocalIndex)
+                if (value == DataSource.StoredWithStaticIndex ||
+                    value == DataSource.StoredWithLocalIndex)
                 {
                     // Make sure there is a valid number here
                     int n;
-                    if (Int32.TryParse(m_stringRight, out n))
+                    if (!Int32.TryParse(m_stringRight, out n) || n <= 0 || n > 1000)
                     {
-                        if (n <= 0)
-                        {
-                            throw new ArgumentOutOfRangeException(
-                                GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
-                        }
-                        if (n > 1000)
-                        {
-                            throw new ArgumentOutOfRangeException(string.Format(
-                                GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
-                        }
-                        m_stringRight = n.ToString(CultureInfo.InvariantCulture);
+                        n = 1;
                     }
-                    else
-                    {
-                        throw new ArgumentException(
-                            GarriVan.Properties.Resources.PropertyError_InvalidValueDataSource);
-                    }
+                    m_stringRight = n.ToString(CultureInfo.InvariantCulture);
                 }
                 m_dsRight = value;
                 SetDirty();
