@@ -222,6 +222,10 @@ namespace GarriVan.Commands.SystemSupport
                     throw new ArgumentException(Properties.Resources.PropertyError_LoopStartValueLow);
                 }
                 m_startValue = value;
+                if (m_endValue < value)
+                {
+                    m_endValue = value;
+                }
                 this.SetDirty();
             }
         }
