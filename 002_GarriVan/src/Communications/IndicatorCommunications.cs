@@ -90,11 +90,10 @@ namespace GarriVan.Communications
 		protected int Delay(int milliseconds)
 		{
 			int     startTicks  = NativeMethods.timeGetTime();
-			int     endTicks    = startTicks + milliseconds;
-			int     lastTicks   = 0;
+			int     lastTicks   = startTicks;
 			int		count		= 0;
 
-			while ( endTicks > lastTicks )
+			while ( unchecked(lastTicks - startTicks) < milliseconds )
 			{
 				if ( (count % 25) == 0 )
 				{
@@ -105,7 +104,7 @@ namespace GarriVan.Communications
 				lastTicks = NativeMethods.timeGetTime();
 			}
 			
-			return lastTicks - startTicks;
+			return unchecked(lastTicks - startTicks);
 		}
 		#endregion Methods
 
