@@ -106,6 +106,7 @@ namespace Communications
             // failure the result is an empty string.
             while (true)
             {
+                int previousLength = receiveBuffer.Length;
                 receiveProcessor.Receive(receiveBuffer, msgToSend);
 
                 if (receiveProcessor.ReceiveProcessStatus == ReceiveProcessStatus.Success)
@@ -138,7 +139,7 @@ namespace Communications
 
                 if (strippedResponse.Length == 0)
                 {
-                    if (streamingEchoDetected)
+                    if (streamingEchoDetected && receiveProcessor.ReceiveProcessStatus == ReceiveProcessStatus.Success && receiveBuffer.Length > previousLength)
                         continue;
                 }
 
