@@ -138,11 +138,13 @@ namespace GarriVan.Communications
 			
 			// Each pass appends to the same inputBuffer, so echo stripping always sees everything
 			// received since the command went out. Because && binds tighter than ||, the loop
-			// repeats while only echo has been seen, until a pass times out, or while the processor
+			// repeats while each pass brings more data that is all echo, or while the processor
 			// left its status Unknown. A timeout or cancel with no reply ends the loop and returns
 			// an empty string.
 			do
 			{
+				someEcho = false;
+				int previousLength = inputBuffer.Length;
 				receiveProcessor.Receive(inputBuffer, outputCommand);
 
 				if (receiveProcessor.ReceiveProcessStatus == ReceiveProcessStatus.Success)
@@ -156,8 +158,8 @@ namespace GarriVan.Communications
 						string strippedData = StripEcho(command, incomingData);
 						
 						// Data that was nothing but echo means the real reply may still be coming,
-						// so another pass is made.
-						if (strippedData.Length == 0 && incomingData.Length > 0)
+						// so another pass is made, as long as each pass brings more data.
+						if (strippedData.Length == 0 && incomingData.Length > previousLength)
 						{
 							someEcho = true;
 						}
