@@ -115,6 +115,7 @@ namespace GarriVan.Communications
 			
 			string receivedData = "";
 			bool someEcho = false;
+			int previousLength = 0;
 			
 			do
 			{
@@ -128,10 +129,8 @@ namespace GarriVan.Communications
 				{
 					string strippedData = StripEcho(command, incomingData);
 					
-					if (strippedData.Length == 0 && incomingData.Length > 0)
-					{
-						someEcho = true;
-					}
+					someEcho = (strippedData.Length == 0 && incomingData.Length > previousLength);
+					previousLength = incomingData.Length;
 					
 					receivedData = strippedData;
 				}
