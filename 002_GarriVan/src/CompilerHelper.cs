@@ -123,6 +123,8 @@ namespace GarriVan
 
             OnCompileProgressChanged(new CompileProgressChangedEventArgs(Resources.CompileInvokingCompiler, 50));
 
+            m_codFilename = string.Empty;
+
             Process p = null;
 
             try
@@ -173,7 +175,7 @@ namespace GarriVan
                         if (File.Exists(codFilename))
                         {
                             // The output is renamed to the long name. If it is missing,
-                            // m_codFilename keeps its previous value.
+                            // m_codFilename stays empty.
                             File.Move(codFilename, longCodFilename);
                             m_codFilename = longCodFilename;
                         }
