@@ -342,6 +342,7 @@ namespace GarriVan.DataStructures
         public virtual void Add(TreeNode newNode, FlowPath flowPath)
         {
             StoreUndoState();
+            ClearRedoState();
             m_isDirty = true;
             if (Root == null)
             {
@@ -396,6 +397,7 @@ namespace GarriVan.DataStructures
         public virtual void Clear()
         {
             StoreUndoState();
+            ClearRedoState();
             m_isDirty = true;
             this.Root = null;
         }
@@ -423,6 +425,7 @@ namespace GarriVan.DataStructures
             if (deleted != null)
             {
                 StoreUndoState();
+                ClearRedoState();
                 m_isDirty = true;
 
                 if (!deleted.HasChildren)
@@ -539,6 +542,7 @@ namespace GarriVan.DataStructures
             StoreUndoState();
             m_isDirty = true;
              
+            ClearRedoState();
             // Set now because the final relinking reads newNode.ParentNode to find which slot of
             // that parent held target.
             newNode.SetParent(target.ParentNode);
@@ -609,6 +613,7 @@ namespace GarriVan.DataStructures
             StoreUndoState();
             m_isDirty = true;
             
+            ClearRedoState();
             // Read before target.SetParent(newNode) below, which would otherwise make this read
             // return newNode itself.
             TreeNode parent = target.ParentNode;
