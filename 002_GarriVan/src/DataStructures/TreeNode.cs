@@ -135,7 +135,7 @@ namespace GarriVan.DataStructures
 
             TreeNode t = (TreeNode)obj;
 
-            if (this.m_key.GetType().IsValueType)
+            if (this.m_key != null && this.m_key.GetType().IsValueType)
             {
                 if (!this.m_key.Equals(t.Key))
                     return false;
