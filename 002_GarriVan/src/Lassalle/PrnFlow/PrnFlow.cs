@@ -122,6 +122,7 @@ namespace Lassalle.PrnFlow
 			else
 			{
 				pagesCount = GetPageCount(printDoc, metafile);
+				printDialog.AllowSomePages = true;
 				// The dialog's upper bound is seeded with the computed count, e.g. a diagram
 				// spanning 3 by 2 pages offers pages 1 to 6.
 				printDialog.PrinterSettings.ToPage = pagesCount;
