@@ -22,19 +22,38 @@ namespace GarriVan
 
       protected Task(SerializationInfo info, StreamingContext context)
       {
+         this.LoadDefaults();
+         bool loadedAll = true;
+
          try
          {
             this.Description = info.GetString("m_description");
-            this.DueDate = info.GetDateTime("m_dueDate");
-            this.Completed = info.GetInt32("m_completed");
          }
          catch (Exception)
          {
             // Fields that were not serialized correctly fall back to their defaults.
-            this.LoadDefaults();
+            loadedAll = false;
          }
 
-         m_isDirty = false;
+         try
+         {
+            this.DueDate = info.GetDateTime("m_dueDate");
+         }
+         catch (Exception)
+         {
+            loadedAll = false;
+         }
+
+         try
+         {
+            this.Completed = info.GetInt32("m_completed");
+         }
+         catch (Exception)
+         {
+            loadedAll = false;
+         }
+
+         m_isDirty = !loadedAll;
       }
 
       private void LoadDefaults()
