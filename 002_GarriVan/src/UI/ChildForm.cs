@@ -363,6 +363,7 @@ namespace GarriVan.UI
 				this.flowChart.ScrollingVertically -= new System.EventHandler(flowChart_VerticalScroll);
 				this.flowChart.ScrollingHorizontally -= new System.EventHandler(flowChart_HorizontalScroll);
 				this.flowChart.DoneScrolling -= new System.EventHandler(flowChart_DoneScrolling);
+				Properties.Settings.Default.PropertyChanged -= new PropertyChangedEventHandler(Default_PropertyChanged);
 				if (components != null) 
 				{
 					components.Dispose();
@@ -946,8 +947,8 @@ namespace GarriVan.UI
 			UnbindNodeComments();
 			m_nodeComments.Text = "";
             // The form unsubscribes from the static Idle event so the closed form is not kept
-            // alive or updated. The settings subscription from the constructor is not removed
-            // here.
+            // alive or updated. The settings subscription from the constructor is removed in
+            // Dispose.
             Application.Idle -= new EventHandler(Application_Idle);
 		}
 		#endregion
