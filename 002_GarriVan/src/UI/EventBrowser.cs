@@ -415,7 +415,7 @@ namespace GarriVan.UI
 			this.ultraTree.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.ultraTree.Location = new System.Drawing.Point(0, 0);
 			this.ultraTree.Name = "ultraTree";
-			override1.SelectionType = SelectType.None;
+			override1.SelectionType = SelectType.Single;
 			this.ultraTree.Override = override1;
 			this.ultraTree.Size = new System.Drawing.Size(188, 193);
 			this.ultraTree.TabIndex = 20;
