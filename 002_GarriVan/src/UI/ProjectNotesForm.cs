@@ -430,8 +430,10 @@ namespace GarriVan.UI
 				case "FontList":
 				{
 					FontListTool fontListTool = (FontListTool)e.Tool;
-					// Only the font name changes; the size and style of the selection are kept.
-					notes.SelectionFont = new Font(fontListTool.Text, notes.SelectionFont.Size, notes.SelectionFont.Style);
+					// Only the font name changes; the size and style of the selection are kept, or
+					// those of the toolbar when the selection spans more than one font.
+					Font baseFont = notes.SelectionFont ?? this.GetCurrentFontInfo();
+					notes.SelectionFont = new Font(fontListTool.Text, baseFont.Size, baseFont.Style);
 					break;
 				}
 				case "FontSize":
