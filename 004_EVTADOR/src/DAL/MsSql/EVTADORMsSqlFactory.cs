@@ -142,13 +142,15 @@ namespace EVTADOR.DAL.MsSql
 		/// <returns>returns a <seealso cref="EVTADORMsSqlDataReader">EVTADORMsSqlDataReader</seealso> object containing the results of the stored procedure</returns>
 		public override EVTADORDataReader ExecuteDataReader(ref EVTADORRequest request)
 		{
-			EVTADORDataReader reader;
+			EVTADORDataReader reader = null;
+			bool opened = false;
 			try
 			{
 				// Setting ConnectionString requires a closed connection. A reader returned earlier
 				// by this factory keeps it open, so this fails until that connection is closed.
 				_connection.ConnectionString = EVTADORConnStrings.GetInstance().GetConnectStringByRole(request.Role);
 				_connection.Open();
+				opened = true;
 
 				SqlCommand cmd;
 				if (request.Command is SqlCommand)
@@ -181,6 +183,10 @@ namespace EVTADOR.DAL.MsSql
 			}
 			finally
 			{
+				if (opened && reader == null && _connection.State == ConnectionState.Open)
+				{
+					_connection.Close();
+				}
 			}
 
 			return reader;
@@ -287,6 +293,7 @@ namespace EVTADOR.DAL.MsSql
 				reader.Read();
 				EVTADORMsSqlScalar scalar = new EVTADORMsSqlScalar();
 				scalar.ReturnedScalar = reader.GetValue(0);
+				reader.Close();
 				if (request.Transactional && trans != null)
 				{
 					trans.Commit();
