@@ -97,7 +97,7 @@ using EVTADOR.DAL.Abstracts;	using System.Text;
                     // Replaces every occurrence at once, so a name used twice becomes two ?s and
                     // needs its parameter added twice. Text that is already rewritten contains no
                     // @names, so running it again changes nothing.
-                    answer = answer.Replace(paramName , "?");
+                    answer = Regex.Replace(answer, Regex.Escape(paramName) + @"(?!\w)", "?");
                 }
             }
 
@@ -170,6 +170,7 @@ using EVTADOR.DAL.Abstracts;	using System.Text;
 		/// </summary>
 		public override EVTADORDataReader ExecuteDataReader (ref EVTADORRequest request)
 		{
+			bool opened = false;
 			try
 			{
 				// First, set the connectionstring/role.
@@ -177,6 +178,7 @@ using EVTADOR.DAL.Abstracts;	using System.Text;
 
 				// Now, open the connection.
 				_connection.Open();
+				opened = true;
 				if (request.Command is OleDbCommand)
 				{
 					OleDbCommand cmd = (OleDbCommand) request.Command;
@@ -202,12 +204,20 @@ using EVTADOR.DAL.Abstracts;	using System.Text;
 			{
 				System.Diagnostics.Trace.WriteLine(x.ToString());
 				request.Exception = x;
+				if (opened)
+				{
+					_connection.Close();
+				}
 				return null;
 			}
 			catch (Exception x)
 			{
 				System.Diagnostics.Trace.WriteLine(x.ToString());
 				request.Exception = x;
+				if (opened)
+				{
+					_connection.Close();
+				}
 				return null;
 			}
 			finally
