@@ -16,10 +16,6 @@ namespace EVTADOR.Logging.Agents
 				{
 					EventLog.CreateEventSource(eventLogSource, "Application" );
 				}
-				else
-				{
-					EventLog.DeleteEventSource( eventLogSource, "." );
-				}
 
 				EventLog log = new EventLog ( "Application" , "." , eventLogSource );
 				log.WriteEntry ( message , EventLogEntryType.Error );
