@@ -137,10 +137,8 @@ namespace EVTADOR.Net.Mail
 			sb.Append("\r\n");
 
 			sb.Append ("Content-Transfer-Encoding: ");
-			if (attachment.Encoding == SmtpAttachment.MailEncoding.Base64)
-			{
-				sb.Append("base64\r\n");
-			}
+			// Every attachment is sent base64-encoded, whatever its Encoding value.
+			sb.Append("base64\r\n");
 			
 			
 			sb.Append ("Content-Disposition: attachment; filename=");
@@ -165,11 +163,7 @@ namespace EVTADOR.Net.Mail
 				fs.Close ();
 			}
 			
-			string baseStr = "";
-			if (attachment.Encoding == SmtpAttachment.MailEncoding.Base64)
-			{
-				baseStr = Convert.ToBase64String (bytes, 0, bytes.Length);
-			}
+			string baseStr = Convert.ToBase64String (bytes, 0, bytes.Length);
 
 
 			// Splits the encoded text into lines of at most 100 characters, e.g. 250 characters
