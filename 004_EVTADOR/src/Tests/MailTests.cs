@@ -48,7 +48,7 @@ namespace EVTADOR.Tests
 		public void QuotedPrintableEncodesTheDeclaredCharsetAndDecodesBack()
 		{
 			// MailMessage declares iso-8859-1, so é is the single byte E9.
-			Assert.AreEqual( "Caf=E9 =3D 3=0D=0A", QuotedPrintableCodec.Encode( "Café = 3\r\n" ) );
+			Assert.AreEqual( "Caf=E9 =3D 3\r\n", QuotedPrintableCodec.Encode( "Café = 3\r\n" ) );
 			Assert.AreEqual( "Café = 3\r\n", QuotedPrintableCodec.Decode( QuotedPrintableCodec.Encode( "Café = 3\r\n" ) ) );
 		}
 	}

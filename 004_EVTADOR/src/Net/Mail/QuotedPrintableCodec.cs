@@ -11,23 +11,39 @@ namespace EVTADOR.Net.Mail
 		private QuotedPrintableCodec() {}
 
 		/// <summary>
-		/// Bytes below 32, above 126, and '=' itself become "=XX" in uppercase hex. For example,
+		/// Bytes below 32 (other than CRLF line breaks), above 126, and '=' itself become "=XX" in
+		/// uppercase hex, and soft line breaks keep lines within 76 characters. For example,
 		/// '=' becomes "=3D" and byte 233 becomes "=E9".
 		/// </summary>
 		static private string QPEncode(byte[] chars)
 		{
 			StringBuilder buf = new StringBuilder();					
+			int lineLen = 0;
 			for( int i=0; i < chars.Length; i++)
 			{
+				if (chars[i] == 13 && i + 1 < chars.Length && chars[i+1] == 10)
+				{
+					buf.Append("\r\n");
+					lineLen = 0;
+					i++;
+					continue;
+				}
+				string token;
 				if (chars[i] < 32 || chars[i] == 61 || chars[i] > 126)
 				{
-					buf.Append("=");
-					buf.Append(chars[i].ToString("X2"));
+					token = "=" + chars[i].ToString("X2");
 				}
 				else
 				{
-					buf.Append(Convert.ToChar(chars[i]));
+					token = Convert.ToChar(chars[i]).ToString();
 				}
+				if (lineLen + token.Length > 75)
+				{
+					buf.Append("=\r\n");
+					lineLen = 0;
+				}
+				buf.Append(token);
+				lineLen += token.Length;
 			}
 			return(buf.ToString() );
 		}
@@ -44,10 +60,25 @@ namespace EVTADOR.Net.Mail
 			{
 				if (chars[i] == 61) 
 				{
-					string hex = Convert.ToChar(chars[i+1]).ToString() + Convert.ToChar(chars[i+2]).ToString();
-					int iHex = Convert.ToInt32 (hex, 16);
-					buf.Append(Convert.ToChar(iHex));
-					i += 2;
+					if (i + 2 < chars.Length && chars[i+1] == 13 && chars[i+2] == 10)
+					{
+						i += 2;
+					}
+					else if (i + 1 < chars.Length && chars[i+1] == 10)
+					{
+						i += 1;
+					}
+					else if (i + 2 < chars.Length && Uri.IsHexDigit((char)chars[i+1]) && Uri.IsHexDigit((char)chars[i+2]))
+					{
+						string hex = Convert.ToChar(chars[i+1]).ToString() + Convert.ToChar(chars[i+2]).ToString();
+						int iHex = Convert.ToInt32 (hex, 16);
+						buf.Append(Convert.ToChar(iHex));
+						i += 2;
+					}
+					else
+					{
+						buf.Append('=');
+					}
 				}
 				else
 				{

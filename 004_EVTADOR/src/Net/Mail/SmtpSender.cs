@@ -249,7 +249,8 @@ namespace EVTADOR.Net.Mail
 					return false;
 				}
 
-				string body = message.ToString() + END_OF_MESSAGE;
+				// A line that starts with a dot gets a second one, which the server removes again.
+				string body = message.ToString().Replace("\r\n.", "\r\n..") + END_OF_MESSAGE;
 				Console.WriteLine(body);
 				SendData(serverSocket, body);
 				if (!CheckSmtpReplyCode(serverSocket, SmtpResponse.GenericSuccess))
