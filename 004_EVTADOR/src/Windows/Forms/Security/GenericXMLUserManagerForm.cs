@@ -546,23 +546,30 @@ namespace EVTADOR.Windows.Forms.Security
 		private void LoadUsers()
 		{
 			XmlDocument doc = new XmlDocument();
-			doc.Load(m_userFile);
+			try
+			{
+				doc.Load(m_userFile);
+			}
+			catch(Exception ex)
+			{
+				MessageBox.Show(this, "There was an error encountered loading the user file: " + ex.Message, "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				Debug.WriteLine(ex.ToString());
+			}
 
 			XmlNodeList nodes = doc.SelectNodes("//user");
 			
-			// When the file holds no user elements, the tree is not cleared. Users from a
-			// previously loaded file stay visible, and " (No Users Found)" is appended again on
-			// each such load.
+			userTree.BeginUpdate();
+
+			// The designer's root node is replaced so that a reload never duplicates users.
+			// Index 0 must stay the "Users" root, because other code adds to and selects
+			// Nodes[0].
+			userTree.Nodes.Clear();
+			userTree.Nodes.Add(new TreeNode("Users", 0, 0));
+
+			// When the file holds no user elements, only the root is left, and
+			// " (No Users Found)" is appended again on each such load.
 			if(nodes != null && nodes.Count > 0)
 			{
-				userTree.BeginUpdate();
-
-				// The designer's root node is replaced so that a reload never duplicates users.
-				// Index 0 must stay the "Users" root, because other code adds to and selects
-				// Nodes[0].
-				userTree.Nodes.Clear();
-				userTree.Nodes.Add(new TreeNode("Users", 0, 0));
-
 				foreach(XmlNode tmpNode in nodes)
 				{
 					XmlElement node = tmpNode as XmlElement;
@@ -592,17 +599,17 @@ namespace EVTADOR.Windows.Forms.Security
 						AddUserToTree(ud);
 					}
 				}
-				userTree.EndUpdate();
-				userTree.ExpandAll();
-				userTree.SelectedNode = userTree.Nodes[0];
-				// The handler is called directly, with a null sender, so the details list is
-				// filled even when the selected node did not change and AfterSelect does not fire.
-				userTree_AfterSelect(null, new TreeViewEventArgs(userTree.Nodes[0], TreeViewAction.Unknown));
 			}
 			else
 			{
 				sbStatusBar.Text += " (No Users Found)";
 			}
+			userTree.EndUpdate();
+			userTree.ExpandAll();
+			userTree.SelectedNode = userTree.Nodes[0];
+			// The handler is called directly, with a null sender, so the details list is
+			// filled even when the selected node did not change and AfterSelect does not fire.
+			userTree_AfterSelect(null, new TreeViewEventArgs(userTree.Nodes[0], TreeViewAction.Unknown));
 		}
 
 		/// <summary>
@@ -761,7 +768,7 @@ namespace EVTADOR.Windows.Forms.Security
 						Debug.WriteLine(ex.ToString());
 					}
 					// The whole file is reloaded even when removal failed, so the tree reflects
-					// the file. If the last user was removed, the stale tree is kept (see
+					// the file. If the last user was removed, only the root is left (see
 					// LoadUsers).
 					LoadUsers();
 				}
