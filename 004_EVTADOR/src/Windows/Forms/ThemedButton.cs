@@ -130,7 +130,7 @@ namespace EVTADOR.Windows.Forms
 				}
 				catch (Exception ex)
 				{
-					MessageBox.Show(ex.ToString());
+					System.Diagnostics.Debug.WriteLine(ex.ToString());
 					base.OnPaint(pe);
 				}
 			}
