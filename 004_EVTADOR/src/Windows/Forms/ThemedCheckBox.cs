@@ -122,7 +122,8 @@ namespace EVTADOR.Windows.Forms
 			try
 			{
 				mgr.OpenThemeData("BUTTON");
-				mgr.DrawThemeParentBackground(pe.Graphics, this.ClientRectangle);
+				if (this.BackColor.A != 255)
+					mgr.DrawThemeParentBackground(pe.Graphics, this.ClientRectangle);
 				// Part 3 is drawn at its natural themed size, placed inside the client area by
 				// CheckAlign.
 				System.Drawing.Rectangle rBackground = GetBackgroundRectangle (mgr.GetThemePartSize(pe.Graphics, 3, (int)boxState, this.ClientRectangle, THEMESIZE.TS_DRAW));
@@ -210,9 +211,9 @@ namespace EVTADOR.Windows.Forms
 			}
 			catch (Exception ex) 
 			{
-				// Any painting failure is shown to the user and the control falls back to stock
+				// Any painting failure is written to the debug output and the control falls back to stock
 				// painting for this pass.
-				System.Windows.Forms.MessageBox.Show (ex.ToString());
+				System.Diagnostics.Debug.WriteLine (ex.ToString());
 				base.OnPaint (pe);
 				return;
 			}
