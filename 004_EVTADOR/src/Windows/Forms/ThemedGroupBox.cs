@@ -118,7 +118,7 @@ namespace EVTADOR.Windows.Forms
 			}
 			catch (Exception ex)
 			{
-				System.Windows.Forms.MessageBox.Show (ex.ToString());
+				System.Diagnostics.Trace.WriteLine (ex.ToString());
 				base.OnPaint (pe);
 				return;
 			}
@@ -126,8 +126,8 @@ namespace EVTADOR.Windows.Forms
 
 		private System.Drawing.StringFormat GetStringFormat()
 		{
-			// This shared StringFormat is changed by the caller each time it paints.
-			return System.Drawing.StringFormat.GenericDefault;
+			// Each paint gets its own copy of the default StringFormat, which the caller then changes.
+			return (System.Drawing.StringFormat)System.Drawing.StringFormat.GenericDefault.Clone();
 		}
 	}
 }
