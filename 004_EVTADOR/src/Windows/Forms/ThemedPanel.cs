@@ -36,7 +36,7 @@ namespace EVTADOR.Windows.Forms
 			else
 			{
 				// Nothing else is drawn in themed mode: child controls paint themselves.
-				OnPaintBackground(pe);
+				base.OnPaint(pe);
 			}
 
 		}
