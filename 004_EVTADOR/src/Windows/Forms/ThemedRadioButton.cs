@@ -53,11 +53,10 @@ namespace EVTADOR.Windows.Forms
 			
 			if (!XPThemeManager.RenderWithThemes)
 			{
-				// An infinite region restores the full default clip so base painting is not
-				// limited by any region set earlier.
-				Region region = new Region();
-				region.MakeInfinite();
-				this.Region = region;
+				// Clearing any region set earlier restores the full default clip so base painting
+				// is not limited by it.
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint(pe);
 				return;
 			}
