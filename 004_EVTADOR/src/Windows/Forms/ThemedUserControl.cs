@@ -45,11 +45,14 @@ namespace EVTADOR.Windows.Forms
 
 		protected override void OnPaint(PaintEventArgs pe)
 		{
-			// With theming on, painting consists only of the parent background.
+			// With theming on, the parent background is drawn before the regular paint.
 			if (!XPThemeManager.RenderWithThemes)
 				base.OnPaint(pe);
 			else
+			{
 				OnPaintBackground(pe);
+				base.OnPaint(pe);
+			}
 		}
 
 	}
