@@ -64,9 +64,11 @@ namespace EVTADOR.Windows.Forms.Validation
 		/// </summary>
 		public static ValidatorCollection GetValidators( Form hostingForm, Control container, ValidationDepth validationDepth )
 		{
-			// A form with no validators gives null here, so the loop below fails for such a form.
+			// A form with no validators gives null here, so an empty collection is returned for such a form.
 			ValidatorCollection vs = GetValidators( hostingForm );
 			ValidatorCollection subVs = new ValidatorCollection();
+			if ( vs == null )
+				return subVs;
 
 			foreach ( BaseValidator val in vs )
 			{
