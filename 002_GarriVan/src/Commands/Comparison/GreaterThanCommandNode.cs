@@ -364,9 +364,9 @@ namespace GarriVan.Commands.Comparison
             set
             {
                 double test;
-                // Every operand must parse as a double using the current culture. On any failure
+                // Every operand must parse as a double using the invariant culture. On any failure
                 // the setter throws and the field is left unchanged.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex)
@@ -423,7 +423,7 @@ namespace GarriVan.Commands.Comparison
             {
                 double test;
                 // The same checks as OperandLeft apply, using the right-hand data source.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex)
