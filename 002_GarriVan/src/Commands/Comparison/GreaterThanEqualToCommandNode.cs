@@ -361,9 +361,9 @@ namespace GarriVan.Commands.Comparison
             set
             {
                 double test;
-                // The value must parse as a double in the current culture. Otherwise the setter
+                // The value must parse as a double in the invariant culture. Otherwise the setter
                 // throws and the stored operand stays unchanged.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex)
@@ -419,7 +419,7 @@ namespace GarriVan.Commands.Comparison
             {
                 double test;
                 // The same validation as OperandLeft applies, using the right-hand data source.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex)
