@@ -358,9 +358,9 @@ namespace GarriVan.Commands.Comparison
             set
             {
                 double test;
-                // The text must parse as a double in the current culture. Otherwise the setter
+                // The text must parse as a double in the invariant culture. Otherwise the setter
                 // throws and nothing changes.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex)
@@ -416,7 +416,7 @@ namespace GarriVan.Commands.Comparison
             {
                 double test;
                 // The same checks as OperandLeft apply, using the right-hand data source.
-                if (double.TryParse(value, out test))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex)
