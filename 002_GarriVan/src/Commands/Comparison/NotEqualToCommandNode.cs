@@ -199,7 +199,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     // Only the two static-index stored sources get the 1 to 1000 integer check
                     // here. Any other source accepts any numeric text.
                     if( m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex ||
@@ -235,7 +235,7 @@ namespace GarriVan.Commands.Comparison {
             }
             set {
                 double v;
-                if( double.TryParse( value, out v ) ) {
+                if( double.TryParse( value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v ) ) {
                     // The same slot-index rules as OperandLeft apply to the right side.
                     if( m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex ||
                         m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex ) {
