@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using GarriVan.Commands;
 using NUnit.Framework;
 
@@ -41,6 +43,52 @@ namespace GarriVan.Tests
             node.FalseNode = new Commands.Timers.ResetCommandNode(node);
 
             Assert.AreEqual("if(0<=0)then\r\nStartTimer(1);\r\n\r\nelse\r\nResetTimer(1);\r\n\r\nend if;\r\n\r\n", node.Emit());
+        }
+
+        [Test]
+        public void CloneCopiesAnOperandTheLocalIndexSourceIgnores()
+        {
+            CommandNode node = new Commands.Comparison.AndCommandNode(null) { DataSourceLeft = DataSource.StoredWithLocalIndex };
+
+            Assert.AreEqual(node.Emit(), ((CommandNode)node.Clone()).Emit());
+        }
+
+        [TestCase(typeof(Commands.Conversion.DateTimeToDateStringCommandNode))]
+        [TestCase(typeof(Commands.Conversion.DateTimeToStringCommandNode))]
+        [TestCase(typeof(Commands.Conversion.DateTimeToTimeStringCommandNode))]
+        [TestCase(typeof(Commands.Storage.FindDateTimeCommandNode))]
+        [TestCase(typeof(Commands.Storage.WriteDateTimeCommandNode))]
+        public void DateSwitchedToAnIndexAndBackStillEmits(Type type)
+        {
+            CommandNode node = CommandNode.CreateCommandNode(type, null);
+            type.GetProperty("DataSource").SetValue(node, DataSource.StoredWithStaticIndex, null);
+            type.GetProperty("DataSource").SetValue(node, DataSource.Static, null);
+
+            StringAssert.Contains("StringToDateTime(\"", ((CommandNode)node.Clone()).Emit());
+        }
+
+        [Test]
+        public void StrCatSwitchedToAStoredSourceEmitsAnIndex()
+        {
+            CommandNode node = new Commands.Strings.StrCatCommandNode(null) { DataSourceLeft = DataSource.StoredWithStaticIndex };
+
+            StringAssert.StartsWith("s1:=storedstrings[1]+\"\";", node.Emit());
+        }
+
+        [Test]
+        public void CommaDecimalCultureKeepsTheScriptsDecimalPoint()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                StringAssert.StartsWith("s1 := RealToString(2.5,1,1);", new Commands.Conversion.RealToStringCommandNode(null) { Value = 2.5 }.Emit());
+                Assert.Throws<ArgumentException>(() => new Commands.Comparison.LessThanCommandNode(null).OperandLeft = "1,5");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
