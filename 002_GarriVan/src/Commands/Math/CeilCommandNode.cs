@@ -223,7 +223,7 @@ namespace GarriVan.Commands.Math
                 Double result;
                 // The text must parse as a double for every source. Otherwise the setter throws
                 // and the operand is unchanged.
-                if (Double.TryParse(value, out result))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     // Static-index sources accept only whole numbers from 1 to 1000. For example,
                     // "1.5" and "1001" both throw.
