@@ -164,7 +164,7 @@ namespace GarriVan.Commands.Math
             set
             {
                 double parseResult;
-                if (Double.TryParse(value, out parseResult))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parseResult))
                 {
                     // routine differs, depending on type...
                     if (m_dataSource == DataSourceMath.StoredIntWithStaticIndex
