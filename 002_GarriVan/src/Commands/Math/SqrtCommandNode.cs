@@ -232,7 +232,7 @@ namespace GarriVan.Commands.Math
                 double temp;
 
                 // make sure the value is a number
-                if (double.TryParse(value, out temp))
+                if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temp))
                 {
                     // if index type data source
                     if ((m_dataSource == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSource == DataSourceMath.StoredRealWithStaticIndex))
