@@ -306,7 +306,7 @@ namespace GarriVan.Commands.Math
                 Double result;
                 // The text must parse as a double for every source, or the setter throws and keeps
                 // the old value.
-                if (Double.TryParse(value, out result))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     // Static-index sources require a whole number from 1 to 1000.
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex || m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex)
@@ -366,7 +366,7 @@ namespace GarriVan.Commands.Math
                 Double result;
                 // The text must parse as a double for every source, or the setter throws and keeps
                 // the old value.
-                if (Double.TryParse(value, out result))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     // An index from 1 to 1000 is already nonzero, so the zero check below applies
                     // only to the other sources.
