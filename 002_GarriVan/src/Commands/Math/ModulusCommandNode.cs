@@ -260,9 +260,9 @@ namespace GarriVan.Commands.Math
             set
             {
                 double parseResult;
-                // Double.TryParse uses the current culture, so a value such as "1,5" may be
-                // accepted on some systems and emitted unchanged into the script.
-                if (Double.TryParse(value, out parseResult))
+                // Double.TryParse uses the invariant culture, so a value such as "1,5" is refused
+                // on every system and never emitted into the script.
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parseResult))
                 {
                     // routine differs, depending on type...
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex
@@ -312,7 +312,7 @@ namespace GarriVan.Commands.Math
             set
             {
                 double parseResult;
-                if (Double.TryParse(value, out parseResult))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parseResult))
                 {
                     // routine differs, depending on type...
                     if (m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex
