@@ -252,9 +252,9 @@ namespace GarriVan.Commands.Math
             set
             {
                 double parseResult;
-                // Double.TryParse uses the current culture, so the accepted text and what reaches
-                // the script can differ between systems.
-                if (Double.TryParse(value, out parseResult))
+                // Double.TryParse uses the invariant culture, so the accepted text is the same on
+                // every system and reaches the script as typed.
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parseResult))
                 {
                     // routine differs, depending on type...
                     if (m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex
@@ -304,7 +304,7 @@ namespace GarriVan.Commands.Math
             set
             {
                 double parseResult;
-                if (Double.TryParse(value, out parseResult))
+                if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parseResult))
                 {
                     // routine differs, depending on type...
                     if (m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex
