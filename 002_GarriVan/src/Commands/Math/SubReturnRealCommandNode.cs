@@ -309,7 +309,7 @@ namespace GarriVan.Commands.Math
                 double temp;
 
                 // make sure the value is a number
-                if (double.TryParse(value, out temp))
+                if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temp))
                 {
                     // if index type data source
                     if ((m_dataSourceMathLeft == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathLeft == DataSourceMath.StoredRealWithStaticIndex))
@@ -375,7 +375,7 @@ namespace GarriVan.Commands.Math
                 double temp;
 
                 // make sure the value is a number
-                if (double.TryParse(value, out temp))
+                if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temp))
                 {
                     // if index type data source
                     if ((m_dataSourceMathRight == DataSourceMath.StoredIntWithStaticIndex) || (m_dataSourceMathRight == DataSourceMath.StoredRealWithStaticIndex))
