@@ -204,10 +204,11 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_dataSource == DataSource.StoredWithStaticIndex &&
-                         value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static ||
+                         (m_dataSource == DataSource.StoredWithStaticIndex &&
+                          value != DataSource.StoredWithStaticIndex))
                 {
-                    // Leaving the stored slot narrows the range to 1 through 100. For example, 999
+                    // Leaving the stored slot or entering Static narrows the range to 1 through 100. For example, 999
                     // becomes 1.
                     if (m_setpointNumber < 1 ||
                         m_setpointNumber > 100)
