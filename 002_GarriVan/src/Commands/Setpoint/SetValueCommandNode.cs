@@ -250,7 +250,7 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_setpointNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static || (m_setpointNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
                 {
                     if (m_setpointNumber < 1 || m_setpointNumber > 100)
                     {
@@ -292,7 +292,7 @@ namespace GarriVan.Commands.Setpoint
             {
                 if (m_valueDataSource == DataSource.StoredWithStaticIndex)
                 {
-                    if (value <= 0)
+                    if (value < 1)
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
