@@ -207,7 +207,7 @@ namespace GarriVan.Commands.Setpoint
             set
             {
 				// Keeps the number valid for whichever source is selected. Entering
-				// stored-with-static-index allows 1..1000, and leaving it requires 1..100.
+				// stored-with-static-index allows 1..1000, and leaving it or entering Static requires 1..100.
 				// Out-of-range values become 1, so 500 under a stored index becomes 1 on switching
 				// to Static.
 				if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
@@ -217,7 +217,7 @@ namespace GarriVan.Commands.Setpoint
 						m_setpointNumber = 1;
 					}
 				}
-				else if (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+				else if (value == DataSource.Static || (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
 				{
 					if (m_setpointNumber < 1 || m_setpointNumber > 100)
 					{
@@ -435,7 +435,7 @@ namespace GarriVan.Commands.Setpoint
             set
             {
                 // Keeps the number valid for whichever source is selected. Entering
-                // stored-with-static-index allows 1..1000, and leaving it requires 1..100.
+                // stored-with-static-index allows 1..1000, and leaving it or entering Static requires 1..100.
                 // Out-of-range values become 1.
                 if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
@@ -444,7 +444,7 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static || (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
                 {
                     if (m_setpointNumber < 1 || m_setpointNumber > 100)
                     {
@@ -662,7 +662,7 @@ namespace GarriVan.Commands.Setpoint
             set
             {
                 // Keeps the number valid for whichever source is selected. Entering
-                // stored-with-static-index allows 1..1000, and leaving it requires 1..100.
+                // stored-with-static-index allows 1..1000, and leaving it or entering Static requires 1..100.
                 // Out-of-range values become 1.
                 if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
@@ -671,7 +671,7 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static || (m_dataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
                 {
                     if (m_setpointNumber < 1 || m_setpointNumber > 100)
                     {
@@ -1154,7 +1154,7 @@ namespace GarriVan.Commands.Setpoint
             set
             {
                 // Keeps the setpoint number valid for whichever source is selected. Entering
-                // stored-with-static-index allows 1..1000, and leaving it requires 1..100.
+                // stored-with-static-index allows 1..1000, and leaving it or entering Static requires 1..100.
                 // Out-of-range values become 1.
                 if (m_spNumberDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
@@ -1163,7 +1163,7 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_spNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static || (m_spNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
                 {
                     if (m_setpointNumber < 1 || m_setpointNumber > 100)
                     {
@@ -1210,12 +1210,12 @@ namespace GarriVan.Commands.Setpoint
 			get { return m_value; }
 			set
 			{
-				// Only the stored-with-static-index source limits Value, to the range (0, 1000].
+				// Only the stored-with-static-index source limits Value, to the range [1, 1000].
 				// Static, Local and StoredWithLocalIndex accept any double, including zero and
 				// negative values.
 				if (m_valueDataSource == DataSource.StoredWithStaticIndex)
 				{
-					if (value <= 0)
+					if (value < 1)
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
