@@ -304,9 +304,9 @@ namespace GarriVan.Commands.Scale
                 // changing both.
                 if (this.m_dataSource == DataSource.StoredWithStaticIndex)
                 {
-                    if (value <= 0)
+                    if (value < 1)
                     {
-                        // A stored index must be at least 1; zero and negative values throw.
+                        // A stored index must be at least 1; smaller values throw.
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSource);
                     }
                     else if (value > 1000)
