@@ -82,13 +82,28 @@ namespace GarriVan.Tests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
+                var node = new Commands.Math.AbsCommandNode(null) { Operand = "1.5" };
+
                 StringAssert.StartsWith("s1 := RealToString(2.5,1,1);", new Commands.Conversion.RealToStringCommandNode(null) { Value = 2.5 }.Emit());
                 Assert.Throws<ArgumentException>(() => new Commands.Comparison.LessThanCommandNode(null).OperandLeft = "1,5");
+                Assert.Throws<ArgumentException>(() => node.Operand = "1,5");
+                Assert.AreEqual("R1:=Abs(1.5);\r\n\r\n", node.Emit());
             }
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        [Test]
+        public void SetpointIndexesStayInRange()
+        {
+            var value = new Commands.Setpoint.SetValueCommandNode(null) { Value = 12.5, ValueDataSource = DataSource.StoredWithStaticIndex };
+            var disable = new Commands.Setpoint.DisableSPCommandNode(null) { DataSource = DataSource.Local, SetpointNumber = 500 };
+            disable.DataSource = DataSource.Static;
+
+            StringAssert.StartsWith("if SetSPValue(1,storedreals[12]) = SysOk then", value.Emit());
+            StringAssert.StartsWith("if (DisableSP(1) = SysOk) then", disable.Emit());
         }
     }
 }
