@@ -38,14 +38,13 @@ namespace GarriVan.Communications
 		protected int Delay(int milliseconds)
 		{
 			int start = NativeMethods.timeGetTime();
-			int elapsed = start + milliseconds;
-			int now = 0;
+			int now = start;
 
 			// This is very important to the main app.  The end of the loop
 			// just distrups the app, so only do it periodically.
 			int appDoEventsCounter = 0;  
 
-			while (now < elapsed)
+			while (unchecked(now - start) < milliseconds)
 			{
 				if (appDoEventsCounter % 25 == 0)
 				{
