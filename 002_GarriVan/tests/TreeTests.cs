@@ -84,5 +84,16 @@ namespace GarriVan.Tests
             Assert.AreEqual("F", Shape(m_method.Root));
             Assert.IsTrue(m_method.CanUndo);
         }
+
+        [Test]
+        public void RedoAfterANewEditKeepsTheEdit()
+        {
+            m_method.DeleteCommandNode("F");
+            m_method.Undo();
+            m_method.DeleteCommandNode("T");
+
+            m_method.Redo();
+            Assert.AreEqual("D(-,F)", Shape(m_method.Root));
+        }
     }
 }
