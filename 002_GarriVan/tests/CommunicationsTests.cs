@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -67,6 +70,50 @@ namespace GarriVan.Tests
             listener.Stop();
 
             Assert.AreEqual(new[] { "KNIX", "GOOD", "BAD", "SLOW", "SLOW", "MUTE", "MUTE" }, m_received);
+        }
+
+        /// <summary>
+        /// A device that echoes the command and sends nothing more gives an empty reply: over TCP
+        /// it then closes, over RS-232 (socat's pty with cat behind it) it stays silent.
+        /// </summary>
+        [Test, Timeout(30000)]
+        public void EchoWithoutAReplyGivesAnEmptyReply()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Thread peer = new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    byte[] command = new byte[5];
+                    client.GetStream().Write(command, 0, client.GetStream().Read(command, 0, 5));
+                }
+            });
+            peer.Start();
+            using (IndicatorCommunicationsTCP indicator = new IndicatorCommunicationsTCP("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, null))
+            {
+                indicator.Open();
+                Assert.AreEqual("", indicator.GetNonTerminatedData("KITS\r"));
+            }
+            peer.Join(5000);
+            listener.Stop();
+
+            string line = Path.Combine(Path.GetTempPath(), "GarriVan echo " + Path.GetRandomFileName());
+            Process echo = Process.Start(new ProcessStartInfo("socat", string.Format("pty,raw,echo=0,link=\"{0}\" EXEC:cat", line)) { UseShellExecute = false });
+            try
+            {
+                for (int i = 0; i < 100 && !File.Exists(line); i++)
+                    Thread.Sleep(50);
+                using (IndicatorCommunications232 indicator = new IndicatorCommunications232(line, 9600, Parity.None, 8, StopBits.One, null))
+                {
+                    indicator.Open();
+                    Assert.AreEqual("", indicator.GetNonTerminatedData("KITS\r"));
+                }
+            }
+            finally
+            {
+                echo.Kill();
+            }
         }
     }
 }
