@@ -92,7 +92,7 @@ namespace EVTADOR.DAL.Odbc
 				{
 					// Replace swaps every occurrence at once, so a name used twice gives two
 					// markers and needs a parameter bound for each of them.
-					commandText = commandText.Replace(parameter, "?");
+					commandText = Regex.Replace(commandText, Regex.Escape(parameter) + @"(?!\w)", "?");
 				}
 			}
 			return commandText;
