@@ -194,6 +194,7 @@ namespace EVTADOR.DAL.Odbc
 		/// <returns>A concrete EVTADORDataReader object containing the results</returns>
 		public override EVTADORDataReader ExecuteDataReader(ref EVTADORRequest request)
 		{
+			bool opened = false;
 			try
 			{
 				// The connection string is chosen per call from the request's role. It can only be
@@ -201,6 +202,7 @@ namespace EVTADOR.DAL.Odbc
 				// already be closed.
 				_connection.ConnectionString = EVTADORConnStrings.GetInstance().GetConnectStringByRole(request.Role);
 				_connection.Open();
+				opened = true;
 
 				OdbcCommand command;
 				// Ensure we have a typecompatible object 
@@ -236,12 +238,20 @@ namespace EVTADOR.DAL.Odbc
 				// request.Exception.
 				Trace.WriteLine(oe.ToString());
 				request.Exception = oe;
+				if(opened)
+				{
+					_connection.Close();
+				}
 				return null;
 			}
 			catch(Exception  e)
 			{
 				Trace.WriteLine(e.ToString());
 				request.Exception = e;
+				if(opened)
+				{
+					_connection.Close();
+				}
 				return null;
 			}
 		}
