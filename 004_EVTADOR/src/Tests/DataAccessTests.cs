@@ -120,5 +120,23 @@ namespace EVTADOR.Tests
 			EVTADORRequest count = Request( "SELECT COUNT(*) FROM dal_items" );
 			Assert.AreEqual( 0, Convert.ToInt32( m_factory.ExecuteScalar( ref count ).ReturnedScalar ) );
 		}
+
+		[Test]
+		public void AFailedReaderLeavesTheFactoryUsable()
+		{
+			EVTADORRequest bad = Request( "SELECT * FROM no_such_table" );
+			Assert.IsNull( m_factory.ExecuteDataReader( ref bad ) );
+			EVTADORRequest count = Request( "SELECT COUNT(*) FROM dal_items" );
+			Assert.AreEqual( 0, Convert.ToInt32( m_factory.ExecuteScalar( ref count ).ReturnedScalar ) );
+		}
+
+		[Test]
+		public void AParameterNameThatStartsAnotherIsBoundApart()
+		{
+			EVTADORRequest both = Request( "SELECT CONCAT(@a, '-', @ab)", "a", "ab" );
+			( (IDataParameter)both.Command.Parameters[0] ).Value = "x";
+			( (IDataParameter)both.Command.Parameters[1] ).Value = "y";
+			Assert.AreEqual( "x-y", m_factory.ExecuteScalar( ref both ).ReturnedScalar.ToString() );
+		}
 	}
 }
