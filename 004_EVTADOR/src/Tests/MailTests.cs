@@ -51,5 +51,29 @@ namespace EVTADOR.Tests
 			Assert.AreEqual( "Caf=E9 =3D 3\r\n", QuotedPrintableCodec.Encode( "Café = 3\r\n" ) );
 			Assert.AreEqual( "Café = 3\r\n", QuotedPrintableCodec.Decode( QuotedPrintableCodec.Encode( "Café = 3\r\n" ) ) );
 		}
+
+		[Test]
+		public void QuotedPrintableBreaksLongLinesSoftlyAndDecodesThemBack()
+		{
+			string text = new string( 'a', 100 );
+			Assert.AreEqual( new string( 'a', 75 ) + "=\r\n" + new string( 'a', 25 ), QuotedPrintableCodec.Encode( text ) );
+			Assert.AreEqual( text, QuotedPrintableCodec.Decode( QuotedPrintableCodec.Encode( text ) ) );
+		}
+
+		[Test]
+		public void ABodyLineThatStartsWithADotArrivesWhole()
+		{
+			MailMessage mail = new MailMessage();
+			mail.From = "evtador@localhost";
+			mail.To.Add( "operator@localhost" );
+			mail.Body = "Tare\r\n.5 kg";
+			SmtpSender sender = new SmtpSender();
+			sender.SmtpServer = "127.0.0.1";
+			using ( SmtpTestServer smtp = new SmtpTestServer() )
+			{
+				Assert.IsTrue( sender.Send( mail ) );
+				StringAssert.Contains( "'.5 kg'", smtp.WaitFor( "END MESSAGE" ) );
+			}
+		}
 	}
 }
