@@ -94,5 +94,33 @@ namespace EVTADOR.Tests
 				Assert.AreEqual( 1, details.Items.Count );
 			}
 		}
+
+		[Test]
+		public void RemovingTheLastUserLeavesNoUserListed()
+		{
+			using ( GenericXMLUserManagerForm form = new GenericXMLUserManagerForm( m_file, new Roles() ) )
+			{
+				form.Show();
+				ListView details = DialogDriver.Find<ListView>( form, "userDetails" );
+				SelectUser( details, "admin" );
+				DialogDriver.Run( DialogDriver.FindMenu( form.Menu, "&Remove User" ).PerformClick,
+					DialogDriver.Answer( DialogResult.Yes ),
+					DialogDriver.Answer( DialogResult.OK ) );
+				Assert.AreEqual( 0, details.Items.Count );
+			}
+		}
+
+		[Test]
+		public void AUsersFileThatIsNotXmlGivesAnErrorNotACrash()
+		{
+			File.WriteAllText( m_file, "not xml" );
+			GenericXMLUserManagerForm form = null;
+			DialogDriver.Run( delegate { form = new GenericXMLUserManagerForm( m_file, new Roles() ); },
+				DialogDriver.Answer( DialogResult.OK ) );
+			using ( form )
+			{
+				Assert.AreEqual( 0, DialogDriver.Find<ListView>( form, "userDetails" ).Items.Count );
+			}
+		}
 	}
 }
