@@ -39,11 +39,10 @@ namespace EVTADOR.Windows.Forms
 			CHECKBOX_STATES boxState = CHECKBOX_STATES.CBS_MIXEDDISABLED;
 			if (!XPThemeManager.RenderWithThemes)
 			{
-				// With themes off, an infinite region is set before base painting, so the
+				// With themes off, any region set earlier is cleared before base painting, so the
 				// control's whole area can be drawn.
-				System.Drawing.Region noPaint = new System.Drawing.Region();
-				noPaint.MakeInfinite();
-				this.Region = noPaint;
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint (pe);
 				return;
 			}
