@@ -193,7 +193,7 @@ namespace EVTADOR.Windows.Forms
 			}
 			catch (Exception e) 
 			{
-				MessageBox.Show(e.ToString());
+				System.Diagnostics.Debug.WriteLine(e.ToString());
 				base.OnPaint(pe);
 			}
 		}
