@@ -136,9 +136,8 @@ namespace EVTADOR.Windows.Forms
 			}
 			else
 			{
-				Region myRegion = new Region();
-				myRegion.MakeInfinite();
-				this.Region = myRegion;
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint(pe);
 			}
 		}
