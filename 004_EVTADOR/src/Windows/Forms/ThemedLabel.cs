@@ -33,11 +33,10 @@ namespace EVTADOR.Windows.Forms
 		{
 			if (!XPThemeManager.RenderWithThemes)
 			{
-				// With themes off, an infinite region is set before base painting, so the whole
+				// With themes off, any region set earlier is cleared before base painting, so the whole
 				// area can be drawn.
-				System.Drawing.Region noPaint = new System.Drawing.Region();
-				noPaint.MakeInfinite();
-				this.Region = noPaint;
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint (pe);
 				return;
 			}
