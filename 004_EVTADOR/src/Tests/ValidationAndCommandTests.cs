@@ -123,6 +123,19 @@ namespace EVTADOR.Tests
 			}
 		}
 
+		[Test]
+		public void ContainerValidatorOnAFormWithoutValidatorsIsValid()
+		{
+			using ( Form form = new Form() )
+			{
+				ContainerValidator validator = new ContainerValidator();
+				validator.HostingForm = form;
+				validator.ContainerToValidate = form;
+				validator.Validate();
+				Assert.IsTrue( validator.IsValid );
+			}
+		}
+
 		private class TestToolBar : ToolBar
 		{
 			public void Click( ToolBarButton button )
