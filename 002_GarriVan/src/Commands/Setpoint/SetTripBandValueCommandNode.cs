@@ -152,7 +152,7 @@ namespace GarriVan.Commands.Setpoint
                     break;
                 case DataSource.StoredWithStaticIndex:
                     sb.Append("storedreals[");
-                    sb.Append(m_value);
+                    sb.Append((int)m_value);
                     sb.Append("]");
                     break;
                 case DataSource.StoredWithLocalIndex:
@@ -251,7 +251,7 @@ namespace GarriVan.Commands.Setpoint
                         m_setpointNumber = 1;
                     }
                 }
-                else if (m_spNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex)
+                else if (value == DataSource.Static || (m_spNumberDataSource == DataSource.StoredWithStaticIndex && value != DataSource.StoredWithStaticIndex))
                 {
                     if (m_setpointNumber < 1 || m_setpointNumber > 100)
                     {
@@ -274,7 +274,7 @@ namespace GarriVan.Commands.Setpoint
                 // kept until Value is set again.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value <= 0 || m_value > 1000)
+                    if (m_value < 1 || m_value > 1000)
                     {
                         m_value = 1;
                     }
@@ -293,7 +293,7 @@ namespace GarriVan.Commands.Setpoint
             {
                 if (m_valueDataSource == DataSource.StoredWithStaticIndex)
                 {
-                    if (value <= 0)
+                    if (value < 1)
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }

@@ -130,15 +130,14 @@ namespace EVTADOR.Windows.Forms
 				}
 				catch (Exception ex)
 				{
-					MessageBox.Show(ex.ToString());
+					System.Diagnostics.Debug.WriteLine(ex.ToString());
 					base.OnPaint(pe);
 				}
 			}
 			else
 			{
-				Region myRegion = new Region();
-				myRegion.MakeInfinite();
-				this.Region = myRegion;
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint(pe);
 			}
 		}

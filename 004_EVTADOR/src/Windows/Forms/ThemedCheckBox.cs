@@ -39,11 +39,10 @@ namespace EVTADOR.Windows.Forms
 			CHECKBOX_STATES boxState = CHECKBOX_STATES.CBS_MIXEDDISABLED;
 			if (!XPThemeManager.RenderWithThemes)
 			{
-				// With themes off, an infinite region is set before base painting, so the
+				// With themes off, any region set earlier is cleared before base painting, so the
 				// control's whole area can be drawn.
-				System.Drawing.Region noPaint = new System.Drawing.Region();
-				noPaint.MakeInfinite();
-				this.Region = noPaint;
+				if (this.Region != null)
+					this.Region = null;
 				base.OnPaint (pe);
 				return;
 			}
@@ -122,7 +121,8 @@ namespace EVTADOR.Windows.Forms
 			try
 			{
 				mgr.OpenThemeData("BUTTON");
-				mgr.DrawThemeParentBackground(pe.Graphics, this.ClientRectangle);
+				if (this.BackColor.A != 255)
+					mgr.DrawThemeParentBackground(pe.Graphics, this.ClientRectangle);
 				// Part 3 is drawn at its natural themed size, placed inside the client area by
 				// CheckAlign.
 				System.Drawing.Rectangle rBackground = GetBackgroundRectangle (mgr.GetThemePartSize(pe.Graphics, 3, (int)boxState, this.ClientRectangle, THEMESIZE.TS_DRAW));
@@ -210,9 +210,9 @@ namespace EVTADOR.Windows.Forms
 			}
 			catch (Exception ex) 
 			{
-				// Any painting failure is shown to the user and the control falls back to stock
+				// Any painting failure is written to the debug output and the control falls back to stock
 				// painting for this pass.
-				System.Windows.Forms.MessageBox.Show (ex.ToString());
+				System.Diagnostics.Debug.WriteLine (ex.ToString());
 				base.OnPaint (pe);
 				return;
 			}
