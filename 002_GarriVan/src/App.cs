@@ -234,7 +234,7 @@ namespace GarriVan
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="System.Threading.ThreadExceptionEventArgs"/> instance containing the event data.</param>
-        private static void OnGuiUnhandedException(object sender, ThreadExceptionEventArgs e)
+        private static void OnGuiUnhandledException(object sender, ThreadExceptionEventArgs e)
         {
             HandleUnhandledException(e.Exception);
         }
@@ -305,7 +305,7 @@ namespace GarriVan
                 Application.SetCompatibleTextRenderingDefault(false);
 
                 // set up for unhandled exceptions
-                Application.ThreadException += OnGuiUnhandedException;
+                Application.ThreadException += OnGuiUnhandledException;
                 // Both handlers are attached before Run, so errors during startup are also
                 // reported.
                 AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;

@@ -25,7 +25,7 @@ namespace GarriVan
         /// Event notification for entities registered to be notified before a project gets registered
         /// </summary>
         /// <param name="e"></param>
-        private static void OnBeforeProjectedRegistered(EventArgs e)
+        private static void OnBeforeProjectRegistered(EventArgs e)
         {
             // Raised with a null sender because the registry is static. Handlers run on the thread
             // that called RegisterProject.
@@ -44,7 +44,7 @@ namespace GarriVan
         /// Event notification for entities registered to be notified after a project has been registered
         /// </summary>
         /// <param name="e"></param>
-        private static void OnAfterProjectedRegistered(EventArgs e)
+        private static void OnAfterProjectRegistered(EventArgs e)
         {
             if (AfterProjectRegistered != null)
             {
@@ -94,7 +94,7 @@ namespace GarriVan
         {
             // Raised before the swap, so handlers reading Registry.Project still see the old
             // project.
-            OnBeforeProjectedRegistered(EventArgs.Empty);
+            OnBeforeProjectRegistered(EventArgs.Empty);
 
             // Only the assignment is inside the lock. The events are raised outside it, so
             // handlers can read Project without contending for the lock.
@@ -104,7 +104,7 @@ namespace GarriVan
             }
 
             // Handlers now see the new project through Registry.Project.
-            OnAfterProjectedRegistered(EventArgs.Empty);
+            OnAfterProjectRegistered(EventArgs.Empty);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace GarriVan.Updater.Elevated
             }
         }
 
-        private static void OnGuiUnhandedException(object sender, ThreadExceptionEventArgs e)
+        private static void OnGuiUnhandledException(object sender, ThreadExceptionEventArgs e)
         {
             HandleUnhandledException(e.Exception);
         }
@@ -108,7 +108,7 @@ namespace GarriVan.Updater.Elevated
                 Application.SetCompatibleTextRenderingDefault(false);
 
                 // Hook up our unhandled exception handler
-                Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(OnGuiUnhandedException);
+                Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(OnGuiUnhandledException);
                 // Both handlers are hooked before the App is created, so errors during its startup
                 // are reported too.
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledException);

@@ -708,10 +708,10 @@ namespace GarriVan.UI
                     g.DrawRectangle(rectPen, rect);
 
                     Point topHorizLineLeft = location;
-                    Point topHorizLineright = location;
+                    Point topHorizLineRight = location;
                     topHorizLineLeft.Offset(2, titleHeight);
-                    topHorizLineright.Offset((int)(size.Width - 2), titleHeight);
-                    g.DrawLine(rectPen, topHorizLineLeft, topHorizLineright);
+                    topHorizLineRight.Offset((int)(size.Width - 2), titleHeight);
+                    g.DrawLine(rectPen, topHorizLineLeft, topHorizLineRight);
 
                     using (Font titleFont = new Font("Tahoma", 11, FontStyle.Regular))
                     using (SolidBrush titleBrush = new SolidBrush(Color.FromArgb(alpha, Color.DarkGreen)))

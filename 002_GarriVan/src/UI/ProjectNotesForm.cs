@@ -438,12 +438,12 @@ namespace GarriVan.UI
 				}
 				case "FontSize":
 				{
-					ComboBoxTool fontSizelTool = (ComboBoxTool)this.ultraToolbarsManager1.Tools["FontSize"];
+					ComboBoxTool fontSizeTool = (ComboBoxTool)this.ultraToolbarsManager1.Tools["FontSize"];
 					try
 					{
 						// Size text that cannot be parsed or used is ignored, and the current font
 						// stays.
-						notes.SelectionFont = new Font(notes.SelectionFont.Name, float.Parse(fontSizelTool.Text), notes.SelectionFont.Style);
+						notes.SelectionFont = new Font(notes.SelectionFont.Name, float.Parse(fontSizeTool.Text), notes.SelectionFont.Style);
 					} 
 					catch
 					{

@@ -33,7 +33,7 @@ namespace Lassalle.PrnFlow
 		private PrintDialog printDialog;
 		// The UltraPrintPreviewDialog from the Infragistics.Win.Printing namespace is used for the preview.
 		private Infragistics.Win.Printing.UltraPrintPreviewDialog printPreviewDialog;
-		private string eventHanderName;
+		private string eventHandlerName;
 		private string projectName;
 
 		/// <summary>
@@ -84,8 +84,8 @@ namespace Lassalle.PrnFlow
 		DefaultValue("")]
 		public string EventHandlerName
 		{
-			get { return eventHanderName; }
-			set { eventHanderName = value; }
+			get { return eventHandlerName; }
+			set { eventHandlerName = value; }
 		}
 		
 		/// <summary>
