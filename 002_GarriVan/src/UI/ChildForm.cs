@@ -700,7 +700,7 @@ namespace GarriVan.UI
                     //Draw shadow
                     using (SolidBrush shadow = new SolidBrush(Color.FromArgb(64, Color.LightGray)))
                     {
-                        Rectangle shadowRect = new Rectangle((int)(rect.X + 5), (int)(rect.Y + 5), (int)rect.Width, (int)rect.Height);
+                        Rectangle shadowRect = new Rectangle(rect.X + 5, rect.Y + 5, rect.Width, rect.Height);
                         g.FillRectangle(shadow, shadowRect);
                     }
 
@@ -710,7 +710,7 @@ namespace GarriVan.UI
                     Point topHorizLineLeft = location;
                     Point topHorizLineRight = location;
                     topHorizLineLeft.Offset(2, titleHeight);
-                    topHorizLineRight.Offset((int)(size.Width - 2), titleHeight);
+                    topHorizLineRight.Offset(size.Width - 2, titleHeight);
                     g.DrawLine(rectPen, topHorizLineLeft, topHorizLineRight);
 
                     using (Font titleFont = new Font("Tahoma", 11, FontStyle.Regular))

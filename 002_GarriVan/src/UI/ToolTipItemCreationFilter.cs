@@ -21,7 +21,7 @@ namespace GarriVan.UI
 		{			
 			if (parent is TreeNodeUIElement || parent is ExpansionIndicatorUIElement)
 			{
-				(parent as UIElement).ToolTipItem = ToolTipItem;				
+				parent.ToolTipItem = ToolTipItem;				
 			}
 		}
 

@@ -47,7 +47,7 @@ namespace GarriVan.Commands.Math
                 m_dataSource = (DataSourceMath)info.GetValue("m_dataSource", typeof(DataSourceMath));
                 // The stored string is taken as-is here. The index range checks in the setters are
                 // skipped, so a saved out-of-range index survives loading.
-                m_operand = (string)info.GetString("m_operand");
+                m_operand = info.GetString("m_operand");
             }
             catch (Exception)
             {

@@ -48,8 +48,8 @@ namespace GarriVan.Commands.Math
                 // is the same.
                 m_dataSourceMathLeft = (DataSourceMath)info.GetValue("m_dsLeft", typeof(DataSourceMath));
                 m_dataSourceMathRight = (DataSourceMath)info.GetValue("m_dsRight", typeof(DataSourceMath));
-                m_operandLeft = (string)info.GetString("m_operandLeft");
-                m_operandRight = (string)info.GetString("m_operandRight");
+                m_operandLeft = info.GetString("m_operandLeft");
+                m_operandRight = info.GetString("m_operandRight");
             }
             catch (Exception)
             {

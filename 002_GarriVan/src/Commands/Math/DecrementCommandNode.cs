@@ -46,7 +46,7 @@ namespace GarriVan.Commands.Math
                 // Both reads sit in one try block: if either key is missing or holds the wrong
                 // type, both fields fall back to defaults, not just the one that failed.
                 m_dataSource = (IncrementDecrementDataSource)info.GetValue("m_dataSource", typeof(IncrementDecrementDataSource));
-                m_index = (int)info.GetInt32("m_index");
+                m_index = info.GetInt32("m_index");
             }
             catch (Exception)
             {

@@ -45,7 +45,7 @@ namespace GarriVan.Commands.Math
                 m_dataSource = (IncrementDecrementDataSource)info.GetValue("m_dataSource", typeof(IncrementDecrementDataSource));
                 // A failure on either key resets both fields through LoadDefaults, so a partly
                 // readable record never keeps a mixed state.
-                m_index = (int) info.GetInt32("m_index");
+                m_index = info.GetInt32("m_index");
             }
             catch (Exception)
             {

@@ -142,7 +142,7 @@ namespace GarriVan.Commands.Scale
             StringBuilder sb = new StringBuilder();
             
             sb.Append("if SetScaleTare(");
-            sb.Append(m_scaleNumber.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+            sb.Append(m_scaleNumber.ToString(CultureInfo.InvariantCulture));
             sb.Append(",");
             sb.Append(GetUnitsStringFromScaleUnits(m_units));
             sb.Append(",");

@@ -111,7 +111,7 @@ namespace GarriVan.Commands.Scale
             sb.Append("if SetScaleUnits(");
             // Invariant culture keeps the scale number free of any regional digit formatting in
             // the script.
-            sb.Append(m_scaleNumber.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+            sb.Append(m_scaleNumber.ToString(CultureInfo.InvariantCulture));
             sb.Append(",");
             // The script takes units as 1, 2 or 3; any enum value not listed here falls through to
             // 1.

@@ -102,7 +102,7 @@ namespace GarriVan.Commands.Scale
             
             sb.Append("if ZeroTheScale(");
             // Invariant culture keeps the number as plain ASCII digits in the script.
-            sb.Append(m_scaleNumber.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+            sb.Append(m_scaleNumber.ToString(CultureInfo.InvariantCulture));
             // The device call returns 1 on success, so the true branch runs only after a
             // successful zero.
             sb.Append(@") = 1 then

@@ -50,7 +50,7 @@ namespace GarriVan.Commands.UI
 			// Older data without these fields loads the defaults, key 1 with the default text.
 			try
 			{
-				m_keyNumber = (int)info.GetInt32("m_keyNumber");
+				m_keyNumber = info.GetInt32("m_keyNumber");
 				m_keyText = (string)info.GetValue("m_keyText", typeof(string));
 			}
 			catch (Exception)

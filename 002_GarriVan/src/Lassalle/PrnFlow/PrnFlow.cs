@@ -585,7 +585,7 @@ namespace Lassalle.PrnFlow
 		/// <param name="rc">Destination rectangle</param>
 		private void ScaleImageIsotropically (Graphics grfx, Metafile metafile, RectangleF rc)
 		{
-			SizeF size = new SizeF((float)metafile.Width, (float)metafile.Height);
+			SizeF size = new SizeF(metafile.Width, metafile.Height);
 			// The smaller ratio keeps the aspect ratio, and the image is then centred inside rc
 			// along the other axis.
 			float scale = Math.Min(rc.Width / size.Width, rc.Height / size.Height);

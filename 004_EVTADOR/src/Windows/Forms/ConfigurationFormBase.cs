@@ -193,7 +193,7 @@ namespace EVTADOR.Windows.Forms
 			}
 			// The indexer throws for a node not added through AddCategoryNode or
 			// AddConfigurationItemNode.
-			CaptionedPanel childPanel = nodePanels[node] as CaptionedPanel;
+			CaptionedPanel childPanel = nodePanels[node];
 			if (childPanel != null)
 			{
 				childPanel.BringToFront();
