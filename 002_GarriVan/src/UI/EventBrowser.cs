@@ -102,7 +102,7 @@ namespace GarriVan.UI
 
 									// Images 2 and 3 are the event and method bitmaps in
 									// treeImageList; any other method type gets no image.
-									if ((int)methodNode.MethodType == 0)
+									if (methodNode.MethodType == IRiteMethod.MethodType.IRiteEvent)
 									{
 										methodNode.Override.NodeAppearance.Image = 2;
 									} 
