@@ -151,7 +151,7 @@ namespace GarriVan.Commands.Storage
 					if (m_data <= 0
 						|| m_data >= 1000)
 					{
-						m_data = 1;
+						m_data = DEFAULT_INDEX;
 					}
 				}
 

@@ -146,7 +146,7 @@ namespace GarriVan.Commands.Storage
 					if (!(m_data > 0.0)
 						|| !(m_data < 1000.0))
 					{
-						m_data = 1.0;
+						m_data = DEFAULT_INDEX;
 					}
 				}
 
