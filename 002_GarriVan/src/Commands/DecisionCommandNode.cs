@@ -48,8 +48,7 @@ namespace GarriVan.Commands
 
 		protected override UINode UINodeFactory()
 		{
-			var n = new DecisionUINode();
-			return n;
+			return new DecisionUINode();
 		}
 
 		#endregion

@@ -48,8 +48,7 @@ namespace GarriVan.Commands
 
 		protected override UINode UINodeFactory()
 		{
-			var n = new ProcessUINode();
-			return n;
+			return new ProcessUINode();
 		}
 
 		#endregion

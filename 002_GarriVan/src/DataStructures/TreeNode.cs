@@ -99,8 +99,7 @@ namespace GarriVan.DataStructures
 
         public static string GenerateKey()
         {
-            string retVal = System.Guid.NewGuid().ToString();
-            return retVal;
+            return System.Guid.NewGuid().ToString();
         }
 
         /// <summary>

@@ -90,8 +90,7 @@ namespace GarriVan.Commands.Print
         public override object Clone()
         {
             // The clone is detached; only the format and comments are copied, not the next node.
-            PrintCommandNode cloned = new PrintCommandNode(null) { DataSource = DataSource, Comments = Comments };
-            return cloned;
+            return new PrintCommandNode(null) { DataSource = DataSource, Comments = Comments };
         }
 
         /// <summary>

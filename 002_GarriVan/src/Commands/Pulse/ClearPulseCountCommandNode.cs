@@ -76,8 +76,7 @@ namespace GarriVan.Commands.Pulse
         public override object Clone()
         {
             // Only comments carry over; the clone has no parent and no next node.
-            ClearPulseCountCommandNode cloned = new ClearPulseCountCommandNode(null) { Comments = this.Comments };
-            return cloned;
+            return new ClearPulseCountCommandNode(null) { Comments = this.Comments };
         }
 
         /// <summary>

@@ -75,8 +75,7 @@ namespace GarriVan.Commands.Pulse
         public override object Clone()
         {
             // The clone keeps only comments and has no parent or following node.
-            GetPulseCountCommandNode cloned = new GetPulseCountCommandNode(null) { Comments = this.Comments };
-            return cloned;
+            return new GetPulseCountCommandNode(null) { Comments = this.Comments };
         }
 
         /// <summary>

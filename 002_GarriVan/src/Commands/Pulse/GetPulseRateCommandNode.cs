@@ -71,8 +71,7 @@ namespace GarriVan.Commands.Pulse
         public override object Clone()
         {
             // The copy has no parent or following node; only comments are kept.
-            GetPulseRateCommandNode cloned = new GetPulseRateCommandNode(null) { Comments = this.Comments };
-            return cloned;
+            return new GetPulseRateCommandNode(null) { Comments = this.Comments };
         }
 
         /// <summary>

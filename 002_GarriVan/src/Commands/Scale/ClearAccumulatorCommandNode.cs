@@ -65,8 +65,7 @@ namespace GarriVan.Commands.Scale
 
     public override object Clone()
     {
-      var ret = new ClearAccumulatorCommandNode(null) { ScaleNumber = ScaleNumber, Comments = Comments };
-      return ret;
+      return new ClearAccumulatorCommandNode(null) { ScaleNumber = ScaleNumber, Comments = Comments };
     }
 
     /// <summary>

@@ -97,8 +97,7 @@ namespace GarriVan.Commands.Scale
         {
             // Passing null as the parent means the clone is not attached anywhere, and its
             // TrueNode and FalseNode branches are not copied.
-            SetScaleUnitsCommandNode cloned = new SetScaleUnitsCommandNode(null) { ScaleNumber = ScaleNumber, Units = Units, Comments = Comments };
-            return cloned;
+            return new SetScaleUnitsCommandNode(null) { ScaleNumber = ScaleNumber, Units = Units, Comments = Comments };
         }
 
         /// <summary>

@@ -89,8 +89,7 @@ namespace GarriVan.Commands.Scale
         {
             // The clone has no parent and no branches; only the scale number and comments are
             // copied.
-            ZeroScaleCommandNode cloned = new ZeroScaleCommandNode(null) { ScaleNumber = ScaleNumber, Comments = Comments };
-            return cloned;
+            return new ZeroScaleCommandNode(null) { ScaleNumber = ScaleNumber, Comments = Comments };
         }
 
         /// <summary>

@@ -128,8 +128,7 @@ namespace EVTADOR.DAL.MsSql
 		public override EVTADORRequest GetRequest()
 		{
 			SqlCommand cmd = new SqlCommand();
-			EVTADORRequest request = new EVTADORRequest(cmd);
-			return request;
+			return new EVTADORRequest(cmd);
 		}
 		public override IDataParameter GetParameter()
 		{

@@ -172,8 +172,7 @@ namespace EVTADOR.DAL.Odbc
 		public override EVTADORRequest GetRequest()
 		{
 			// Wraps an OdbcCommand so the request passes the type check in the Execute methods.
-			EVTADORRequest retVal = new EVTADORRequest(new OdbcCommand());
-			return retVal;
+			return new EVTADORRequest(new OdbcCommand());
 		}
 
 		/// <summary>
@@ -229,8 +228,7 @@ namespace EVTADOR.DAL.Odbc
 				OdbcDataReader reader = command.ExecuteReader();
 			
 				// return the valid reader object
-				EVTADOROdbcDataReader retVal = new EVTADOROdbcDataReader(reader, _connection);
-				return retVal;
+				return new EVTADOROdbcDataReader(reader, _connection);
 			}
 			catch(OdbcException oe)
 			{

@@ -154,8 +154,7 @@ using EVTADOR.DAL.Abstracts;	using System.Text;
 
 		public override EVTADORRequest GetRequest()
 		{
-			EVTADORRequest request = new EVTADORRequest(new OleDbCommand());
-			return request;
+			return new EVTADORRequest(new OleDbCommand());
 		}
 
 		public override IDataParameter GetParameter()
