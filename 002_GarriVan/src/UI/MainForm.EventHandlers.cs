@@ -145,14 +145,14 @@ namespace GarriVan.UI
     {
       foreach (Form form in MdiChildren)
       {
-        var form1 = form as ChildForm;
-        if (form1 != null)
+        var child = form as ChildForm;
+        if (child != null)
         {
           // The name match ignores case. Only the first matching window is closed, because
           // OpenMethod keeps at most one window per method.
-          if (string.Compare(form1.MethodName, e.MethodName, true) == 0)
+          if (string.Compare(child.MethodName, e.MethodName, true) == 0)
           {
-            form1.Close();
+            child.Close();
             return;
           }
         }

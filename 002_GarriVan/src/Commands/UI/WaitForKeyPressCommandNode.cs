@@ -193,12 +193,12 @@ namespace GarriVan.Commands.UI
 				// "abc" or "1000" becomes "1", while "42" is kept.
 				if(m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
 				{
-					int value2;
-					if(Int32.TryParse(m_message, out value2))
+					int index;
+					if(Int32.TryParse(m_message, out index))
 					{
 						// This accepts 1 to 999, but the Message setter accepts up to 1000. A
 						// saved "1000" therefore resets to "1" when the mode is chosen again.
-						if(value2 <= 0 || value2 >= 1000)
+						if(index <= 0 || index >= 1000)
 						{
 							m_message = DEFAULT_INDEX;
 						}
@@ -229,21 +229,21 @@ namespace GarriVan.Commands.UI
                 // other text throws and leaves the message unchanged.
                 if (m_dataSource == DataSource.StoredWithStaticIndex)
                 {
-                    int value2;
-                    if (Int32.TryParse(value, out value2))
+                    int index;
+                    if (Int32.TryParse(value, out index))
                     {
-                        if (value2 <= 0)
+                        if (index <= 0)
                         {
                             throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        else if(value2 > 1000)
+                        else if(index > 1000)
                         {
                             throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource,
                                 1000));
                         }
 						// The text is stored normalised, so " 07" is saved as "7" and emits
 						// storedstrings[7].
-						m_message = value2.ToString(CultureInfo.InvariantCulture);
+						m_message = index.ToString(CultureInfo.InvariantCulture);
 						SetDirty();
 						return;
                     }
