@@ -36,7 +36,7 @@ namespace EVTADOR.Tests
 		}
 
 		[Test]
-		public void TestNewRolesManaually ()
+		public void TestNewRolesManually ()
 		{
 			using ( GenericXMLUserManagerForm form = new GenericXMLUserManagerForm ( "c:\\user.xml" , new MyRoles ( ) ) )
 			{

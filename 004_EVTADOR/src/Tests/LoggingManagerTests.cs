@@ -34,7 +34,7 @@ namespace EVTADOR.Tests
 		}
 
 		[Test]
-		public void TestAysncNotify()
+		public void TestAsyncNotify()
 		{
 			StubAgentFactory agentFactory = new StubAgentFactory();
 			IAsyncResult iar = LoggingManager.BeginNotify( agentFactory, "Test Message", new StubLoggingManagerTestSettings(), null, null );
