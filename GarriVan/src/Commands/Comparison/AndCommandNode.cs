@@ -228,7 +228,7 @@ namespace GarriVan.Commands.Comparison
                     int index = 0;
                     if (Int32.TryParse(m_operandLeft, out index))
                     {
-                        if (index <= 0 || index > 1000)
+                        if (index <= 0 || index > Generator.NUMBER_OF_INTEGERS)
                         {
                             m_operandLeft = "1";
                         }
@@ -262,7 +262,7 @@ namespace GarriVan.Commands.Comparison
                     int index = 0;
                     if (Int32.TryParse(m_operandRight, out index))
                     {
-                        if (index <= 0 || index > 1000)
+                        if (index <= 0 || index > Generator.NUMBER_OF_INTEGERS)
                         {
                             m_operandRight = "1";
                         }
@@ -312,9 +312,9 @@ namespace GarriVan.Commands.Comparison
                             }
                             else
                             {
-                                if (index > 1000)
+                                if (index > Generator.NUMBER_OF_INTEGERS)
                                 {
-                                    throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                                    throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS));
                                 }
                                 else
                                 {
@@ -372,9 +372,9 @@ namespace GarriVan.Commands.Comparison
                             }
                             else
                             {
-                                if (index > 1000)
+                                if (index > Generator.NUMBER_OF_INTEGERS)
                                 {
-                                    throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                                    throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS));
                                 }
                                 else
                                 {

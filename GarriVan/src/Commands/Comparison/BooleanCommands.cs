@@ -150,7 +150,7 @@ namespace GarriVan.Commands.Comparison {
                     value == DataSource.StoredWithStaticIndex ) {
                     int operand;
                     if( Int32.TryParse( m_operandLeft, out operand ) ) {
-                        if( operand <= 0 || operand > 1000 ) {
+                        if( operand <= 0 || operand > Generator.NUMBER_OF_INTEGERS ) {
                             m_operandLeft = "1";
                         }
                     } else {
@@ -174,7 +174,7 @@ namespace GarriVan.Commands.Comparison {
                     value == DataSource.StoredWithStaticIndex ) {
                     int operand;
                     if( Int32.TryParse( m_operandRight, out operand ) ) {
-                        if( operand <= 0 || operand > 1000 ) {
+                        if( operand <= 0 || operand > Generator.NUMBER_OF_INTEGERS ) {
                             m_operandRight = "1";
                         }
                     } else {
@@ -205,8 +205,8 @@ namespace GarriVan.Commands.Comparison {
                         if( Int32.TryParse( value, out i ) ) {
                             if( i <= 0 ) {
                                 throw new ArgumentOutOfRangeException( GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource );
-                            } else if( i > 1000 ) {
-                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000 ) );
+                            } else if( i > Generator.NUMBER_OF_INTEGERS ) {
+                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS ) );
                             } else {
                                 // The parsed integer is stored in invariant form rather than the
                                 // text as typed, so " 7" is saved as "7".
@@ -243,8 +243,8 @@ namespace GarriVan.Commands.Comparison {
                         if( Int32.TryParse( value, out i ) ) {
                             if( i <= 0 ) {
                                 throw new ArgumentOutOfRangeException( GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource );
-                            } else if( i > 1000 ) {
-                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000 ) );
+                            } else if( i > Generator.NUMBER_OF_INTEGERS ) {
+                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS ) );
                             } else {
                                 m_operandRight = i.ToString( System.Globalization.CultureInfo.InvariantCulture );
                             }
@@ -399,7 +399,7 @@ namespace GarriVan.Commands.Comparison {
                     value == DataSource.StoredWithStaticIndex ) {
                     int operand;
                     if( Int32.TryParse( m_operandLeft, out operand ) ) {
-                        if( operand <= 0 || operand > 1000 ) {
+                        if( operand <= 0 || operand > Generator.NUMBER_OF_INTEGERS ) {
                             m_operandLeft = "1";
                         }
                     } else {
@@ -421,7 +421,7 @@ namespace GarriVan.Commands.Comparison {
                     value == DataSource.StoredWithStaticIndex ) {
                     int operand;
                     if( Int32.TryParse( m_operandRight, out operand ) ) {
-                        if( operand <= 0 || operand > 1000 ) {
+                        if( operand <= 0 || operand > Generator.NUMBER_OF_INTEGERS ) {
                             m_operandRight = "1";
                         }
                     } else {
@@ -450,8 +450,8 @@ namespace GarriVan.Commands.Comparison {
                         if( Int32.TryParse( value, out i ) ) {
                             if( i <= 0 ) {
                                 throw new ArgumentOutOfRangeException( GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource );
-                            } else if( i > 1000 ) {
-                                throw new ArgumentOutOfRangeException( string.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000) );
+                            } else if( i > Generator.NUMBER_OF_INTEGERS ) {
+                                throw new ArgumentOutOfRangeException( string.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS) );
                             } else {
                                 m_operandLeft = i.ToString( System.Globalization.CultureInfo.InvariantCulture );
                             }
@@ -482,8 +482,8 @@ namespace GarriVan.Commands.Comparison {
                         if ( Int32.TryParse( value, out i ) ) {
                             if ( i <= 0 ) {
                                 throw new ArgumentOutOfRangeException( GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource );
-                            } else if ( i > 1000 ) {
-                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000 ) );
+                            } else if ( i > Generator.NUMBER_OF_INTEGERS ) {
+                                throw new ArgumentOutOfRangeException( string.Format( GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_INTEGERS ) );
                             } else {
                                 m_operandRight = i.ToString( System.Globalization.CultureInfo.InvariantCulture );
                             }
