@@ -159,10 +159,10 @@ namespace GarriVan.Commands.Setpoint
                         throw new ArgumentOutOfRangeException(
                             GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
                         throw new ArgumentOutOfRangeException(string.Format(
-                            GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                            GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
                     }
                 }
                 else if (m_dataSource == DataSource.Static)
@@ -198,7 +198,7 @@ namespace GarriVan.Commands.Setpoint
                     value == DataSource.StoredWithStaticIndex)
                 {
                     if (m_setpointNumber <= 0 ||
-                        m_setpointNumber > 1000)
+                        m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }

@@ -219,9 +219,9 @@ namespace GarriVan.Commands.Setpoint
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
                     }
                 }
                 else if (m_spNumberDataSource == DataSource.Static)
@@ -252,7 +252,7 @@ namespace GarriVan.Commands.Setpoint
                 // stored form never emits an index outside 1 to 1000.
                 if (m_spNumberDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+                    if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }
@@ -281,7 +281,7 @@ namespace GarriVan.Commands.Setpoint
                 // within range is kept unchanged until the next Value set truncates it.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value < 1 || m_value > 1000)
+                    if (m_value < 1 || m_value > Generator.NUMBER_OF_REALS)
                     {
                         m_value = 1;
                     }
@@ -305,9 +305,9 @@ namespace GarriVan.Commands.Setpoint
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_REALS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_REALS));
                     }
 
                     // Stored-register indexes are whole numbers; 12.9 is stored as 12.

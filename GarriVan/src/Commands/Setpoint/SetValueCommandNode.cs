@@ -214,9 +214,9 @@ namespace GarriVan.Commands.Setpoint
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
                     }
                 }
                 else if (m_setpointNumberDataSource == DataSource.Static)
@@ -245,7 +245,7 @@ namespace GarriVan.Commands.Setpoint
                 // Switching into StoredWithStaticIndex resets an out-of-range number to 1.
                 if (m_setpointNumberDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+                    if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }
@@ -273,7 +273,7 @@ namespace GarriVan.Commands.Setpoint
                 // kept until Value is set again.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value < 1 || m_value > 1000)
+                    if (m_value < 1 || m_value > Generator.NUMBER_OF_REALS)
                     {
                         m_value = 1;
                     }
@@ -296,9 +296,9 @@ namespace GarriVan.Commands.Setpoint
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_REALS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_REALS));
                     }
                     // Stored-register indexes are whole numbers; 12.9 is stored as 12.
                     m_value = (int)value;

@@ -177,9 +177,9 @@ namespace GarriVan.Commands.Setpoint
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
-					else if (value > 1000)
+					else if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 				else if (m_dataSource == DataSource.Static)
@@ -212,7 +212,7 @@ namespace GarriVan.Commands.Setpoint
 				// to Static.
 				if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
 				{
-					if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+					if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
 					{
 						m_setpointNumber = 1;
 					}
@@ -405,9 +405,9 @@ namespace GarriVan.Commands.Setpoint
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
-					else if (value > 1000)
+					else if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 				else if (m_dataSource == DataSource.Static)
@@ -439,7 +439,7 @@ namespace GarriVan.Commands.Setpoint
                 // Out-of-range values become 1.
                 if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+                    if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }
@@ -632,9 +632,9 @@ namespace GarriVan.Commands.Setpoint
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
-					else if (value > 1000)
+					else if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 				else if (m_dataSource == DataSource.Static)
@@ -666,7 +666,7 @@ namespace GarriVan.Commands.Setpoint
                 // Out-of-range values become 1.
                 if (m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+                    if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }
@@ -1124,9 +1124,9 @@ namespace GarriVan.Commands.Setpoint
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
-					else if (value > 1000)
+					else if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 				else if (m_spNumberDataSource == DataSource.Static)
@@ -1158,7 +1158,7 @@ namespace GarriVan.Commands.Setpoint
                 // Out-of-range values become 1.
                 if (m_spNumberDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_setpointNumber <= 0 || m_setpointNumber > 1000)
+                    if (m_setpointNumber <= 0 || m_setpointNumber > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_setpointNumber = 1;
                     }
@@ -1188,7 +1188,7 @@ namespace GarriVan.Commands.Setpoint
                 // source does no adjustment.
                 if (m_valueDataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_value < 1 || m_value > 1000)
+                    if (m_value < 1 || m_value > Generator.NUMBER_OF_REALS)
                     {
                         m_value = 1;
                     }
@@ -1219,9 +1219,9 @@ namespace GarriVan.Commands.Setpoint
 					{
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
-					else if (value > 1000)
+					else if (value > Generator.NUMBER_OF_REALS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_REALS));
 					}
 
 					// So typecast it
