@@ -177,7 +177,7 @@ namespace GarriVan.Commands.UI
 						if (int.TryParse(m_message, out val))
 						{
 							if (val <= 0 ||
-								val >= 1000)
+								val >= Generator.NUMBER_OF_STRINGS)
 							{
 								m_message = "1";
 							}
@@ -215,13 +215,13 @@ namespace GarriVan.Commands.UI
 								Resources.PropertyError_ValueGreaterThanZeroDataSource);
 						}
 
-						if (val > 1000)
+						if (val > Generator.NUMBER_OF_STRINGS)
 						{
 							throw new ArgumentOutOfRangeException(
 								string.Format(
 									CultureInfo.InvariantCulture,
 									Resources.PropertyError_ValueTooLargeDataSource,
-									1000));
+									Generator.NUMBER_OF_STRINGS));
 						}
 
 						m_message = val.ToString(CultureInfo.InvariantCulture);

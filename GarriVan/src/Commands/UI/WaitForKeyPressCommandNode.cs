@@ -198,7 +198,7 @@ namespace GarriVan.Commands.UI
 					{
 						// This accepts 1 to 999, but the Message setter accepts up to 1000. A
 						// saved "1000" therefore resets to "1" when the mode is chosen again.
-						if(index <= 0 || index >= 1000)
+						if(index <= 0 || index >= Generator.NUMBER_OF_STRINGS)
 						{
 							m_message = DEFAULT_INDEX;
 						}
@@ -236,10 +236,10 @@ namespace GarriVan.Commands.UI
                         {
                             throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        else if(index > 1000)
+                        else if(index > Generator.NUMBER_OF_STRINGS)
                         {
                             throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource,
-                                1000));
+                                Generator.NUMBER_OF_STRINGS));
                         }
 						// The text is stored normalised, so " 07" is saved as "7" and emits
 						// storedstrings[7].
