@@ -213,7 +213,7 @@ namespace GarriVan.Commands.Storage
                     int temp;
                     if (Int32.TryParse(m_searchData, out temp))
                     {
-                        if (temp <= 0 || temp >= 1000)
+                        if (temp <= 0 || temp >= Generator.NUMBER_OF_DATES)
                         {
                             m_searchData = "1";
                         }
@@ -262,10 +262,10 @@ namespace GarriVan.Commands.Storage
                         {
                             throw new ArgumentOutOfRangeException(GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                         }
-                        else if (temp > 1000)
+                        else if (temp > Generator.NUMBER_OF_DATES)
                         {
                             throw new ArgumentOutOfRangeException(String.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic,
-                                1000));
+                                Generator.NUMBER_OF_DATES));
                         }
                         m_searchData = temp.ToString(CultureInfo.InvariantCulture);
                         SetDirty();

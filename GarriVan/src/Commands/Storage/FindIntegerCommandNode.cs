@@ -129,7 +129,7 @@ namespace GarriVan.Commands.Storage
 				{
 					// limit to between (greater than) 0 and 1000
 					if (m_searchData <= 0
-						|| m_searchData >= 1000)
+						|| m_searchData >= Generator.NUMBER_OF_INTEGERS)
 					{
 						m_searchData = 1;
 					}
@@ -163,9 +163,9 @@ namespace GarriVan.Commands.Storage
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
 
-					if (value > 1000)
+					if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 

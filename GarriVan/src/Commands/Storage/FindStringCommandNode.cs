@@ -127,7 +127,7 @@ namespace GarriVan.Commands.Storage
 					if (int.TryParse(m_searchData, out searchDataParsed))
 					{
 						if (searchDataParsed <= 0
-							|| searchDataParsed >= 1000)
+							|| searchDataParsed >= Generator.NUMBER_OF_STRINGS)
 						{
 							m_searchData = "1";
 						}
@@ -170,9 +170,9 @@ namespace GarriVan.Commands.Storage
 							throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 						}
 
-						if (searchDataParsed > 1000)
+						if (searchDataParsed > Generator.NUMBER_OF_STRINGS)
 						{
-							throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+							throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_STRINGS));
 						}
 
 						// The stored text is rewritten in invariant form, so for example "007" or

@@ -149,7 +149,7 @@ namespace GarriVan.Commands.Storage
 				{
 					// limit to between (greater than) 0 and 1000
 					if (m_data <= 0
-						|| m_data >= 1000)
+						|| m_data >= Generator.NUMBER_OF_INTEGERS)
 					{
 						m_data = DEFAULT_INDEX;
 					}
@@ -184,9 +184,9 @@ namespace GarriVan.Commands.Storage
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
 
-					if (value > 1000)
+					if (value > Generator.NUMBER_OF_INTEGERS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
 					}
 				}
 

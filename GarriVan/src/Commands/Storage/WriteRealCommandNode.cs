@@ -144,7 +144,7 @@ namespace GarriVan.Commands.Storage
 				{
 					// limit to between (greater than) 0 and 1000
 					if (!(m_data > 0.0)
-						|| !(m_data < 1000.0))
+						|| !(m_data < Generator.NUMBER_OF_REALS))
 					{
 						m_data = DEFAULT_INDEX;
 					}
@@ -177,9 +177,9 @@ namespace GarriVan.Commands.Storage
 						throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 					}
 
-					if (value > 1000.0)
+					if (value > Generator.NUMBER_OF_REALS)
 					{
-						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+						throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_REALS));
 					}
 
 					// A slot number is truncated to a whole value, so 3.7 is stored as 3.0.

@@ -163,7 +163,7 @@ namespace GarriVan.Commands.Storage {
 					int nValue;
 					if (int.TryParse(m_data, out nValue))
 					{
-						if (nValue <= 0 || nValue >= 1000)
+						if (nValue <= 0 || nValue >= Generator.NUMBER_OF_STRINGS)
 						{
 							m_data = DEFAULT_INDEX.ToString();
 						}
@@ -197,9 +197,9 @@ namespace GarriVan.Commands.Storage {
 						{
                             throw new ArgumentOutOfRangeException(GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 						}
-						if (nValue > 1000)
+						if (nValue > Generator.NUMBER_OF_STRINGS)
 						{
-							throw new ArgumentOutOfRangeException(string.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+							throw new ArgumentOutOfRangeException(string.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_STRINGS));
 						}
 						m_data = nValue.ToString(CultureInfo.InvariantCulture);
 						SetDirty();
