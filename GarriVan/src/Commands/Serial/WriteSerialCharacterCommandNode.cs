@@ -232,11 +232,11 @@ namespace GarriVan.Commands.Serial
                         throw new ArgumentOutOfRangeException(
                             Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
                         throw new ArgumentOutOfRangeException(
                             String.Format(CultureInfo.CurrentCulture,
-                            Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                            Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
                     }
 
                     m_asciiCharacter = value;

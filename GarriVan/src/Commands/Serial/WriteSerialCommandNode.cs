@@ -254,7 +254,7 @@ namespace GarriVan.Commands.Serial
           if (Int32.TryParse(m_data, out val))
           {
             // The entry check also replaces 1000 with "1", but the Data setter below accepts 1000.
-            if (val <= 0 || val >= 1000)
+            if (val <= 0 || val >= Generator.NUMBER_OF_STRINGS)
             {
               // Bad value, just use 1.
               m_data = "1";
@@ -293,9 +293,9 @@ namespace GarriVan.Commands.Serial
             {
               throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
             }
-            if (val > 1000)
+            if (val > Generator.NUMBER_OF_STRINGS)
             {
-              throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+              throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_STRINGS));
             }
             // Stores the parsed number in invariant form, so " 7" or "+7" is saved as "7".
             m_data = val.ToString(System.Globalization.CultureInfo.InvariantCulture);
