@@ -213,10 +213,10 @@ namespace GarriVan.Commands.Timers
                     {
                         throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                     }
-                    else if (value > 1000)
+                    else if (value > Generator.NUMBER_OF_INTEGERS)
                     {
                         throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource,
-                            1000));
+                            Generator.NUMBER_OF_INTEGERS));
                     }
                 }
                 else if (value < 0)
@@ -264,9 +264,9 @@ namespace GarriVan.Commands.Timers
 					{
 						m_duration = 1;
 					}
-					if(m_duration > 1000)
+					if(m_duration > Generator.NUMBER_OF_INTEGERS)
 					{
-						m_duration = 1000;
+						m_duration = Generator.NUMBER_OF_INTEGERS;
 					}
 				}
                 m_dataSource = value;
