@@ -180,7 +180,7 @@ namespace GarriVan.Commands.Strings
                 if (value == DataSource.StoredWithStaticIndex || value == DataSource.StoredWithLocalIndex)
                 {
                     int result;
-                    if (!Int32.TryParse(m_stringLeft, out result) || result <= 0 || result > 1000)
+                    if (!Int32.TryParse(m_stringLeft, out result) || result <= 0 || result > Generator.NUMBER_OF_STRINGS)
                     {
                         result = 1;
                     }
@@ -204,7 +204,7 @@ namespace GarriVan.Commands.Strings
                 if (value == DataSource.StoredWithStaticIndex || value == DataSource.StoredWithLocalIndex)
                 {
                     int result;
-                    if (!Int32.TryParse(m_stringRight, out result) || result <= 0 || result > 1000)
+                    if (!Int32.TryParse(m_stringRight, out result) || result <= 0 || result > Generator.NUMBER_OF_STRINGS)
                     {
                         result = 1;
                     }
@@ -236,9 +236,9 @@ namespace GarriVan.Commands.Strings
                         {
                             throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        if (result > 1000)
+                        if (result > Generator.NUMBER_OF_STRINGS)
                         {
-                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_STRINGS));
                         }
                         m_stringLeft = result.ToString(CultureInfo.InvariantCulture);
                     }
@@ -275,9 +275,9 @@ namespace GarriVan.Commands.Strings
                         {
                             throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        if (result > 1000)
+                        if (result > Generator.NUMBER_OF_STRINGS)
                         {
-                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                            throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_STRINGS));
                         }
                         m_stringRight = result.ToString(CultureInfo.InvariantCulture);
                     }

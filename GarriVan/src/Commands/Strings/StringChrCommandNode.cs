@@ -160,7 +160,7 @@ namespace GarriVan.Commands.Strings
                 }
                 else if (value == DataSource.StoredWithStaticIndex)
                 {
-                    if (m_asciiCharacter <= 0 || m_asciiCharacter > 1000)
+                    if (m_asciiCharacter <= 0 || m_asciiCharacter > Generator.NUMBER_OF_INTEGERS)
                     {
                         m_asciiCharacter = 1;
                     }
@@ -189,9 +189,9 @@ namespace GarriVan.Commands.Strings
                         throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
 
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000)) ;
+                        throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS)) ;
                     }
                     m_asciiCharacter = value;
                     this.SetDirty();

@@ -207,7 +207,7 @@ namespace GarriVan.Commands.Strings
                 {
                     // Make sure there is a valid number here
                     int n;
-                    if (!Int32.TryParse(m_stringLeft, out n) || n <= 0 || n > 1000)
+                    if (!Int32.TryParse(m_stringLeft, out n) || n <= 0 || n > Generator.NUMBER_OF_STRINGS)
                     {
                         n = 1;
                     }
@@ -233,7 +233,7 @@ namespace GarriVan.Commands.Strings
                 {
                     // Make sure there is a valid number here
                     int n;
-                    if (!Int32.TryParse(m_stringRight, out n) || n <= 0 || n > 1000)
+                    if (!Int32.TryParse(m_stringRight, out n) || n <= 0 || n > Generator.NUMBER_OF_STRINGS)
                     {
                         n = 1;
                     }
@@ -265,10 +265,10 @@ namespace GarriVan.Commands.Strings
                             throw new ArgumentOutOfRangeException(
                                 GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        if (n > 1000)
+                        if (n > Generator.NUMBER_OF_STRINGS)
                         {
                             throw new ArgumentOutOfRangeException(
-                                String.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                                String.Format(GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_STRINGS));
                         }
 
                         // The parsed number is stored, not the raw input, so " 12" is saved as
@@ -310,10 +310,10 @@ namespace GarriVan.Commands.Strings
                             throw new ArgumentOutOfRangeException(
                                 GarriVan.Properties.Resources.PropertyError_ValueGreaterThanZeroDataSource);
                         }
-                        if (n > 1000)
+                        if (n > Generator.NUMBER_OF_STRINGS)
                         {
                             throw new ArgumentOutOfRangeException(string.Format(
-                                GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                                GarriVan.Properties.Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_STRINGS));
                         }
 
                         m_stringRight = n.ToString(CultureInfo.InvariantCulture);
