@@ -196,9 +196,9 @@ namespace GarriVan.Commands.SystemSupport
                     throw new ArgumentOutOfRangeException(Properties.Resources.PropertyError_IndexOutOfRange);
                 }
 
-                if (value > 1000)
+                if (value > Generator.NUMBER_OF_INTEGERS)
                 {
-                    throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_IndexOutOfRange, 1000));
+                    throw new ArgumentOutOfRangeException(String.Format(Properties.Resources.PropertyError_IndexOutOfRange, Generator.NUMBER_OF_INTEGERS));
                 }
                 m_storedIntegerIndex = value;
                 this.SetDirty();
