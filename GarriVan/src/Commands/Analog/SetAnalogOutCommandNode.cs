@@ -160,7 +160,7 @@ namespace GarriVan.Commands.Analog
             {
                 // Switching into StoredWithStaticIndex resets an out-of-range index to 1, and
                 // back to Static resets an out-of-range value to 0.
-                if (value == DataSource.StoredWithStaticIndex && (m_value <= 0 || m_value > 1000))
+                if (value == DataSource.StoredWithStaticIndex && (m_value <= 0 || m_value > Generator.NUMBER_OF_INTEGERS))
                 {
                     m_value = 1;
                 }
@@ -187,9 +187,9 @@ namespace GarriVan.Commands.Analog
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_INTEGERS)
                     {
-                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                        throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS));
                     }
                 }
                 else if (m_dataSource == DataSource.Static)
