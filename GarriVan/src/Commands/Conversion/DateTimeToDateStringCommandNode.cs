@@ -105,7 +105,7 @@ namespace GarriVan.Commands.Conversion {
 				if( this.m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex ) {
 					int index;
 					if( int.TryParse( this.m_value, out index ) ) {
-						if( index <= 0 || index >= 1000 ) {
+						if( index <= 0 || index >= Generator.NUMBER_OF_DATES ) {
 							this.m_value = "1";
 						}
 					} else {
@@ -140,8 +140,8 @@ namespace GarriVan.Commands.Conversion {
 					if( int.TryParse( value, out index ) ) {
 						if( index <= 0 ) {
 							throw new ArgumentOutOfRangeException( Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic );
-						} else if( index > 1000 ) {
-							throw new ArgumentOutOfRangeException( string.Format( Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000 ) );
+						} else if( index > Generator.NUMBER_OF_DATES ) {
+							throw new ArgumentOutOfRangeException( string.Format( Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_DATES ) );
 						} else {
 							// Verified
 							this.m_value = index.ToString(CultureInfo.InvariantCulture);

@@ -192,7 +192,7 @@ namespace GarriVan.Commands.Conversion
                     int index = 0;
                     if (Int32.TryParse(m_value, out index))
                     {
-                        if (index <= 0 || index >= 1000)
+                        if (index <= 0 || index >= Generator.NUMBER_OF_DATES)
                         {
                             m_value = "1";
                         }
@@ -242,9 +242,9 @@ namespace GarriVan.Commands.Conversion
                         }
                         else
                         {
-                            if (index > 1000)
+                            if (index > Generator.NUMBER_OF_DATES)
                             {
-                                throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                                throw new ArgumentOutOfRangeException(String.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_DATES));
                             }
                             else
                             {

@@ -105,7 +105,7 @@ namespace GarriVan.Commands.Conversion {
 				if( this.m_dataSource != DataSource.StoredWithStaticIndex && value == DataSource.StoredWithStaticIndex ) {
 					// Entering static index mode resets Value to 1 unless it is in 1 to 999. A
 					// literal 0 or -5 becomes index 1.
-					if( this.m_value <= 0 || this.m_value >= 1000 ) {
+					if( this.m_value <= 0 || this.m_value >= Generator.NUMBER_OF_INTEGERS ) {
 						this.m_value = 1;
 					}
 				}
@@ -129,8 +129,8 @@ namespace GarriVan.Commands.Conversion {
 					// Check for valid index
 					if( value <= 0 ) {
 						throw new ArgumentOutOfRangeException( Properties.Resources.PropertyError_ValueGreaterThanZeroDataSourceStatic );
-					} else if( value > 1000 ) {
-						throw new ArgumentOutOfRangeException( string.Format( Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000 ) );
+					} else if( value > Generator.NUMBER_OF_INTEGERS ) {
+						throw new ArgumentOutOfRangeException( string.Format( Properties.Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_INTEGERS ) );
 					}
 				}
 				this.m_value = value;

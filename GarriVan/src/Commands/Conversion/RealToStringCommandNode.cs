@@ -204,7 +204,7 @@ namespace GarriVan.Commands.Conversion
                 if (m_dataSource != DataSource.StoredWithStaticIndex &&
                     value == DataSource.StoredWithStaticIndex)
                 {
-                    if (!(m_value > 0 && m_value < 1000))
+                    if (!(m_value > 0 && m_value < Generator.NUMBER_OF_REALS))
                     {
                         m_value = 1;
                     }
@@ -238,9 +238,9 @@ namespace GarriVan.Commands.Conversion
                     }
                     else
                     {
-                        if (value > 1000)
+                        if (value > Generator.NUMBER_OF_REALS)
                         {
-                            throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, 1000));
+                            throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSourceStatic, Generator.NUMBER_OF_REALS));
                         }
                     }
                 }
