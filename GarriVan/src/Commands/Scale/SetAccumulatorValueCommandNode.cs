@@ -309,9 +309,9 @@ namespace GarriVan.Commands.Scale
                         // A stored index must be at least 1; smaller values throw.
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSource);
                     }
-                    else if (value > 1000)
+                    else if (value > Generator.NUMBER_OF_REALS)
                     {
-                        throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                        throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_REALS));
                     }
                     else
                     {
@@ -352,9 +352,9 @@ namespace GarriVan.Commands.Scale
                         this.m_value = 1;
                     }
 
-                    if (this.m_value > 1000)
+                    if (this.m_value > Generator.NUMBER_OF_REALS)
                     {                        
-                        this.m_value = 1000;
+                        this.m_value = Generator.NUMBER_OF_REALS;
                     }
                 }
 

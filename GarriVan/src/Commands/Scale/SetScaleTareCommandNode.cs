@@ -260,9 +260,9 @@ namespace GarriVan.Commands.Scale
                     {
                         throw new ArgumentOutOfRangeException(Resources.PropertyError_ValueGreaterThanZeroDataSource);
                     }
-                    if (value > 1000)
+                    if (value > Generator.NUMBER_OF_REALS)
                     {
-                        throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSource, 1000));
+                        throw new ArgumentOutOfRangeException(string.Format(Resources.PropertyError_ValueTooLargeDataSource, Generator.NUMBER_OF_REALS));
                     }
                     m_tareValue = (int)value;
                 }
@@ -293,9 +293,9 @@ namespace GarriVan.Commands.Scale
                     {
                         m_tareValue = 1;
                     }
-                    if (m_tareValue > 1000)
+                    if (m_tareValue > Generator.NUMBER_OF_REALS)
                     {
-                        m_tareValue = 1000;
+                        m_tareValue = Generator.NUMBER_OF_REALS;
                     }
                 }
                 m_dataSource = value;
