@@ -26,19 +26,5 @@ namespace EVTADOR.Windows.Forms
 			mgr.DrawThemeParentBackground(pe.Graphics, this.ClientRectangle);
 			mgr.CloseThemeData();
 		}
-
-		protected override void OnPaint(System.Windows.Forms.PaintEventArgs pe)
-		{
-			if (!XPThemeManager.RenderWithThemes)
-			{
-				base.OnPaint(pe);
-			}
-			else
-			{
-				// Nothing else is drawn in themed mode: child controls paint themselves.
-				base.OnPaint(pe);
-			}
-
-		}
 	}
 }
