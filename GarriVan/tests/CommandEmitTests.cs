@@ -53,6 +53,20 @@ namespace GarriVan.Tests
             Assert.AreEqual(node.Emit(), ((CommandNode)node.Clone()).Emit());
         }
 
+        [Test]
+        public void CloneKeepsAnIndexItsSourceAllows()
+        {
+            CommandNode[] nodes =
+            {
+                new Commands.Print.SetPrintTextCommandNode(null) { IndexDataSource = DataSource.StoredWithStaticIndex, Index = 500 },
+                new Commands.Storage.WriteRealCommandNode(null) { IndexSource = StorageIndexSource.Local, Index = 0 },
+                new Commands.Storage.WriteIntegerCommandNode(null) { IndexSource = StorageIndexSource.Local, Index = 0 },
+            };
+
+            foreach (CommandNode node in nodes)
+                Assert.AreEqual(node.Emit(), ((CommandNode)node.Clone()).Emit());
+        }
+
         [TestCase(typeof(Commands.Conversion.DateTimeToDateStringCommandNode))]
         [TestCase(typeof(Commands.Conversion.DateTimeToStringCommandNode))]
         [TestCase(typeof(Commands.Conversion.DateTimeToTimeStringCommandNode))]

@@ -111,16 +111,14 @@ namespace GarriVan.Commands.Print
         /// </summary>
         public override object Clone()
         {
-            // DataSource and IndexDataSource are set before Value and Index only in this
-            // initializer order, so Value and Index are checked against the defaults Static first.
-            // The source setters then adjust them, so the copied pair can differ from the
-            // original.
+            // DataSource and IndexDataSource are set before Value and Index, so Value and Index
+            // are checked against the copied sources and the copied pair equals the original.
             SetPrintTextCommandNode cloned = new SetPrintTextCommandNode(null) 
             { 
-                Value = Value,
                 DataSource = DataSource,
-                Index = Index,
+                Value = Value,
                 IndexDataSource = IndexDataSource,
+                Index = Index,
                 Comments = Comments 
             };
             return cloned;

@@ -281,16 +281,15 @@ namespace GarriVan.Commands.Storage
 		/// </returns>
 		public override object Clone()
 		{
-			// The copy assigns Index while the new node's source is still the default Static, and
-			// Data while its data source is still the default Static. Index is therefore checked
-			// against 1..1000, and Data is stored unchecked before the switch clamps it.
+			// The sources are copied first, so Index and Data are checked against the copied
+			// sources and keep their values.
 			CommandNode newNode = new WriteIntegerCommandNode(null);
 
-			((WriteIntegerCommandNode)newNode).Index = Index;
 			((WriteIntegerCommandNode)newNode).IndexSource = IndexSource;
+			((WriteIntegerCommandNode)newNode).Index = Index;
 
-			((WriteIntegerCommandNode)newNode).Data = Data;
 			((WriteIntegerCommandNode)newNode).DataSource = DataSource;
+			((WriteIntegerCommandNode)newNode).Data = Data;
 
 			((WriteIntegerCommandNode)newNode).Comments = Comments;
 

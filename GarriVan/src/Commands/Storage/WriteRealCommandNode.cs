@@ -281,16 +281,15 @@ namespace GarriVan.Commands.Storage
 		/// </returns>
 		public override object Clone()
 		{
-			// The copy assigns Index and Data while the new node's sources are still the default
-			// Static. Index is therefore checked against 1..1000, and Data is copied untruncated
-			// before DataSource is assigned.
+			// The sources are copied first, so Index and Data are checked against the copied
+			// sources and keep their values.
 			CommandNode newNode = new WriteRealCommandNode(null);
 
-			((WriteRealCommandNode)newNode).Index = Index;
 			((WriteRealCommandNode)newNode).IndexSource = IndexSource;
+			((WriteRealCommandNode)newNode).Index = Index;
 
-			((WriteRealCommandNode)newNode).Data = Data;
 			((WriteRealCommandNode)newNode).DataSource = DataSource;
+			((WriteRealCommandNode)newNode).Data = Data;
 
 			((WriteRealCommandNode)newNode).Comments = Comments;
 
