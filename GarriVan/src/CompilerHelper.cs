@@ -252,6 +252,14 @@ namespace GarriVan
         /// <param name="e">The GenerateCompletedEventArgs.</param>
         private void m_generator_GenerateCompleted(object sender, GenerateCompletedEventArgs e)
         {
+            // A failed Generate is reported like a failed compile, and nothing is compiled.
+            if (e.Error != null)
+            {
+                App.TraceSource.TraceEvent(TraceEventType.Critical, 1, e.Error.ToString());
+                OnCompileProgressChanged(new CompileProgressChangedEventArgs(e.Error.Message, 100));
+                OnCompileComplete(EventArgs.Empty);
+                return;
+            }
             string sourceCode = e.GeneratedCode;
             CompileAfterGenerate(sourceCode);
         }

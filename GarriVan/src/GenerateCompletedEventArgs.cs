@@ -11,6 +11,11 @@ namespace GarriVan
         private string m_generatedCode;
 
         /// <summary>
+        /// The error that stopped Generate, or null.
+        /// </summary>
+        private System.Exception m_error;
+
+        /// <summary>
         /// Initializes a new instance of the GenerateCompletedEventArgs class
         /// </summary>
         /// <param name="generatedCode">The generated code</param>
@@ -20,11 +25,28 @@ namespace GarriVan
         }
 
         /// <summary>
+        /// Initializes a new instance of the GenerateCompletedEventArgs class for a Generate that failed
+        /// </summary>
+        /// <param name="error">The error that stopped Generate</param>
+        public GenerateCompletedEventArgs(System.Exception error)
+        {
+            m_error = error;
+        }
+
+        /// <summary>
         /// Gets the generated code
         /// </summary>
         public string GeneratedCode
         {
             get { return m_generatedCode; }
+        }
+
+        /// <summary>
+        /// Gets the error that stopped Generate, or null when the code was generated
+        /// </summary>
+        public System.Exception Error
+        {
+            get { return m_error; }
         }
     }
 

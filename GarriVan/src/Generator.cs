@@ -210,9 +210,8 @@ namespace GarriVan
         void m_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Raised on the thread that called GenerateAsync, when that thread has a
-            // synchronization context. If Generate threw, reading e.Result throws a
-            // TargetInvocationException carrying the error.
-            OnGenerateCompleted(new GenerateCompletedEventArgs((string)e.Result));
+            // synchronization context. If Generate threw, the subscribers get its error and no code.
+            OnGenerateCompleted(e.Error != null ? new GenerateCompletedEventArgs(e.Error) : new GenerateCompletedEventArgs((string)e.Result));
         }
 
         /// <summary>

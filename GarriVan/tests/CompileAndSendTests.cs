@@ -107,6 +107,40 @@ namespace GarriVan.Tests
             Assert.IsFalse(File.Exists(Path.Combine(m_folder, "NewProject.cod")));
         }
 
+        [Test]
+        public void AFailedGenerateIsReportedAndEndsTheCompile()
+        {
+            // With no project, Generate fails on its first step.
+            if (Registry.Project != null) Registry.UnregisterProject();
+            List<string> messages = new List<string>();
+            bool complete = false;
+            Exception unhandled = null;
+            ThreadExceptionEventHandler handler = (sender, e) => unhandled = e.Exception;
+            Application.ThreadException += handler;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                CompilerHelper compiler = new CompilerHelper();
+                compiler.CompileProgressChanged += (sender, e) => messages.Add(e.Message);
+                compiler.CompileComplete += (sender, e) => complete = true;
+                compiler.CompileAsync();
+                for (int i = 0; i < 300 && !complete && unhandled == null; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= handler;
+            }
+
+            Assert.IsNull(unhandled);
+            Assert.IsTrue(complete);
+            Assert.AreEqual(Resources.CompileGeneratingCode, messages[0]);
+            Assert.AreEqual(2, messages.Count);
+        }
+
         /// <summary>
         /// Starts the indicator stand-in (on serial at RS-485 address 7), sets the IDE's
         /// communication settings for the method and the address, and sends a new project with
