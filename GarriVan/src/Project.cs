@@ -8,6 +8,7 @@ using GarriVan.Exceptions;
 using GarriVan.Properties;
 using System.IO;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
@@ -110,6 +111,7 @@ namespace GarriVan {
             BinaryFormatter formatter = new BinaryFormatter();
             
             formatter.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
+            formatter.Binder = new ProjectFileBinder();
 
             methodsList = (Dictionary<string, IRiteMethod>)formatter.Deserialize(fs);
             tasks = (List<Task>)formatter.Deserialize(fs);
@@ -154,6 +156,39 @@ namespace GarriVan {
          m_isDirty = false;
          m_isNew = false;
       }
+      /// <summary>
+      /// Lets a project file name only the types a project is saved with: this program's own, and
+      /// the primitives, strings and generic collections that hold them. Any other type is refused
+      /// before it is created.
+      /// </summary>
+      private sealed class ProjectFileBinder : SerializationBinder
+      {
+         private static readonly Type[] s_collections = { typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(List<>), EqualityComparer<string>.Default.GetType().GetGenericTypeDefinition() };
+
+         public override Type BindToType(string assemblyName, string typeName)
+         {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsProjectType(type))
+            {
+               throw new SerializationException(typeName);
+            }
+            return type;
+         }
+
+         private static bool IsProjectType(Type type)
+         {
+            if (type.IsArray)
+            {
+               return IsProjectType(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+               return Array.IndexOf(s_collections, type.GetGenericTypeDefinition()) >= 0 && Array.TrueForAll(type.GetGenericArguments(), IsProjectType);
+            }
+            return type.Assembly == typeof(Project).Assembly || type.IsPrimitive || type == typeof(string) || type == typeof(DateTime);
+         }
+      }
+
       #region Events
 
       public event EventHandler ProcedureListChanged;

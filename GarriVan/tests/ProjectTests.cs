@@ -1,4 +1,10 @@
+using System;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using GarriVan.Commands.Conversion;
 using GarriVan.Commands.SystemSupport;
 using GarriVan.Commands.UI;
 using GarriVan.DataStructures;
@@ -51,6 +57,61 @@ namespace GarriVan.Tests
             Assert.AreEqual(m_project.GetEventList(), opened.GetEventList());
             Assert.AreEqual(m_project.EmitProcedures() + m_project.EmitEventHandlers(), opened.EmitProcedures() + opened.EmitEventHandlers());
             Assert.IsFalse(opened.IsDirty);
+        }
+
+        [Test]
+        public void AStaticDateReadsTheSameUnderAnotherCulture()
+        {
+            // Mono reads the installed culture from this field: the test moves the machine to another culture.
+            FieldInfo installed = typeof(CultureInfo).GetField("default_current_culture", BindingFlags.Static | BindingFlags.NonPublic);
+            string file = Path.Combine(Path.GetTempPath(), "GarriVanDates.prj");
+            try
+            {
+                installed.SetValue(null, new CultureInfo("de-DE"));
+                m_project.GetProcedure("ShowDate").AddCommandNode(new DateTimeToDateStringCommandNode(null) { Value = "03.07.2009 14:05" });
+                m_project.SaveAs(file);
+                installed.SetValue(null, new CultureInfo("en-US"));
+                Project opened = new Project();
+                opened.Open(file);
+
+                StringAssert.Contains("StringToDateTime(\"1405070309\")", opened.EmitProcedures());
+            }
+            finally
+            {
+                installed.SetValue(null, null);
+                File.Delete(file);
+            }
+        }
+
+        [Serializable]
+        public class ForeignObject : ISerializable
+        {
+            public static bool Made;
+
+            public ForeignObject()
+            {
+            }
+
+            protected ForeignObject(SerializationInfo info, StreamingContext context)
+            {
+                Made = true;
+            }
+
+            public void GetObjectData(SerializationInfo info, StreamingContext context)
+            {
+            }
+        }
+
+        [Test]
+        public void AFileHoldingAnotherProgramsObjectIsRefusedBeforeTheObjectIsMade()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "GarriVanForeign.prj");
+            using (FileStream stream = File.Create(file))
+                new BinaryFormatter().Serialize(stream, new ForeignObject());
+
+            Assert.Throws<SerializationException>(() => new Project().Open(file));
+            File.Delete(file);
+            Assert.IsFalse(ForeignObject.Made);
         }
 
         [Test]

@@ -2,6 +2,7 @@
 
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -86,6 +87,28 @@ namespace GarriVan.Commands
 			info.AddValue("m_comments", m_comments);
 
 			base.GetObjectData(info, context);
+		}
+
+		/// <summary>
+		/// A static date is typed and shown in the installed UI culture, but saved in the sortable
+		/// form, which reads the same on a machine with another culture.
+		/// </summary>
+		protected static string ToSavedDate(string date)
+		{
+			System.DateTime parsed;
+			return System.DateTime.TryParse(date, CultureInfo.InstalledUICulture, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.AssumeLocal, out parsed)
+				? parsed.ToString("s", CultureInfo.InvariantCulture) : date;
+		}
+
+		/// <summary>
+		/// Turns a date saved by ToSavedDate back into the installed UI culture; other text, such as
+		/// an index or a date saved in a culture's own form, is kept.
+		/// </summary>
+		protected static string FromSavedDate(string saved)
+		{
+			System.DateTime parsed;
+			return System.DateTime.TryParseExact(saved, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed)
+				? parsed.ToString(CultureInfo.InstalledUICulture) : saved;
 		}
 
 		#endregion ISerializable Methods

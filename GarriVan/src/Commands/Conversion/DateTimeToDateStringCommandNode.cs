@@ -25,7 +25,7 @@ namespace GarriVan.Commands.Conversion {
 		protected DateTimeToDateStringCommandNode (SerializationInfo info, StreamingContext context) : base (info, context) {			
 			try {				
 				this.m_dataSource = (DataSource)info.GetValue( "m_dataSource", typeof(DataSource) );
-				this.m_value = info.GetString( "m_value");
+				this.m_value = FromSavedDate( info.GetString( "m_value") );
 			} catch( Exception ) {
 				this.LoadDefaults();
 			}
@@ -39,7 +39,7 @@ namespace GarriVan.Commands.Conversion {
 		[SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags=SecurityPermissionFlag.SerializationFormatter)]		
 		public void GetObjectData (SerializationInfo info, StreamingContext context) {			
 			info.AddValue( "m_dataSource", this.m_dataSource );
-			info.AddValue( "m_value", this.m_value );
+			info.AddValue( "m_value", this.m_dataSource == DataSource.Static ? ToSavedDate( this.m_value ) : this.m_value );
 			base.GetObjectData( info, context );
 		}
 		public override object Clone() {
@@ -67,7 +67,7 @@ namespace GarriVan.Commands.Conversion {
 				case DataSource.Static:
 				default:
 					// Parse throws if the saved text is not a date in the installed UI culture,
-					// for example a chart saved under another culture.
+					// for example a chart that an older version saved under another culture.
 					DateTime dt = DateTime.Parse (this.m_value, CultureInfo.InstalledUICulture, DateTimeStyles.AssumeLocal | DateTimeStyles.AllowInnerWhite | DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite);
 					text.Append ("StringToDateTime(\"");
 					// Lowercase "yy" gives a two-digit year. For 14:05 on 7 March 2011 this emits

@@ -25,7 +25,7 @@ namespace GarriVan.Commands.Conversion {
 		protected DateTimeToStringCommandNode (SerializationInfo info, StreamingContext context) : base (info, context) {			
 			try {				
 				this.m_dataSource = (DataSource)info.GetValue( "m_dataSource", typeof(DataSource) );
-				this.m_value = info.GetString( "m_value");
+				this.m_value = FromSavedDate( info.GetString( "m_value") );
 			} catch( Exception ) {
 				this.LoadDefaults();
 			}
@@ -39,7 +39,7 @@ namespace GarriVan.Commands.Conversion {
 		[SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags=SecurityPermissionFlag.SerializationFormatter)]		
 		public void GetObjectData (SerializationInfo info, StreamingContext context) {			
 			info.AddValue( "m_dataSource", this.m_dataSource );
-			info.AddValue( "m_value", this.m_value );
+			info.AddValue( "m_value", this.m_dataSource == DataSource.Static ? ToSavedDate( this.m_value ) : this.m_value );
 			base.GetObjectData( info, context );
 		}
 		public override object Clone() {

@@ -42,7 +42,7 @@ namespace GarriVan.Commands.Conversion
             try
             {
                 m_dataSource = (DataSource)(info.GetValue("m_dataSource", typeof(DataSource)));
-                m_value = info.GetString("m_value");
+                m_value = FromSavedDate(info.GetString("m_value"));
             }
             catch (Exception)
             {
@@ -76,7 +76,7 @@ namespace GarriVan.Commands.Conversion
         {
             // These keys must match the names read in the serialization constructor.
             info.AddValue("m_dataSource", m_dataSource);
-            info.AddValue("m_value", m_value);
+            info.AddValue("m_value", m_dataSource == DataSource.Static ? ToSavedDate(m_value) : m_value);
             base.GetObjectData(info, context);
         }
 

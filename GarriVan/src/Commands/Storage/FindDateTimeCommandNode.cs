@@ -44,7 +44,7 @@ namespace GarriVan.Commands.Storage
             // from the same save.
             try
             {
-                m_searchData = info.GetString("m_searchData");
+                m_searchData = FromSavedDate(info.GetString("m_searchData"));
                 m_dataSource = (DataSource)info.GetValue("m_dataSource", typeof(DataSource));
             }
             catch (Exception)
@@ -79,7 +79,7 @@ namespace GarriVan.Commands.Storage
         [SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue("m_searchData", m_searchData);
+            info.AddValue("m_searchData", m_dataSource == DataSource.Static ? ToSavedDate(m_searchData) : m_searchData);
             info.AddValue("m_dataSource", m_dataSource);
             base.GetObjectData(info, context);
         }
@@ -118,7 +118,8 @@ namespace GarriVan.Commands.Storage
                 case DataSource.Static:
                     {
                         // The saved text is parsed again on every Emit. If it no longer parses,
-                        // for example after a culture change, Parse throws a FormatException.
+                        // for example in a chart that an older version saved under another culture,
+                        // Parse throws a FormatException.
                         System.DateTime temp = System.DateTime.Parse(m_searchData, CultureInfo.InstalledUICulture, System.Globalization.DateTimeStyles.AllowLeadingWhite
                             | System.Globalization.DateTimeStyles.AllowTrailingWhite
                             | System.Globalization.DateTimeStyles.AllowInnerWhite

@@ -28,7 +28,7 @@ namespace GarriVan.Commands.Storage {
 		{
 			try
 			{
-				m_data = info.GetString("m_data");
+				m_data = FromSavedDate(info.GetString("m_data"));
 				m_dataSource = (DataSource)info.GetValue("m_dataSource", typeof(DataSource));
                 m_indexSource = (StorageIndexSource)info.GetValue("m_indexSource", typeof(StorageIndexSource));
 				m_index = info.GetInt32("m_index");
@@ -42,7 +42,7 @@ namespace GarriVan.Commands.Storage {
 		private void LoadDefaults()
 		{
 			// The default date is the current time written in the installed UI culture. Data and
-			// Emit parse with that same culture, so the round trip holds on one machine.
+			// Emit parse with that same culture; a saved project keeps it in the sortable form.
 			m_data = DateTime.Now.ToString(CultureInfo.InstalledUICulture);
 			m_dataSource = DataSource.Static;
 			m_indexSource = StorageIndexSource.Static;
@@ -54,7 +54,7 @@ namespace GarriVan.Commands.Storage {
 		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, Flags=System.Security.Permissions.SecurityPermissionFlag.SerializationFormatter)]
 		public void GetObjectData (SerializationInfo info, StreamingContext context)
 		{
-			info.AddValue("m_data", m_data);
+			info.AddValue("m_data", m_dataSource == DataSource.Static ? ToSavedDate(m_data) : m_data);
 			info.AddValue("m_dataSource", m_dataSource);
             info.AddValue("m_indexSource", m_indexSource);
 			info.AddValue("m_index", m_index);
